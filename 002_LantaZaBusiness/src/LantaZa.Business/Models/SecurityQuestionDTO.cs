@@ -1,0 +1,9 @@
+namespace LantaZa.Business.Models
+{
+    public class SecurityQuestionDTO
+    {
+        public int SecurityQuestionID { get; set; }
+
+        public string Question { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace LantaZa.Business.Models
+{
+    public class TradeFundDTO
+    {
+        public int FundsinPlanID { get; set; }
+
+        public string FundName { get; set; }
+    }
+}

@@ -1,0 +1,42 @@
+using System;
+using System.Collections.Generic;
+
+namespace LantaZa.Business.Models
+{
+    public class UnfinishedClaimDTO
+    {
+        public long ClaimDetailID { get; set; }
+
+        public long ClaimProcessID { get; set; }
+
+        public DateTime? ClaimReceivedDate { get; set; }
+
+        public long ClaimantUserID { get; set; }
+
+        public string Claimant { get; set; }
+
+        public DateTime ServiceStartDate { get; set; }
+
+        public DateTime ServiceEndDate { get; set; }
+
+        public int? ServiceCategoryID { get; set; }
+
+        public int? ServiceCodeID { get; set; }
+
+        public long? DestinationPlanID { get; set; }
+
+        public decimal Amount { get; set; }
+
+        public int? ClaimPaymentMethodID { get; set; }
+
+        public string ProviderDescription { get; set; }
+
+        public string ServiceDescription { get; set; }
+
+        public string Note { get; set; }
+
+        public bool IsClaimProcessed { get; set; }
+
+        public List<ClaimZipLineFileDTO> ClaimZipLineFiles { get; set; }
+    }
+}
