@@ -17,7 +17,7 @@ namespace LantaZa.Data
 		{
 			ResetContainer();
 
-			HttpHelper httpHelper = new HttpHelper("https://mobile2.portal.example", "api/PPService");
+			HttpHelper httpHelper = new HttpHelper(Environment.GetEnvironmentVariable("LANTAZA_SERVICE_URL") ?? "https://mobile2.portal.example", "api/PPService");
 			_container.RegisterInstance<IHttpHelper>(httpHelper);			
 
 			_container.Register<ILoginRepository, LoginRepository>();

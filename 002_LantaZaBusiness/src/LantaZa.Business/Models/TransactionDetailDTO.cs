@@ -75,7 +75,7 @@ namespace LantaZa.Business.Models
 
             if (ProcessedDate.HasValue)
             {
-                var declineReasonCodeID = AppUtils.ConvertToInt(DeclineReasonCodeID);
+                var declineReasonCodeID = AppUtils.ConvertToInt(DeclineReasonCodeID, 0);
                 if (TransactionType.Equals("Premium Payment") || IsIneligibleTxn || declineReasonCodeID > 0)
                     fields += ' ' + AppUtils.ConvertNullableDateTimeToMMDDYYYY(ProcessedDate);
             }

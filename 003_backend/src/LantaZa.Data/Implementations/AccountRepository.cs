@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using LantaZa.Business.Models;
-using LantaZa.Data.Extensions;
 using LantaZa.Data.Interfaces;
 using System;
 using System.Collections.Generic;

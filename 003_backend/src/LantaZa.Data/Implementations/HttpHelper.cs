@@ -262,7 +262,7 @@ namespace LantaZa.Data.Implementations
         /// <param name="values"></param>
         /// <param name="queryStringValues"></param>
         /// <returns>A T-object which is deserialized from the content of the response</returns>
-        public T PostWithJsonValues<T>(string methodName, object values, object queryStringValues)
+        public T PostWithJsonValues<T>(string methodName, object values, object queryStringValues = null)
         {
             return PostWithJsonValues<T>(DefaultControllerPath, methodName, values, queryStringValues);
         }
@@ -308,7 +308,7 @@ namespace LantaZa.Data.Implementations
         /// <param name="values"></param>
         /// <param name="queryStringValues"></param>
         /// <returns>Return a byte [] array</returns>
-        public byte[] GetByteArrayByPostWithJsonValues(string methodName, object values, object queryStringValues)
+        public byte[] GetByteArrayByPostWithJsonValues(string methodName, object values, object queryStringValues = null)
         {
             return GetByteArrayByPostWithJsonValues(DefaultControllerPath, methodName, values, queryStringValues);
         }

@@ -118,7 +118,7 @@ namespace LantaZa.Data.Implementations
                 LoginDetailsDTO loginDetails = new LoginDetailsDTO();
 
                 Token tokenDetails = HttpHelper.PostWithFormValues<Token>(null, "Token",
-                    new { grant_type = "password", username = loginName, password = password, TPAID = tpaID });
+                    new { grant_type = "password", username = loginName, password = password, TPAID = tpaID }, null);
 
                 if (tokenDetails != null)
                 {

@@ -18,11 +18,11 @@ namespace LantaZa.Data.Interfaces
 
         T PostWithFormValues<T>(string controllerPath, string methodName, object formValues, object queryStringValues);
 
-        T PostWithJsonValues<T>(string methodName, object values, object queryStringValues);
+        T PostWithJsonValues<T>(string methodName, object values, object queryStringValues = null);
 
         T PostWithJsonValues<T>(string controllerPath, string methodName, object values, object queryStringValues);
 
-        byte[] GetByteArrayByPostWithJsonValues(string methodName, object values, object queryStringValues);
+        byte[] GetByteArrayByPostWithJsonValues(string methodName, object values, object queryStringValues = null);
 
         byte[] GetByteArrayByPostWithJsonValues(string controllerPath, string methodName, object values, object queryStringValues);
     }
