@@ -131,7 +131,7 @@ namespace LantaZa.AndroidApp.Src.Activities
                 catch (Exception ex)
                 {
                     Log.Error(Tag, ex.Message);
-                    AndroidUtils.LogLocalException(this, ex);
+                    AndroidUtils.LogLocalException(this, ex, (int)Business.AppConstants.AppEnums.PageId.Transaction);
                     AndroidUtils.DisplayDialog(this, Resources.GetString(Resource.String.alert), "There is something wrong with your application, please contact your administrator.");
                 }
             }
@@ -204,7 +204,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             catch (Exception ex)
             {
                 Log.Error(Tag, ex.Message);
-                AndroidUtils.LogLocalException(this, ex);
+                AndroidUtils.LogLocalException(this, ex, (int)Business.AppConstants.AppEnums.PageId.Transaction);
             }
         }
 
@@ -242,7 +242,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             catch (Exception e)
             {
                 Log.Error(Tag, e.Message);
-                AndroidUtils.LogLocalException(this, e);
+                AndroidUtils.LogLocalException(this, e, (int)Business.AppConstants.AppEnums.PageId.Transaction);
                 AndroidUtils.DismissDialog(progressDialog);
                 AndroidUtils.DisplayDialog(this, Resources.GetString(Resource.String.alert), "There is something wrong with your application, please contact your administrator.");
             }
@@ -305,7 +305,7 @@ namespace LantaZa.AndroidApp.Src.Activities
                 lytStatusRow = view.FindViewById<LinearLayout>(Resource.Id.lytStatusRow);
                 txtReimbursementTypeFilter = view.FindViewById<TextView>(Resource.Id.txtReimbursementTypeFilter);
 
-                if (Singleton.Instance.LoginDetails.MobileAppParticpantType == (int)MobileAppParticpantType.Vendor)
+                if (Singleton.Instance.LoginDetails.MobileAppParticpantType == (int)MobileAppParticpantType.PB)
                 {
                     lytPlanTypeRow.Visibility = ViewStates.Gone;
                     lytClaimantRow.Visibility = ViewStates.Gone;
@@ -418,7 +418,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             catch (Exception ex)
             {
                 Log.Error(Tag, ex.Message);
-                AndroidUtils.LogLocalException(this, ex);
+                AndroidUtils.LogLocalException(this, ex, (int)Business.AppConstants.AppEnums.PageId.Transaction);
             }
         }
 
@@ -552,7 +552,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             catch (Exception e)
             {
                 Log.Error(Tag, e.Message);
-                AndroidUtils.LogLocalException(this, e);
+                AndroidUtils.LogLocalException(this, e, (int)Business.AppConstants.AppEnums.PageId.Transaction);
                 AndroidUtils.DismissDialog(progressDialog);
                 AndroidUtils.DisplayDialog(this, Resources.GetString(Resource.String.alert), "There is something wrong with your application, please contact your administrator.");
             }

@@ -19,7 +19,7 @@ namespace LantaZa.Business.Utilities
             return defaultValue;
         }
 
-        public static string ConvertToCurrency(object valueToConvert)
+        public static string ConvertToCurrency(this object valueToConvert)
         {
             decimal value = 0;
             decimal.TryParse(valueToConvert?.ToString(), out value);

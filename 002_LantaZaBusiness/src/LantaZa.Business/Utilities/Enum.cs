@@ -242,6 +242,12 @@ namespace LantaZa.Business.AppConstants
             Logout,
         }
 
+        public enum BreakdownType
+        {
+            MARKETVALUE,
+            SHARES,
+        }
+
         public enum iOSNavMenuItems
         {
             Home,

@@ -52,8 +52,8 @@ namespace LantaZa.AndroidApp.Src.Activities
 
             selectedAlertItem = JsonConvert.DeserializeObject<AlertDTO>(Intent.GetStringExtra("SelectedAlertItem"));
 
-            if (selectedAlertItem.AlertType == MobileAlertType.CLAIM_PROCESS || 
-                selectedAlertItem.AlertType == MobileAlertType.SNAPCLAIM)
+            if (selectedAlertItem.AlertType == MobileAlertType.IneligibleExpense || 
+                selectedAlertItem.AlertType == MobileAlertType.RequestReceipt)
             {
                 SetContentView(Resource.Layout.AlertDetailPage1Layout);
 
@@ -66,7 +66,7 @@ namespace LantaZa.AndroidApp.Src.Activities
 
                 SetActionPageUI();
             }
-            else if (selectedAlertItem.AlertType == MobileAlertType.DEBIT_CARD)
+            else if (selectedAlertItem.AlertType == MobileAlertType.DebitCardAlert)
             {
                 SetContentView(Resource.Layout.AlertDetailPage3Layout);
                 txtAlertDetailTypeTitle = FindViewById<TextView>(Resource.Id.txtAlertDetailTypeTitle);
@@ -78,7 +78,7 @@ namespace LantaZa.AndroidApp.Src.Activities
 
                 SetDebitCardAlertUI();
             }
-            else if (selectedAlertItem.AlertType == MobileAlertType.MESSAGE)
+            else if (selectedAlertItem.AlertType == MobileAlertType.AlertMessage)
             {
                 SetContentView(Resource.Layout.AlertDetailMessage);
                 txtAlertDetailTypeTitle = FindViewById<TextView>(Resource.Id.txtAlertDetailTypeTitle);
@@ -111,7 +111,7 @@ namespace LantaZa.AndroidApp.Src.Activities
                 HomeActivity.isBackFromAlertsPage = true;
                 AlertsActivity.shouldReload = true;
 
-                if (selectedAlertItem.AlertType != MobileAlertType.CLAIM_PROCESS)
+                if (selectedAlertItem.AlertType != MobileAlertType.IneligibleExpense)
                 {
                     AcknowledgeAlert(Singleton.Instance.LoginDetails.UserID);
                 }
@@ -123,8 +123,8 @@ namespace LantaZa.AndroidApp.Src.Activities
             imgAlertsIcon.SetColorFilter(Color.ParseColor($"{iconColor}"));
             txtPageTitle.SetTextColor(Color.ParseColor($"{iconColor}"));
 
-            if (selectedAlertItem.AlertType == MobileAlertType.CLAIM_PROCESS ||
-                selectedAlertItem.AlertType == MobileAlertType.SNAPCLAIM)
+            if (selectedAlertItem.AlertType == MobileAlertType.IneligibleExpense ||
+                selectedAlertItem.AlertType == MobileAlertType.RequestReceipt)
             {
                 btnAction.BackgroundTintList = ColorStateList.ValueOf(Color.ParseColor($"{iconColor}"));
             }
@@ -136,16 +136,16 @@ namespace LantaZa.AndroidApp.Src.Activities
             var alertAcknowledgement = new SaveAlertAcknowledgementDTO();
             alertAcknowledgement.AlertType = selectedAlertItem.AlertType;
 
-            if (selectedAlertItem.AlertType == MobileAlertType.MESSAGE)
+            if (selectedAlertItem.AlertType == MobileAlertType.AlertMessage)
                 alertAcknowledgement.AlertID = selectedAlertItem.MessageID;
 
-            if (selectedAlertItem.AlertType == MobileAlertType.SNAPCLAIM)
+            if (selectedAlertItem.AlertType == MobileAlertType.RequestReceipt)
                 alertAcknowledgement.AlertID = selectedAlertItem.ClaimDetailID;
 
-            if (selectedAlertItem.AlertType == MobileAlertType.CLAIM_PROCESS)
+            if (selectedAlertItem.AlertType == MobileAlertType.IneligibleExpense)
                 alertAcknowledgement.AlertID = selectedAlertItem.ClaimProcessID;
 
-            if (selectedAlertItem.AlertType == MobileAlertType.DEBIT_CARD)
+            if (selectedAlertItem.AlertType == MobileAlertType.DebitCardAlert)
                 alertAcknowledgement.AlertID = selectedAlertItem.DebitCardAlertID;
 
             alertAcknowledgementsList.Clear();
@@ -189,7 +189,7 @@ namespace LantaZa.AndroidApp.Src.Activities
 
         void ActionButtonOnClick(object sender, EventArgs e)
         {
-            if (selectedAlertItem.AlertType == MobileAlertType.CLAIM_PROCESS)
+            if (selectedAlertItem.AlertType == MobileAlertType.IneligibleExpense)
             {
                 var provider = selectedAlertItem.MerchantName;
 
@@ -205,7 +205,7 @@ namespace LantaZa.AndroidApp.Src.Activities
                 AlertsActivity.shouldReload = true;
                 this.Finish();
             }
-            else if (selectedAlertItem.AlertType == MobileAlertType.SNAPCLAIM)
+            else if (selectedAlertItem.AlertType == MobileAlertType.RequestReceipt)
             {
                 var receiptUploadIntent = new Intent(this, typeof(SnapclaimReceiptActivity));
                 StartActivityForResult(receiptUploadIntent, ReceiptActivityRequestCode);
@@ -300,7 +300,7 @@ namespace LantaZa.AndroidApp.Src.Activities
 
         public void SetActionPageUI()
         {
-            if (selectedAlertItem.AlertType == MobileAlertType.CLAIM_PROCESS)
+            if (selectedAlertItem.AlertType == MobileAlertType.IneligibleExpense)
             {
                 txtAlertDetailTypeTitle.Text = "Ineligible Expense";
                 
@@ -316,7 +316,7 @@ namespace LantaZa.AndroidApp.Src.Activities
                 txtLine1.Text = ConvertDateTimeToFullDateString(selectedAlertItem.TransactionDate);
                 txtLine2.Text = "Repayment Required";
             }
-            else if (selectedAlertItem.AlertType == MobileAlertType.SNAPCLAIM)
+            else if (selectedAlertItem.AlertType == MobileAlertType.RequestReceipt)
             {
                 txtAlertDetailTypeTitle.Text = "Online Claim";
                 txtLine1.Text = ConvertDateTimeToFullDateString(selectedAlertItem.ClaimReceivedDate);

@@ -93,7 +93,7 @@ namespace LantaZa.AndroidApp.Src.Activities
                     filteredAlertsList.Clear();
 
                     // filtering alert type of 2 and 4
-                    filteredAlertsList = alertsList.Where(x => (x.AlertType == MobileAlertType.SNAPCLAIM || x.AlertType == MobileAlertType.CLAIM_PROCESS))
+                    filteredAlertsList = alertsList.Where(x => (x.AlertType == MobileAlertType.RequestReceipt || x.AlertType == MobileAlertType.IneligibleExpense))
                                                            .Select(x => x)
                                                            .Distinct()
                                                            .ToList();

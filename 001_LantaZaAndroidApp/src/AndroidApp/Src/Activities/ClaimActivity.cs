@@ -449,13 +449,13 @@ namespace LantaZa.AndroidApp.Src.Activities
         protected override void OnActivityResult(int requestCode, Result resultCode, Intent data)
         {
             base.OnActivityResult(requestCode, resultCode, data);
-            if (requestCode == (int)Enums.ActivityResultType.AddClaimReceipt && resultCode == Result.Ok)
+            if (requestCode == AndroidConstants.TO_SNAPCLAIM_RECEIPT_SELECTOR_REQUEST_CODE && resultCode == Result.Ok)
             {
                 var storedImageCount = SQLiteDBHelper.GetInstance.GetAllReceipts(false);
                 txtAddedImageCount.Text = "You have added " + storedImageCount.Count.ToString() + " file(s).";
             }
 
-            if (requestCode == (int)Enums.ActivityResultType.AddBankingActivity && resultCode == Result.Ok)
+            if (requestCode == AndroidConstants.ADD_BANKING_REQUEST_CODE && resultCode == Result.Ok)
             {
                 SetClaimPageLayout();
             }
@@ -541,21 +541,21 @@ namespace LantaZa.AndroidApp.Src.Activities
                 {
                     btnSubmit.Clickable = true;
                     lytNoBankAccountNote.Visibility = ViewStates.Gone;
-                    selectedReimbursementMethod = (int)Enums.ReimbursementMethodTypes.Direct_Deposit;
+                    selectedReimbursementMethod = (int)Business.AppConstants.AppEnums.ReimbursementMethod.DirectDeposit;
                 }
             }
             else if (e.Position == 2)
             {
                 btnSubmit.Clickable = true;
                 lytNoBankAccountNote.Visibility = ViewStates.Gone;
-                selectedReimbursementMethod = (int)Enums.ReimbursementMethodTypes.One_Time_Check;
+                selectedReimbursementMethod = (int)Business.AppConstants.AppEnums.ReimbursementMethod.Check;
             }
         }
 
         void SetOneUpNowClicked(object sender, EventArgs args)
         {
             Intent addBankingActivity = new Intent(this, typeof(AddBankingActivity));
-            StartActivityForResult(addBankingActivity, (int)Enums.ActivityResultType.AddBankingActivity);
+            StartActivityForResult(addBankingActivity, AndroidConstants.ADD_BANKING_REQUEST_CODE);
         }
 
         void OnStartDateSet(object sender, DatePickerDialog.DateSetEventArgs startDateEventArgs)
@@ -603,7 +603,7 @@ namespace LantaZa.AndroidApp.Src.Activities
         {
             Intent client = new Intent(this, typeof(SnapclaimReceiptActivity));
             client.PutExtra("IsFromSnapClaimKey", false);
-            StartActivityForResult(client, (int)Enums.ActivityResultType.AddClaimReceipt);
+            StartActivityForResult(client, AndroidConstants.TO_SNAPCLAIM_RECEIPT_SELECTOR_REQUEST_CODE);
         }
 
         void SubmitButtonClicked(object sender, EventArgs e)

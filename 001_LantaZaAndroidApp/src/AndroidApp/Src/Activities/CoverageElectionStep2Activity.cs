@@ -451,7 +451,7 @@ namespace LantaZa.AndroidApp.Src.Activities
                 {
                     // Log error information
                     Log.Error(Tag, ex.Message);
-                    AndroidUtils.LogLocalException(this, ex, TableStorage.TableKeys.CheckIsNewHire);
+                    AndroidUtils.LogLocalException(this, ex, (int)Business.AppConstants.AppEnums.PageId.CoverageElectionStep2);
                 }
             }
             else
@@ -736,7 +736,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             catch (Exception ex)
             {
                 Log.Error(Tag, ex.Message);
-                AndroidUtils.LogLocalException(this, ex, TableStorage.TableKeys.ValidateCoverageElection);
+                AndroidUtils.LogLocalException(this, ex, (int)Business.AppConstants.AppEnums.PageId.CoverageElectionStep2);
                 AndroidUtils.DismissDialog(progressDialog);
                 AndroidUtils.DisplayDialog(this, Resources.GetString(Resource.String.ELECTIONS_TITLE), "There is something wrong with your application, please contact your administrator.");
             }

@@ -173,7 +173,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             catch (Exception exception)
             {
                 Log.Error(Tag, exception.Message);
-                AndroidUtils.LogLocalException(this, exception, TPA.MobileAppsCommonFunction.Logging.ModuleId.Investments);
+                AndroidUtils.LogLocalException(this, exception, (int)Business.AppConstants.AppEnums.PageId.EditInvestments);
                 AndroidUtils.DismissDialog(progressDialog);
                 AndroidUtils.DisplayDialog(this, Resources.GetString(Resource.String.lbl_error), "There is something wrong with your application, please contact your administrator.");
             }

@@ -10,8 +10,6 @@ using AndroidX.AppCompat.Widget;
 using LantaZa.Business.Models;
 using LantaZa.AndroidApp.Src.Utilities;
 using LantaZa.Data;
-using LantaZa.Business.Managers;
-using LantaZa.Business.Helpers;
 using AndroidX.Browser.CustomTabs;
 using static AndroidX.Browser.CustomTabs.CustomTabsIntent;
 using Android.Content;

@@ -8,7 +8,6 @@ using Android.Util;
 using Android.Graphics;
 using Android.Webkit;
 using Android.Content.PM;
-using LantaZa.Data.Service.Models;
 using Android.OS;
 using Android.Net.Wifi;
 using Android.Provider;
@@ -16,7 +15,6 @@ using Android.Preferences;
 using LantaZa.Data.Database;
 using Android.Widget;
 using LantaZa.Data.Database.Models;
-using LantaZa.AndroidApp.Src.Constants;
 using AndroidX.Core.Content;
 using Java.IO;
 
@@ -376,7 +374,7 @@ namespace LantaZa.AndroidApp.Src.Utilities
 				EmployerOrganizationID = Singleton.Instance.LoginDetails.OrganizationID,
 				LoggedDate = DateTime.Now,
 				LogTraceDetail = ex.ToString(),
-				MobileDeviceTypeID = (int)DeviceType.Android, //Android
+				MobileDeviceTypeID = (int)Business.AppConstants.AppEnums.DeviceTypes.Android, //Android
 				PageID = pageID,
 				TpaID = Singleton.Instance.TpaID,
 				TpaOrganizationID = Singleton.Instance.TpaOrganizationID,

@@ -8,11 +8,8 @@ using Android.Util;
 using Android.Views;
 using Android.Widget;
 using AndroidX.RecyclerView.Widget;
-using LantaZa.Business.BEngine;
 using LantaZa.Business.Models;
-using LantaZa.Business.Models.Responses;
 using LantaZa.Business.Utilities;
-using LantaZa.Data.Services;
 
 namespace LantaZa.AndroidApp.Src.Adapters
 {

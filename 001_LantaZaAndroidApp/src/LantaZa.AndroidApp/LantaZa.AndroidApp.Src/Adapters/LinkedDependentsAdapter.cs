@@ -4,7 +4,6 @@ using Android.Content;
 using Android.Views;
 using Android.Widget;
 using LantaZa.AndroidApp.Src.Utilities;
-using LantaZa.Business.Enums;
 using LantaZa.Business.Models;
 using LantaZa.Business.Utilities;
 

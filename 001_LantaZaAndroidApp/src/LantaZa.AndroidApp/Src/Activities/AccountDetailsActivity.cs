@@ -118,7 +118,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             catch (Java.Lang.Exception ex)
             {
                 Log.Error(Tag, ex.Message);
-                AndroidUtils.LogLocalException(this, ex);
+                AndroidUtils.LogLocalException(this, ex, (int)Business.AppConstants.AppEnums.PageId.AccountsDetail);
                 AndroidUtils.DismissDialog(progressDialog);
                 AndroidUtils.DisplayDialog(this, Resources.GetString(Resource.String.alert_summit), "There is something wrong with your application, please contact your administrator.");
             }
@@ -167,7 +167,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             catch (Java.Lang.Exception ex)
             {
                 Log.Error(Tag, ex.Message);
-                AndroidUtils.LogLocalException(this, ex);
+                AndroidUtils.LogLocalException(this, ex, (int)Business.AppConstants.AppEnums.PageId.AccountsDetail);
                 AndroidUtils.DismissDialog(progressDialog);
                 AndroidUtils.DisplayDialog(this, Resources.GetString(Resource.String.alert_summit), "There is something wrong with your application, please contact your administrator.");
             }
@@ -237,7 +237,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             catch (Java.Lang.Exception ex)
             {
                 Log.Error(Tag, ex.Message);
-                AndroidUtils.LogLocalException(this, ex);
+                AndroidUtils.LogLocalException(this, ex, (int)Business.AppConstants.AppEnums.PageId.AccountsDetail);
                 AndroidUtils.DismissDialog(progressDialog);
                 AndroidUtils.DisplayDialog(this, Resources.GetString(Resource.String.alert_summit), "There is something wrong with your application, please contact your administrator.");
             }
@@ -307,7 +307,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             catch (Java.Lang.Exception ex)
             {
                 Log.Error(Tag, ex.Message);
-                AndroidUtils.LogLocalException(this, ex);
+                AndroidUtils.LogLocalException(this, ex, (int)Business.AppConstants.AppEnums.PageId.AccountsDetail);
                 AndroidUtils.DismissDialog(progressDialog);
                 AndroidUtils.DisplayDialog(this, Resources.GetString(Resource.String.alert_summit), "There is something wrong with your application, please contact your administrator.");
             }

@@ -13,7 +13,6 @@ using AndroidX.AppCompat.Widget;
 using AndroidX.RecyclerView.Widget;
 using OxyPlot;
 using LantaZa.AndroidApp.Src.Adapters;
-using LantaZa.AndroidApp.Src.Helpers;
 using LantaZa.AndroidApp.Src.Utilities;
 using LantaZa.Business;
 using LantaZa.Business.Models;
@@ -155,7 +154,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             catch (Exception ex)
             {
                 Log.Error(Tag, ex.Message);
-                AndroidUtils.LogLocalException(this, ex, AppPage.AddClaimsVaultClaim);
+                AndroidUtils.LogLocalException(this, ex, (int)Business.AppConstants.AppEnums.PageId.AddClaimsVaultClaim);
                 AndroidUtils.DismissDialog(progressDialog);
                 AndroidUtils.DisplayDialog(this, Resources.GetString(Resource.String.txt_app_name), "There is something wrong with your application, please contact your administrator.");
             }
@@ -396,7 +395,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             catch (Exception ex)
             {
                 Log.Error(Tag, ex.Message);
-                AndroidUtils.LogLocalException(this, ex, AppPage.AddClaimsVaultClaim);
+                AndroidUtils.LogLocalException(this, ex, (int)Business.AppConstants.AppEnums.PageId.AddClaimsVaultClaim);
                 returnedFileId = 0;
                 return returnedFileId;
             }
@@ -437,7 +436,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             {
                 Log.Error(Tag, ex.Message);
                 AndroidUtils.DismissDialog(progressDialog);
-                AndroidUtils.LogLocalException(this, ex, AppPage.AddClaimsVaultClaim);
+                AndroidUtils.LogLocalException(this, ex, (int)Business.AppConstants.AppEnums.PageId.AddClaimsVaultClaim);
 
                 if ((ex.InnerException is Android.Gms.Common.Apis.ApiException) ||
                     (ex.InnerException is System.Net.WebException))
@@ -464,7 +463,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             catch (Exception ex)
             {
                 Log.Error(Tag, ex.Message);
-                AndroidUtils.LogLocalException(this, ex, AppPage.AddClaimsVaultClaim);
+                AndroidUtils.LogLocalException(this, ex, (int)Business.AppConstants.AppEnums.PageId.AddClaimsVaultClaim);
             }
         }
 
@@ -568,7 +567,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             catch (Exception ex)
             {
                 Log.Error(Tag, ex.Message);
-                AndroidUtils.LogLocalException(this, ex, AppPage.AddClaimsVaultClaim);
+                AndroidUtils.LogLocalException(this, ex, (int)Business.AppConstants.AppEnums.PageId.AddClaimsVaultClaim);
                 AndroidUtils.DisplayDialog(this, Resources.GetString(Resource.String.txt_app_name), "There is something wrong with your application, please contact your administrator.");
             }
         }

@@ -221,7 +221,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             catch (Exception e)
             {
                 Android.Util.Log.Error(Tag, e.Message);
-                AndroidUtils.LogLocalException(this, e, WebMethodName.GETPARTICIPANTCARDDETAILS);
+                AndroidUtils.LogLocalException(this, e, (int)Business.AppConstants.AppEnums.PageId.Cards);
                 AndroidUtils.DismissDialog(progressDialog);
                 AndroidUtils.DisplayDialog(this, Resources.GetString(Resource.String.alert_title), "There is something wrong with your application, please contact your administrator.");
             }
@@ -252,7 +252,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             catch (Exception e)
             {
                 Android.Util.Log.Error(Tag, e.Message);
-                AndroidUtils.LogLocalException(this, e, WebMethodName.GETPARTICIPANTCARDDETAILS);
+                AndroidUtils.LogLocalException(this, e, (int)Business.AppConstants.AppEnums.PageId.Cards);
                 AndroidUtils.DismissDialog(progressDialog);
                 AndroidUtils.DisplayDialog(this, Resources.GetString(Resource.String.alert_title), "There is something wrong with your application, please contact your administrator.");
             }
@@ -282,7 +282,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             catch (Exception e)
             {
                 Android.Util.Log.Error(Tag, e.Message);
-                AndroidUtils.LogLocalException(this, e, WebMethodName.GETPARTICIPANTCARDDETAILS);
+                AndroidUtils.LogLocalException(this, e, (int)Business.AppConstants.AppEnums.PageId.Cards);
                 AndroidUtils.DismissDialog(progressDialog);
                 AndroidUtils.DisplayDialog(this, Resources.GetString(Resource.String.alert_title), "There is something wrong with your application, please contact your administrator.");
             }

@@ -158,7 +158,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             {
 
                 Log.Error(Tag, e.Message);
-                AndroidUtils.LogLocalException(this, e);
+                AndroidUtils.LogLocalException(this, e, (int)Business.AppConstants.AppEnums.PageId.CardPINRequest);
                 AndroidUtils.DismissDialog(progressDialog);
                 AndroidUtils.DisplayDialog(this, Resources.GetString(Resource.String.failure_dialog_title),
                  "There is something wrong with your application, please contact your administrator.");
@@ -289,7 +289,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             catch (Exception e)
             {
                 Log.Error(Tag, e.Message);
-                AndroidUtils.LogLocalException(this, e);
+                AndroidUtils.LogLocalException(this, e, (int)Business.AppConstants.AppEnums.PageId.CardPINRequest);
                 AndroidUtils.DismissDialog(progressDialog);
                 AndroidUtils.DisplayDialog(this, Resources.GetString(Resource.String.failure_dialog_title),
                  "There is something wrong with your application, please contact your administrator.");

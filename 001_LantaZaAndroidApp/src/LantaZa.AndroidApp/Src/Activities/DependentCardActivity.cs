@@ -13,7 +13,6 @@ using Newtonsoft.Json;
 using LantaZa.Business.Models;
 using LantaZa.Data;
 using LantaZa.Data.Interfaces;
-using LantaZa.Data.Repositories;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -194,7 +193,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             catch (Exception ex)
             {
                 Log.Error(Tag, ex.Message);
-                Utilities.AndroidUtils.LogLocalException(this, ex, Utilities.ErrorObjects.ParticipantCardActivity);
+                Utilities.AndroidUtils.LogLocalException(this, ex, (int)Business.AppConstants.AppEnums.PageId.DependentCard);
                 Utilities.AndroidUtils.DismissDialog(progressDialog);
                 Utilities.AndroidUtils.DisplayDialog(this, Resources.GetString(Resource.String.ErrorDefaultTitle), "There is something wrong with your application, please contact your administrator.");
             }
@@ -328,7 +327,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             catch (Exception ex)
             {
                 Android.Util.Log.Error(Tag, ex.Message);
-                Utilities.AndroidUtils.LogLocalException(this, ex, Utilities.ErrorObjects.ParticipantCardActivity);
+                Utilities.AndroidUtils.LogLocalException(this, ex, (int)Business.AppConstants.AppEnums.PageId.DependentCard);
                 LantaZa.AndroidApp.Src.Utilities.AndroidUtils.DismissDialog(progressDialog);
                 Utilities.AndroidUtils.DisplayDialog(this, Resources.GetString(Resource.String.ErrorDefaultTitle), "There is something wrong with your application, please contact your administrator.");
             }
@@ -359,7 +358,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             catch (Exception ex)
             {
                 Log.Error(Tag, ex.Message);
-                Utilities.AndroidUtils.LogLocalException(this, ex, Utilities.ErrorObjects.ParticipantCardActivity);
+                Utilities.AndroidUtils.LogLocalException(this, ex, (int)Business.AppConstants.AppEnums.PageId.DependentCard);
                 Utilities.AndroidUtils.DismissDialog(progressDialog);
                 Utilities.AndroidUtils.DisplayDialog(this, Resources.GetString(Resource.String.ErrorDefaultTitle), "There is something wrong with your application, please contact your administrator.");
             }

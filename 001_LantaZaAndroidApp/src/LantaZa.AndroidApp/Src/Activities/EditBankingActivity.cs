@@ -197,7 +197,7 @@ namespace LantaZa.AndroidApp.Src.Activities
                 bankDetailsToSave.AccountNumber = accountNumber;
                 bankDetailsToSave.LastFour = accountNumber.Substring(accountNumber.Length - 4);
                 
-                selectedAccountType = rbChecking.Checked ? (int) BankAccountType.Checking : (int) BankAccountType.Savings;
+                selectedAccountType = rbChecking.Checked ? (int) Business.AppConstants.AppEnums.BankAccountTypes.Checking : (int) Business.AppConstants.AppEnums.BankAccountTypes.Savings;
                 bankDetailsToSave.BankAccountTypeID = selectedAccountType;
                 bankDetailsToSave.IsDefault = cbIsDefault.Checked ? true : false;
                 bankDetailsToSave.IsOptInTPAInitiatedPBAutoDraft = cbAllowAutoDraft.Checked;
@@ -233,7 +233,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             catch (Exception e)
             {
                 Log.Error(Tag, e.Message);
-                AndroidUtils.LogLocalException(this, e);
+                AndroidUtils.LogLocalException(this, e, (int)Business.AppConstants.AppEnums.PageId.EditBanking);
                 AndroidUtils.DismissDialog(progressDialog);
                 AndroidUtils.DisplayDialog(this, Resources.GetString(Resource.String.mobile_alert_active_title),
                     "There is something wrong with your application, please contact your administrator.");
@@ -269,7 +269,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             selectedBankName = bankingDetails.BankName;
             selectedRoutingNum = bankingDetails.RoutingNo;
 
-            if (bankingDetails.BankAccountTypeID == (int)BankAccountType.Checking)
+            if (bankingDetails.BankAccountTypeID == (int)Business.AppConstants.AppEnums.BankAccountTypes.Checking)
             {
                 rbChecking.Checked = true;
                 rbSaving.Checked = false;
@@ -360,7 +360,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             catch (Exception e)
             {
                 Log.Error(Tag, e.Message);
-                AndroidUtils.LogLocalException(this, e);
+                AndroidUtils.LogLocalException(this, e, (int)Business.AppConstants.AppEnums.PageId.EditBanking);
                 AndroidUtils.DismissDialog(progressDialog);
                 AndroidUtils.DisplayDialog(this, Resources.GetString(Resource.String.mobile_alert_active_title),
                     "There is something wrong with your application, please contact your administrator.");
@@ -456,9 +456,9 @@ namespace LantaZa.AndroidApp.Src.Activities
         private void radioGroup_CheckedChange(object sender, RadioGroup.CheckedChangeEventArgs e)
         {
             if (rbChecking.Checked)
-                selectedAccountType = (int)BankAccountType.Checking;
+                selectedAccountType = (int)Business.AppConstants.AppEnums.BankAccountTypes.Checking;
             else
-                selectedAccountType = (int)BankAccountType.Savings;
+                selectedAccountType = (int)Business.AppConstants.AppEnums.BankAccountTypes.Savings;
         }
 
         private bool ValidateFields()

@@ -184,7 +184,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             catch (Exception e)
             {
                 Android.Util.Log.Error(Tag, e.Message);
-                AndroidUtils.LogLocalException(this, e, (int)Singleton.LogMessageCodes.MobileApplicationCodes.FsaStorePersonalDataConsentGet);
+                AndroidUtils.LogLocalException(this, e, (int)Business.AppConstants.AppEnums.PageId.FsaStoreAccessSettings);
                 AndroidUtils.DismissDialog(progressDialog);
                 AndroidUtils.DisplayDialog(this, Resources.GetString(Resource.String.lantaZaTitle),
                     "There is something wrong with your application, please contact your administrator.");
@@ -225,7 +225,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             catch (Exception e)
             {
                 Android.Util.Log.Error(Tag, e.Message);
-                AndroidUtils.LogLocalException(this, e, (int)Singleton.LogMessageCodes.MobileApplicationCodes.FsaStorePersonalDataConsentGet);
+                AndroidUtils.LogLocalException(this, e, (int)Business.AppConstants.AppEnums.PageId.FsaStoreAccessSettings);
                 AndroidUtils.DismissDialog(progressDialog);
                 AndroidUtils.DisplayDialog(this, Resources.GetString(Resource.String.lantaZaTitle),
                     "There is something wrong with your application, please contact your administrator.");
@@ -256,7 +256,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             catch (Exception e)
             {
                 Android.Util.Log.Error(Tag, e.Message);
-                AndroidUtils.LogLocalException(this, e, (int)Singleton.LogMessageCodes.MobileApplicationCodes.FsaStorePersonalDataConsentGet);
+                AndroidUtils.LogLocalException(this, e, (int)Business.AppConstants.AppEnums.PageId.FsaStoreAccessSettings);
                 AndroidUtils.DismissDialog(progressDialog);
                 AndroidUtils.DisplayDialog(this, Resources.GetString(Resource.String.lantaZaTitle),
                     "There is something wrong with your application, please contact your administrator.");

@@ -14,7 +14,6 @@ using Android.Util;
 using AndroidX.RecyclerView.Widget;
 using Newtonsoft.Json;
 using LantaZa.AndroidApp.Src.Adapters;
-using LantaZa.AndroidApp.Src.Managers;
 using LantaZa.AndroidApp.Src.Utilities;
 using LantaZa.Business.AppConstants;
 using LantaZa.Business.Models;
@@ -106,13 +105,13 @@ namespace LantaZa.AndroidApp.Src.Activities
                 intent.PutExtra("AccountBalanceKey", AppUtils.ConvertToCurrency(balance));
                 intent.PutExtra("TotalAccountsValueKey", totalAccountsValue);
                 intent.PutExtra("InvestmentModelsDetailsKey", JsonConvert.SerializeObject(investmentDetails));
-                StartActivityForResult(intent, (int)ActivityRequests.EditInvestment);
+                StartActivityForResult(intent, AndroidConstants.INVESTMENT_EDIT_REQUEST_CODE);
             }
         }
         protected override void OnActivityResult(int requestCode, [Android.Runtime.GeneratedEnum] Result resultCode, Intent data)
         {
             base.OnActivityResult(requestCode, resultCode, data);
-            if (requestCode == (int)ActivityRequests.EditInvestment && resultCode == Result.Ok)
+            if (requestCode == AndroidConstants.INVESTMENT_EDIT_REQUEST_CODE && resultCode == Result.Ok)
             {
                 GetInvestmentDetails(planID, Singleton.Instance.TpaID);
             }
@@ -150,7 +149,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             catch (Exception ex)
             {
                 Log.Error(Tag, ex.Message);
-                AndroidUtils.LogLocalException(this, ex, (int)ActivityNumber.InvestmentActivity);
+                AndroidUtils.LogLocalException(this, ex, (int)AppEnums.PageId.Investments);
                 AndroidUtils.DismissDialog(progressDialog);
                 AndroidUtils.DisplayDialog(this,
                     Resources.GetString(Resource.String.txtWarningNotification),
@@ -178,19 +177,19 @@ namespace LantaZa.AndroidApp.Src.Activities
             txtInvestmentModel.Text = investmentDetails.InvestmentModels.Where(x => x.IsCurrentModel).Select(x => x.Description).FirstOrDefault();
             txtInvestmentAllocation.Text = investmentDetails.InvestmentAllocationPercentage.ToString() + "%";
             gridItems.Clear();
-            gridItems.Add(new IWantToDTO { Item = AppConstants.AppEnums.IWantToItem.ViewContributionDetails, Icon = Resource.Mipmap.ic_invest_account_balance, Text = GetString(Resource.String.viewContributionDetails), IsHighlighted = false });
+            gridItems.Add(new IWantToDTO { Item = AppConstants.AppEnums.IWantToItem.ContributionsBreakdown, Icon = Resource.Mipmap.ic_invest_account_balance, Text = GetString(Resource.String.viewContributionDetails), IsHighlighted = false });
             if (investmentDetails.InvestmentBalance > 0 && portfolioDetails != null && portfolioDetails.Count > 0)
             {
-                gridItems.Add(new IWantToDTO { Item = AppConstants.AppEnums.IWantToItem.ViewPortfolioDetails, Icon = Resource.Mipmap.ViewPortfolioDetails, Text = GetString(Resource.String.viewPortfolioDetails), IsHighlighted = false });
-                gridItems.Add(new IWantToDTO { Item = AppConstants.AppEnums.IWantToItem.ViewPortfolioBreakdown, Icon = Resource.Mipmap.ic_invest_account_balance, Text = GetString(Resource.String.viewPortfolioBreakdown), IsHighlighted = false });
-                gridItems.Add(new IWantToDTO { Item = AppConstants.AppEnums.IWantToItem.ViewShareBreakdown, Icon = Resource.Mipmap.ic_invest_account_balance, Text = GetString(Resource.String.viewShareBreakdown), IsHighlighted = false });
-                gridItems.Add(new IWantToDTO { Item = AppConstants.AppEnums.IWantToItem.RebalanceAccount, Icon = Resource.Mipmap.ic_rebalance, Text = GetString(Resource.String.rebalanceAccount), IsHighlighted = false });
-                gridItems.Add(new IWantToDTO { Item = AppConstants.AppEnums.IWantToItem.PendingInvestmentTransactions, Icon = Resource.Mipmap.ic_pending_transactions, Text = GetString(Resource.String.pendingInvestmentTransactions), IsHighlighted = false });
+                gridItems.Add(new IWantToDTO { Item = AppConstants.AppEnums.IWantToItem.Portfolio, Icon = Resource.Mipmap.ViewPortfolioDetails, Text = GetString(Resource.String.viewPortfolioDetails), IsHighlighted = false });
+                gridItems.Add(new IWantToDTO { Item = AppConstants.AppEnums.IWantToItem.MarketValueBreakdown, Icon = Resource.Mipmap.ic_invest_account_balance, Text = GetString(Resource.String.viewPortfolioBreakdown), IsHighlighted = false });
+                gridItems.Add(new IWantToDTO { Item = AppConstants.AppEnums.IWantToItem.SharesBreakdown, Icon = Resource.Mipmap.ic_invest_account_balance, Text = GetString(Resource.String.viewShareBreakdown), IsHighlighted = false });
+                gridItems.Add(new IWantToDTO { Item = AppConstants.AppEnums.IWantToItem.Rebalance, Icon = Resource.Mipmap.ic_rebalance, Text = GetString(Resource.String.rebalanceAccount), IsHighlighted = false });
+                gridItems.Add(new IWantToDTO { Item = AppConstants.AppEnums.IWantToItem.PendingTransactions, Icon = Resource.Mipmap.ic_pending_transactions, Text = GetString(Resource.String.pendingInvestmentTransactions), IsHighlighted = false });
                 gridItems.Add(new IWantToDTO { Item = AppConstants.AppEnums.IWantToItem.TransferFundToFund, Icon = Resource.Drawable.ic_invest_fundtofund, Text = GetString(Resource.String.transferFundToFund), IsHighlighted = false });
-                gridItems.Add(new IWantToDTO { Item = AppConstants.AppEnums.IWantToItem.ViewTradeHistory, Icon = Resource.Drawable.ic_invest_trade_history, Text = GetString(Resource.String.viewTradeHistory), IsHighlighted = false });
+                gridItems.Add(new IWantToDTO { Item = AppConstants.AppEnums.IWantToItem.DetailTradeHistory, Icon = Resource.Drawable.ic_invest_trade_history, Text = GetString(Resource.String.viewTradeHistory), IsHighlighted = false });
                 gridItems.Add(new IWantToDTO { Item = AppConstants.AppEnums.IWantToItem.LiquidateToSavings, Icon = Resource.Drawable.ic_invest_liquidate, Text = GetString(Resource.String.liquidateToSavings), IsHighlighted = false });
             }
-            gridItems.Add(new IWantToDTO { Item = AppConstants.AppEnums.IWantToItem.StatementOfInvestmentPolicy, Icon = Resource.Drawable.ic_link_document, Text = GetString(Resource.String.statementOfInvestmentPolicy), IsHighlighted = false });
+            gridItems.Add(new IWantToDTO { Item = AppConstants.AppEnums.IWantToItem.StatementOfInvestment, Icon = Resource.Drawable.ic_link_document, Text = GetString(Resource.String.statementOfInvestmentPolicy), IsHighlighted = false });
             gridItems.Add(new IWantToDTO { Item = AppConstants.AppEnums.IWantToItem.InvestmentDisclaimer, Icon = Resource.Drawable.ic_link_document, Text = GetString(Resource.String.investmentDisclaimer), IsHighlighted = false });
             gridItems.Add(new IWantToDTO { Item = AppConstants.AppEnums.IWantToItem.PrivacyPolicy, Icon = Resource.Drawable.ic_link_document, Text = GetString(Resource.String.privacyPolicy), IsHighlighted = false });
             iWantToAdapter = new IWantToAdapter(this, gridItems);
@@ -203,7 +202,7 @@ namespace LantaZa.AndroidApp.Src.Activities
         {
             switch (item.Item)
             {
-                case AppConstants.AppEnums.IWantToItem.ViewContributionDetails:
+                case AppConstants.AppEnums.IWantToItem.ContributionsBreakdown:
                     if (investmentDetails.InvestmentModels is not null && investmentDetails.InvestmentModels.Count > 0)
                     {
                         var intent = new Intent(this, typeof(ContributionBreakdownActivity));
@@ -216,29 +215,29 @@ namespace LantaZa.AndroidApp.Src.Activities
                         StartActivity(intent);
                     }
                     break;
-                case AppConstants.AppEnums.IWantToItem.ViewPortfolioDetails:
+                case AppConstants.AppEnums.IWantToItem.Portfolio:
                     var portfolioDetailsIntent = new Intent(this, typeof(PortfolioActivity));
                     portfolioDetailsIntent.PutExtra("InvestmentPortfolioBreakdownDetailsKey", JsonConvert.SerializeObject(portfolioDetails));
                     StartActivity(portfolioDetailsIntent);
                     break;
-                case AppConstants.AppEnums.IWantToItem.ViewPortfolioBreakdown:
+                case AppConstants.AppEnums.IWantToItem.MarketValueBreakdown:
                     var breakdownIntent = new Intent(this, typeof(PortfolioBreakdownActivity));
                     breakdownIntent.PutExtra("InvestmentDetailsBreakdownTypeKey", nameof(AppConstants.AppEnums.BreakdownType.MARKETVALUE));
                     breakdownIntent.PutExtra("InvestmentPortfolioBreakdownDetailsKey", JsonConvert.SerializeObject(portfolioDetails));
                     StartActivity(breakdownIntent);
                     break;
-                case AppConstants.AppEnums.IWantToItem.ViewShareBreakdown:
+                case AppConstants.AppEnums.IWantToItem.SharesBreakdown:
                     var shareBreakdownIntent = new Intent(this, typeof(PortfolioBreakdownActivity));
                     shareBreakdownIntent.PutExtra("InvestmentDetailsBreakdownTypeKey", nameof(AppConstants.AppEnums.BreakdownType.SHARES));
                     shareBreakdownIntent.PutExtra("InvestmentPortfolioBreakdownDetailsKey", JsonConvert.SerializeObject(portfolioDetails));
                     StartActivity(shareBreakdownIntent);
                     break;
-                case AppConstants.AppEnums.IWantToItem.RebalanceAccount:
+                case AppConstants.AppEnums.IWantToItem.Rebalance:
                     var rebalanceIntent = new Intent(this, typeof(RebalanceInvestmentActivity));
                     rebalanceIntent.PutExtra("SelectedBenefitPlanId", planID);
                     StartActivity(rebalanceIntent);
                     break;
-                case AppConstants.AppEnums.IWantToItem.PendingInvestmentTransactions:
+                case AppConstants.AppEnums.IWantToItem.PendingTransactions:
                     var pendingTransactionsIntent = new Intent(this, typeof(PendingInvestmentTransactionsActivity));
                     pendingTransactionsIntent.PutExtra("SelectedBenefitPlanId", planID);
                     StartActivity(pendingTransactionsIntent);
@@ -258,7 +257,7 @@ namespace LantaZa.AndroidApp.Src.Activities
                         AndroidUtils.DisplayDialog(this, "Transfer Fund-to-Fund", warningMessage);
                     }
                     break;
-                case AppConstants.AppEnums.IWantToItem.StatementOfInvestmentPolicy:
+                case AppConstants.AppEnums.IWantToItem.StatementOfInvestment:
                     if (investmentDetails is not null && !string.IsNullOrEmpty(investmentDetails.StatementOfInvestmentPolicyLink))
                     {
                         OpenLinkInCustomTab(investmentDetails.StatementOfInvestmentPolicyLink);
@@ -276,7 +275,7 @@ namespace LantaZa.AndroidApp.Src.Activities
                         OpenLinkInCustomTab(investmentDetails.PrivacyPolicyLink);
                     }
                     break;
-                case AppConstants.AppEnums.IWantToItem.ViewTradeHistory:
+                case AppConstants.AppEnums.IWantToItem.DetailTradeHistory:
                     if (investmentDetails is not null)
                     {
                         var tradeHistoryIntent = new Intent(this, typeof(InvstDetailTradeHistoryActivity));

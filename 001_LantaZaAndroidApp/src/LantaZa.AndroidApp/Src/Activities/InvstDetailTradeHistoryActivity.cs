@@ -178,7 +178,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             catch (Exception exc)
             {
                 Log.Error(Tag, exc.Message);
-                AndroidUtils.LogLocalException(this, exc, (int)PageIdentifier.IndividualDetailTradeHistoryActivity);
+                AndroidUtils.LogLocalException(this, exc, (int)Business.AppConstants.AppEnums.PageId.DetailTradeHistory);
                 AndroidUtils.DismissDialog(progressDialog);
 
                 AndroidUtils.DisplayDialog(this, Resources.GetString(Resource.String.popup_error_text), "There is something wrong with your application, please contact your administrator.");
@@ -265,7 +265,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             catch (Exception exc)
             {
                 Log.Error(Tag, exc.Message);
-                AndroidUtils.LogLocalException(this, exc, (int)PageIdentifier.IndividualDetailTradeHistoryActivity);
+                AndroidUtils.LogLocalException(this, exc, (int)Business.AppConstants.AppEnums.PageId.DetailTradeHistory);
                 AndroidUtils.DismissDialog(progressDialog);
                 AndroidUtils.DisplayDialog(this, Resources.GetString(Resource.String.popup_error_text), "There is something wrong with your application, please contact your administrator.");
             }
@@ -313,7 +313,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             catch (Exception exc)
             {
                 Log.Error(Tag, exc.Message);
-                AndroidUtils.LogLocalException(this, exc, (int)PageIdentifier.IndividualDetailTradeHistoryActivity);
+                AndroidUtils.LogLocalException(this, exc, (int)Business.AppConstants.AppEnums.PageId.DetailTradeHistory);
                 AndroidUtils.DismissDialog(progressDialog);
 
                 AndroidUtils.DisplayDialog(this, Resources.GetString(Resource.String.popup_error_text), "There is something wrong with your application, please contact your administrator.");

@@ -151,7 +151,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             catch (Exception ex)
             {
                 Android.Util.Log.Error(Tag, ex.Message);
-                AndroidUtils.LogLocalException(this, ex, (int)UserEventID.LIQUIDATE_TO_SAVINGS);
+                AndroidUtils.LogLocalException(this, ex, (int)Business.AppConstants.AppEnums.PageId.LiquidateToSavings);
                 AndroidUtils.DismissDialog(progressDialog);
                 AndroidUtils.DisplayDialog(this, Resources.GetString(Resource.String.app_name), "There is something wrong with your application, please contact your administrator.");
             }

@@ -22,7 +22,6 @@ namespace LantaZa.AndroidApp.Src.Activities
 	using Xamarin.Essentials;
 	using AndroidX.Browser.CustomTabs;
 	using AndroidNetUri = Android.Net.Uri;
-	using LantaZa.Business.Interfaces;
 	using LantaZa.Business.Models;
 	using LantaZa.Business.Utilities;
 	using LantaZa.Data;

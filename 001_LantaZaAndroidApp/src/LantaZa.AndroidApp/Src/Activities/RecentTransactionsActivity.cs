@@ -15,9 +15,7 @@ using Android.Widget;
 using AndroidX.AppCompat.App;
 using AndroidX.RecyclerView.Widget;
 
-using LantaZa.Business.Contracts;
 using LantaZa.Business.Models;
-using LantaZa.Business.Services;
 using LantaZa.Data;
 using LantaZa.Data.Interfaces;
 using LantaZa.AndroidApp.Src.Adapters;

@@ -467,7 +467,7 @@ namespace LantaZa.AndroidApp.Src.Activities
 			catch(Exception ex)
 			{
 				Log.Error(Tag, ex.Message);
-				AndroidUtils.LogLocalException(this, ex, (int)TaskName.GetSnapClaimPageDetails);
+				AndroidUtils.LogLocalException(this, ex, (int)AppEnums.PageId.SnapClaim);
 				AndroidUtils.DismissDialog(progressDialog);
 				AndroidUtils.DisplayDialog(this, Resources.GetString(Resource.String.Error), "There is something wrong with your application, please contact your administrator.");
 			}
@@ -640,7 +640,7 @@ namespace LantaZa.AndroidApp.Src.Activities
 			catch (Exception ex)
 			{
 				Log.Error(Tag, ex.Message);
-				AndroidUtils.LogLocalException(this, ex, (int)TaskName.GetSnapClaimPageDetails);
+				AndroidUtils.LogLocalException(this, ex, (int)AppEnums.PageId.SnapClaim);
 				AndroidUtils.DismissDialog(progressDialog);
 				AndroidUtils.DisplayDialog(this, Resources.GetString(Resource.String.Error), "There is something wrong with your application, please contact your administrator.");
 
@@ -746,7 +746,7 @@ namespace LantaZa.AndroidApp.Src.Activities
 			catch (Exception ex)
 			{
 				Log.Error(Tag, ex.Message);
-				AndroidUtils.LogLocalException(this, ex, (int)TaskName.GetSnapClaimPageDetails);
+				AndroidUtils.LogLocalException(this, ex, (int)AppEnums.PageId.SnapClaim);
 				AndroidUtils.DismissDialog(progressDialog);
 				AndroidUtils.DisplayDialog(this, Resources.GetString(Resource.String.Error), "There is something wrong with your application, please contact your administrator.");
 			}
@@ -870,7 +870,7 @@ namespace LantaZa.AndroidApp.Src.Activities
 			{
 				Log.Error(Tag, ex.Message);
 				AndroidUtils.DismissDialog(progressDialog);
-				AndroidUtils.LogLocalException(this, ex, (int)TaskName.GetSnapClaimPageDetails);
+				AndroidUtils.LogLocalException(this, ex, (int)AppEnums.PageId.SnapClaim);
 			}
 		}
 
@@ -891,7 +891,7 @@ namespace LantaZa.AndroidApp.Src.Activities
 			catch (Exception ex)
 			{
 				Log.Error(Tag, ex.Message);
-				AndroidUtils.LogLocalException(this, ex, (int)TaskName.GetSnapClaimPageDetails);
+				AndroidUtils.LogLocalException(this, ex, (int)AppEnums.PageId.SnapClaim);
 				return 0;
 			}
 		}
@@ -919,7 +919,7 @@ namespace LantaZa.AndroidApp.Src.Activities
 			{
 				Log.Error(Tag, ex.Message);
 				AndroidUtils.DismissDialog(progressDialog);
-				AndroidUtils.LogLocalException(this, ex, (int)TaskName.GetSnapClaimPageDetails);
+				AndroidUtils.LogLocalException(this, ex, (int)AppEnums.PageId.SnapClaim);
 				if(ex.InnerException is ApiException || ex.InnerException is WebException)
 				{
 					AndroidUtils.DisplayDialog(this, Resources.GetString(Resource.String.Error), "We are unable to establish a connection with the server. We have saved your claim as a draft. Please try again later.");
@@ -960,7 +960,7 @@ namespace LantaZa.AndroidApp.Src.Activities
 			{
 				Log.Error(Tag, ex.Message);
 				AndroidUtils.DismissDialog(progressDialog);
-				AndroidUtils.LogLocalException(this, ex, (int)TaskName.GetSnapClaimPageDetails);
+				AndroidUtils.LogLocalException(this, ex, (int)AppEnums.PageId.SnapClaim);
 				if (ex.InnerException is ApiException || ex.InnerException is WebException)
 				{
 					AndroidUtils.DisplayDialog(this, Resources.GetString(Resource.String.Error), "We are unable to establish a connection with the server. We have saved your claim as a draft. Please try again later.");
@@ -1046,7 +1046,7 @@ namespace LantaZa.AndroidApp.Src.Activities
 			{
 				Log.Error(Tag, ex.Message);
 				AndroidUtils.DismissDialog(progressDialog);
-				AndroidUtils.LogLocalException(this, ex, (int)TaskName.GetSnapClaimPageDetails);
+				AndroidUtils.LogLocalException(this, ex, (int)AppEnums.PageId.SnapClaim);
 			}
 		}
 
@@ -1077,7 +1077,7 @@ namespace LantaZa.AndroidApp.Src.Activities
 			{
 				Log.Error(Tag, ex.Message);
 				AndroidUtils.DismissDialog(progressDialog);
-				AndroidUtils.LogLocalException(this, ex, (int)TaskName.GetSnapClaimPageDetails);
+				AndroidUtils.LogLocalException(this, ex, (int)AppEnums.PageId.SnapClaim);
 				if (ex.InnerException is ApiException || ex.InnerException is WebException)
 				{
 					AndroidUtils.DisplayDialog(this, Resources.GetString(Resource.String.Error), "We are unable to establish a connection with the server. We have saved your claim as a draft. Please try again later.");
@@ -1117,7 +1117,7 @@ namespace LantaZa.AndroidApp.Src.Activities
 			catch (Exception ex)
 			{
 				Log.Error(Tag, ex.Message);
-				AndroidUtils.LogLocalException(this, ex, (int)TaskName.GetSnapClaimPageDetails);
+				AndroidUtils.LogLocalException(this, ex, (int)AppEnums.PageId.SnapClaim);
 				AndroidUtils.DismissDialog(progressDialog);
 				AndroidUtils.DisplayDialog(this, Resources.GetString(Resource.String.Error), "There is something wrong with your application, please contact your administrator.");
 			}
@@ -1141,7 +1141,7 @@ namespace LantaZa.AndroidApp.Src.Activities
 			catch(Exception ex)
 			{
 				Log.Error(Tag, ex.Message);
-				AndroidUtils.LogLocalException(this, ex, (int)TaskName.GetSnapClaimPageDetails);
+				AndroidUtils.LogLocalException(this, ex, (int)AppEnums.PageId.SnapClaim);
 			}
 		}
 
@@ -1431,7 +1431,7 @@ namespace LantaZa.AndroidApp.Src.Activities
 			catch (Exception ex)
 			{
 				Log.Error(Tag, ex.Message);
-				AndroidUtils.LogLocalException(this, ex, (int)TaskName.ConfirmationDialog);
+				AndroidUtils.LogLocalException(this, ex, (int)AppEnums.PageId.SnapClaim);
 				AndroidUtils.DisplayDialog(this, Resources.GetString(Resource.String.Error), "There is something wrong with your application, please contact your administrator.");
 
 			}
@@ -1488,7 +1488,7 @@ namespace LantaZa.AndroidApp.Src.Activities
 			catch(Exception ex)
 			{
 				Log.Error(Tag, ex.Message);
-				AndroidUtils.LogLocalException(this, ex, (int)TaskName.GetSnapClaimPageDetails);
+				AndroidUtils.LogLocalException(this, ex, (int)AppEnums.PageId.SnapClaim);
 				AndroidUtils.DisplayDialog(this, Resources.GetString(Resource.String.Error), "There is something wrong with your application, please contact your administrator.");
 
 			}

@@ -20,7 +20,6 @@ using Android.Views.InputMethods;
 using AndroidX.RecyclerView.Widget;
 using LantaZa.Business.Models;
 using static System.AppDomain;
-using LantaZa.AndroidApp.Src.Components;
 using AndroidX.Core.Content;
 using AndroidX.Core.Widget;
 

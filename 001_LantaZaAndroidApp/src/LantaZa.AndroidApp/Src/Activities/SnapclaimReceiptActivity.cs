@@ -151,7 +151,7 @@ namespace LantaZa.AndroidApp.Src.Activities
 
             }
             catch (Exception ex) {
-                AndroidUtils.LogLocalException(this, ex, (int)RegisteredDebugScreenEnum.SnapClaimReceiptActivity);
+                AndroidUtils.LogLocalException(this, ex, (int)Business.AppConstants.AppEnums.PageId.SnapclaimImageSelector);
             }
         }
 
@@ -193,7 +193,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             catch (Exception ex)
             {
                 AndroidUtils.DisplayDialog(this, Resources.GetString(Resource.String.alert_title_on_response_failure), "There is something wrong with your application, please contact your administrator.");
-                AndroidUtils.LogLocalException(this, ex, (int)RegisteredDebugScreenEnum.SnapClaimReceiptActivity);
+                AndroidUtils.LogLocalException(this, ex, (int)Business.AppConstants.AppEnums.PageId.SnapclaimImageSelector);
             }
         }
 
@@ -213,7 +213,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             catch (Exception ex)
             {
                 AndroidUtils.DisplayDialog(this, Resources.GetString(Resource.String.alert_title_on_response_failure), "There is something wrong with your application, please contact your administrator.");
-                AndroidUtils.LogLocalException(this, ex, (int)RegisteredDebugScreenEnum.SnapClaimReceiptActivity);
+                AndroidUtils.LogLocalException(this, ex, (int)Business.AppConstants.AppEnums.PageId.SnapclaimImageSelector);
             }
 
         }
@@ -338,7 +338,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             catch (Exception ex)
             {
                 AndroidUtils.DisplayDialog(this, Resources.GetString(Resource.String.alert_title_on_response_failure), "There is something wrong with your application, please contact your administrator.");
-                AndroidUtils.LogLocalException(this, ex, (int)RegisteredDebugScreenEnum.SnapClaimReceiptActivity);
+                AndroidUtils.LogLocalException(this, ex, (int)Business.AppConstants.AppEnums.PageId.SnapclaimImageSelector);
             }
 
 
@@ -414,7 +414,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             catch (Exception ex)
             {
                 AndroidUtils.DisplayDialog(this, Resources.GetString(Resource.String.alert_title_on_response_failure), "There is something wrong with your application, please contact your administrator.");
-                AndroidUtils.LogLocalException(this, ex, (int)RegisteredDebugScreenEnum.SnapClaimReceiptActivity);
+                AndroidUtils.LogLocalException(this, ex, (int)Business.AppConstants.AppEnums.PageId.SnapclaimImageSelector);
             }
 
 
@@ -489,7 +489,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             catch (Exception ex)
             {
                 AndroidUtils.DisplayDialog(this, Resources.GetString(Resource.String.alert_title_on_response_failure), "File not selected.");
-                AndroidUtils.LogLocalException(this, ex, (int)RegisteredDebugScreenEnum.SnapClaimReceiptActivity);
+                AndroidUtils.LogLocalException(this, ex, (int)Business.AppConstants.AppEnums.PageId.SnapclaimImageSelector);
             }
 
         }
@@ -541,7 +541,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             {
 
                 AndroidUtils.DisplayDialog(this, Resources.GetString(Resource.String.alert_title_on_response_failure), "There is something wrong with your application, please contact your administrator.");
-                AndroidUtils.LogLocalException(this, ex, (int)RegisteredDebugScreenEnum.SnapClaimReceiptActivity);
+                AndroidUtils.LogLocalException(this, ex, (int)Business.AppConstants.AppEnums.PageId.SnapclaimImageSelector);
                 return null;
             }
 

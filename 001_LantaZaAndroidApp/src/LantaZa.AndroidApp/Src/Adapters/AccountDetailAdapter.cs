@@ -238,7 +238,7 @@ namespace LantaZa.AndroidApp.Src.Adapters
             catch (Java.Lang.Exception ex)
             {
                 Log.Error(Tag, ex.Message);
-                AndroidUtils.LogLocalException(context, ex, AppEnums.Platforms.Android);
+                AndroidUtils.LogLocalException(context, ex, (int)AppEnums.PageId.AccountsDetail);
             }
         }
 

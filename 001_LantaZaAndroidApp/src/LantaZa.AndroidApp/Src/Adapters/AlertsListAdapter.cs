@@ -70,7 +70,7 @@ namespace LantaZa.AndroidApp.Src.Adapters
                 view.ItemViewLayout.Background = context.GetDrawable(Resource.Drawable.bg_list_row);
             }
 
-            if (alert.AlertType == Business.AppConstants.AppEnums.MobileAlertType.OnlineClaim)
+            if (alert.AlertType == Business.AppConstants.AppEnums.MobileAlertType.RequestReceipt)
             {
                 lytReceiptType.Visibility = ViewStates.Visible;
                 date = AppUtils.ConvertNullableDateTimeToMMDDYYYY(alert.ClaimReceivedDate);
@@ -78,7 +78,7 @@ namespace LantaZa.AndroidApp.Src.Adapters
                 title = "Online Claim";
             }
 
-            if (alert.AlertType == Business.AppConstants.AppEnums.MobileAlertType.Misuse)
+            if (alert.AlertType == Business.AppConstants.AppEnums.MobileAlertType.IneligibleExpense)
             {
                 lytReceiptType.Visibility = ViewStates.Visible;
                 date = AppUtils.ConvertNullableDateTimeToMMDDYYYY(alert.TransactionDate);
@@ -86,7 +86,7 @@ namespace LantaZa.AndroidApp.Src.Adapters
                 title = "Ineligible Expense";
             }
 
-            if (alert.AlertType == Business.AppConstants.AppEnums.MobileAlertType.Pending)
+            if (alert.AlertType == Business.AppConstants.AppEnums.MobileAlertType.DebitCardAlert)
             {
                 date = AppUtils.ConvertNullableDateTimeToMMDDYYYY(alert.TransactionDate);
                 status = "";

@@ -85,7 +85,7 @@ namespace LantaZa.AndroidApp.Src.Adapters
             catch (Java.Lang.Exception exc)
             {
                 Android.Util.Log.Error(Tag, exc.Message);
-                AndroidUtils.LogLocalException(context, exc, ActivityType.CoverageDetailActivity);
+                AndroidUtils.LogLocalException(context, exc, (int)Business.AppConstants.AppEnums.PageId.CoverageDetail);
             }
         }
 

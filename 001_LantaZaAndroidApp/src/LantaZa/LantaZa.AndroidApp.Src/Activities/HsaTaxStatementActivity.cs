@@ -14,6 +14,7 @@ using LantaZa.Data.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using static LantaZa.Business.AppConstants.AppEnums;
 
 namespace LantaZa.AndroidApp.Src.Activities
 {
@@ -143,11 +144,11 @@ namespace LantaZa.AndroidApp.Src.Activities
 
                 participantPlanID = intent.GetLongExtra("HsaParticipantPlanIDKey", participantPlanID);
 
-                hasAnnual = availableStatementsList.Where(x => x.Value == HsaStatementTypes.HsaAnnualStatementTypeId).Any();
-                hasMonthly = availableStatementsList.Where(x => x.Value == HsaStatementTypes.HsaMonthlyStatementTypeId).Any();
-                has5498 = availableStatementsList.Where(x => x.Value == HsaStatementTypes.Hsa5498StatementTypeId).Any();
-                has1099 = availableStatementsList.Where(x => x.Value == HsaStatementTypes.Hsa1099StatementTypeId).Any();
-                has8889 = availableStatementsList.Where(x => x.Value == HsaStatementTypes.Hsa8889StatementTypeId).Any();
+                hasAnnual = availableStatementsList.Where(x => x.Value == (int)AppHSAStatementType.Annual).Any();
+                hasMonthly = availableStatementsList.Where(x => x.Value == (int)AppHSAStatementType.Monthly).Any();
+                has5498 = availableStatementsList.Where(x => x.Value == (int)AppHSAStatementType.Form5498).Any();
+                has1099 = availableStatementsList.Where(x => x.Value == (int)AppHSAStatementType.Form1099).Any();
+                has8889 = availableStatementsList.Where(x => x.Value == (int)AppHSAStatementType.Form8889).Any();
 
                 if (Singleton.Instance.LoginDetails.MobileCustomizableElementID > 0)
                 {
@@ -162,7 +163,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             catch (Exception ex)
             {
                 Log.Error(Tag, ex.Message);
-                AndroidUtils.LogLocalException(this, ex, SummitGlobal.ExceptionsLoggingTypes.ThreadPool);
+                AndroidUtils.LogLocalException(this, ex, (int)Business.AppConstants.AppEnums.PageId.HsaTaxStatement);
                 AndroidUtils.DisplayDialog(this, Resources.GetString(Resource.String.app_error_dialog_title), "There is something wrong with your application, please contact your administrator.");
             }
         }
@@ -233,7 +234,7 @@ namespace LantaZa.AndroidApp.Src.Activities
                     case Resource.Id.rbMonthlyStatement:
 
                         //make Year & Month Selector Visible
-                        selectedStatementId = HsaStatementTypes.HsaMonthlyStatementTypeId;
+                        selectedStatementId = (int)AppHSAStatementType.Monthly;
                         GetAvailableYears(participantPlanID, planEffectiveDate, selectedStatementId, Singleton.Instance.TpaID);
                         lytSelectorForMonthly.Visibility = ViewStates.Visible;
                         lytSelectorForAnnual.Visibility = ViewStates.Gone;
@@ -244,7 +245,7 @@ namespace LantaZa.AndroidApp.Src.Activities
 
                     case Resource.Id.rbAnnualStatement:
                         //Year selector visible
-                        selectedStatementId = HsaStatementTypes.HsaAnnualStatementTypeId;
+                        selectedStatementId = (int)AppHSAStatementType.Annual;
                         GetAvailableYears(participantPlanID, planEffectiveDate, selectedStatementId, Singleton.Instance.TpaID);
                         lytSelectorForMonthly.Visibility = ViewStates.Gone;
                         lytSelectorForAnnual.Visibility = ViewStates.Visible;
@@ -255,7 +256,7 @@ namespace LantaZa.AndroidApp.Src.Activities
 
                     case Resource.Id.rb1099:
                         //Year selector visible
-                        selectedStatementId = HsaStatementTypes.Hsa1099StatementTypeId;
+                        selectedStatementId = (int)AppHSAStatementType.Form1099;
                         GetAvailableYears(participantPlanID, planEffectiveDate, selectedStatementId, Singleton.Instance.TpaID);
                         lytSelectorForMonthly.Visibility = ViewStates.Gone;
                         lytSelectorForAnnual.Visibility = ViewStates.Gone;
@@ -266,7 +267,7 @@ namespace LantaZa.AndroidApp.Src.Activities
 
                     case Resource.Id.rb5498:
                         //Year selector visible
-                        selectedStatementId = HsaStatementTypes.Hsa5498StatementTypeId;
+                        selectedStatementId = (int)AppHSAStatementType.Form5498;
                         GetAvailableYears(participantPlanID, planEffectiveDate, selectedStatementId, Singleton.Instance.TpaID);
                         lytSelectorForMonthly.Visibility = ViewStates.Gone;
                         lytSelectorForAnnual.Visibility = ViewStates.Gone;
@@ -277,7 +278,7 @@ namespace LantaZa.AndroidApp.Src.Activities
 
                     case Resource.Id.rb8889:
                         //Year selector visible
-                        selectedStatementId = HsaStatementTypes.Hsa8889StatementTypeId;
+                        selectedStatementId = (int)AppHSAStatementType.Form8889;
                         GetAvailableYears(participantPlanID, planEffectiveDate, selectedStatementId, Singleton.Instance.TpaID);
                         lytSelectorForMonthly.Visibility = ViewStates.Gone;
                         lytSelectorForAnnual.Visibility = ViewStates.Gone;
@@ -320,7 +321,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             catch (Exception ex)
             {
                 Android.Util.Log.Error(Tag, ex.Message);
-                AndroidUtils.LogLocalException(this, ex, SummitGlobal.ExceptionsLoggingTypes.ThreadPool);
+                AndroidUtils.LogLocalException(this, ex, (int)Business.AppConstants.AppEnums.PageId.HsaTaxStatement);
                 AndroidUtils.DismissDialog(progressDialog);
                 AndroidUtils.DisplayDialog(this, Resources.GetString(Resource.String.app_error_dialog_title), "There is something wrong with your application, please contact your administrator.");
             }
@@ -355,7 +356,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             catch (Exception ex)
             {
                 Android.Util.Log.Error(Tag, ex.Message);
-                AndroidUtils.LogLocalException(this, ex, SummitGlobal.ExceptionsLoggingTypes.ThreadPool);
+                AndroidUtils.LogLocalException(this, ex, (int)Business.AppConstants.AppEnums.PageId.HsaTaxStatement);
                 AndroidUtils.DismissDialog(progressDialog);
                 AndroidUtils.DisplayDialog(this, Resources.GetString(Resource.String.app_error_dialog_title), "There is something wrong with your application, please contact your administrator.");
             }
@@ -380,28 +381,28 @@ namespace LantaZa.AndroidApp.Src.Activities
 
             switch (selectedStatementId)
             {
-                case HsaStatementTypes.HsaMonthlyStatementTypeId:
+                case (int)AppHSAStatementType.Monthly:
                     spinnerYearMonthly.Adapter = adapter;
                     spinnerYearMonthly.SetSelection(0);
 
                     break;
 
-                case HsaStatementTypes.HsaAnnualStatementTypeId:
+                case (int)AppHSAStatementType.Annual:
                     spinnerYearAnnual.Adapter = adapter;
                     spinnerYearAnnual.SetSelection(0);
                     break;
 
-                case HsaStatementTypes.Hsa5498StatementTypeId:
+                case (int)AppHSAStatementType.Form5498:
                     spinnerYear5498.Adapter = adapter;
                     spinnerYear5498.SetSelection(0);
                     break;
 
-                case HsaStatementTypes.Hsa1099StatementTypeId:
+                case (int)AppHSAStatementType.Form1099:
                     spinnerYear1099.Adapter = adapter;
                     spinnerYear1099.SetSelection(0);
                     break;
 
-                case HsaStatementTypes.Hsa8889StatementTypeId:
+                case (int)AppHSAStatementType.Form8889:
                     spinnerYear8889.Adapter = adapter;
                     spinnerYear8889.SetSelection(0);
                     break;
@@ -496,7 +497,7 @@ namespace LantaZa.AndroidApp.Src.Activities
                                     fileName = $"Form1099_{strYearSelected}.pdf";
 
                                     //get the tax year documents
-                                    contentData = await AccountRepository.GetHSATaxYearDocumentAsync(participantPlanID, selectedYear, HsaStatementTypes.Hsa1099StatementTypeId, tpaID);
+                                    contentData = await AccountRepository.GetHSATaxYearDocumentAsync(participantPlanID, selectedYear, (int)AppHSAStatementType.Form1099, tpaID);
                                 }
                                 else
                                 {
@@ -513,7 +514,7 @@ namespace LantaZa.AndroidApp.Src.Activities
                                     fileName = $"Form5498_{strYearSelected}.pdf";
 
                                     //get the tax year documents
-                                    contentData = await AccountRepository.GetHSATaxYearDocumentAsync(participantPlanID, selectedYear, HsaStatementTypes.Hsa5498StatementTypeId, tpaID);
+                                    contentData = await AccountRepository.GetHSATaxYearDocumentAsync(participantPlanID, selectedYear, (int)AppHSAStatementType.Form5498, tpaID);
                                 }
                                 else
                                 {
@@ -530,7 +531,7 @@ namespace LantaZa.AndroidApp.Src.Activities
                                     fileName = $"Form8889_{strYearSelected}.pdf";
 
                                     //get the tax year documents
-                                    contentData = await AccountRepository.GetHSATaxYearDocumentAsync(participantPlanID, selectedYear, HsaStatementTypes.Hsa8889StatementTypeId, tpaID);
+                                    contentData = await AccountRepository.GetHSATaxYearDocumentAsync(participantPlanID, selectedYear, (int)AppHSAStatementType.Form8889, tpaID);
                                 }
                                 else
                                 {
@@ -559,7 +560,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             catch (Exception ex)
             {
                 Log.Error(Tag, ex.Message);
-                AndroidUtils.LogLocalException(this, ex, SummitGlobal.ExceptionsLoggingTypes.ThreadPool);
+                AndroidUtils.LogLocalException(this, ex, (int)Business.AppConstants.AppEnums.PageId.HsaTaxStatement);
                 AndroidUtils.DismissDialog(downloadProgressDialogue);
                 AndroidUtils.DisplayDialog(this, Resources.GetString(Resource.String.app_error_dialog_title), "There is something wrong with your application, please contact your administrator.");
             }           

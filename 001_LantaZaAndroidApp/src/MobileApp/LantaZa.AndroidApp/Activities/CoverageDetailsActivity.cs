@@ -14,7 +14,6 @@ using LantaZa.AndroidApp.Src.Adapters;
 using LantaZa.Business.Models;
 using LantaZa.Data;
 using LantaZa.Data.Interfaces;
-using LantaZa.Data.Repositories;
 using LantaZa.AndroidApp.Src.Utilities;
 using Exception = Java.Lang.Exception;
 using Google.Android.Material.Tabs;

@@ -13,8 +13,6 @@ using AndroidX.AppCompat.Widget;
 using AndroidX.RecyclerView.Widget;
 using Newtonsoft.Json;
 using LantaZa.AndroidApp.Src.Adapters;
-using LantaZa.AndroidApp.Src.ClientFactory;
-using LantaZa.AndroidApp.Src.Common;
 using LantaZa.AndroidApp.Src.Utilities;
 using LantaZa.Business.Models;
 using LantaZa.Data;
@@ -184,7 +182,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             catch (Exception exception)
             {
                 Log.Error(Tag, exception.Message);
-                AndroidUtils.LogLocalException(this,exception);
+                AndroidUtils.LogLocalException(this,exception, (int)Business.AppConstants.AppEnums.PageId.EditInvestments);
                 AndroidUtils.DismissDialog(this.progressDialog);
                 AndroidUtils.DisplayDialog(this, Resources.GetString(Resource.String.msg_invalidation_failed), "There is something wrong with your application, please contact your administrator.");
             }
@@ -246,7 +244,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             catch (Exception exception)
             {
                 Log.Error(Tag, exception.Message);
-                AndroidUtils.LogLocalException(this,exception);
+                AndroidUtils.LogLocalException(this,exception, (int)Business.AppConstants.AppEnums.PageId.EditInvestments);
                 AndroidUtils.DismissDialog(this.progressDialog);
                 AndroidUtils.DisplayDialog(this, Resources.GetString(Resource.String.msg_invalidation_failed), "There is something wrong with your application, please contact your administrator.");
             }

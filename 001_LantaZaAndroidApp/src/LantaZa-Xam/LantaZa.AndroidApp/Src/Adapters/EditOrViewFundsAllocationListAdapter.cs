@@ -1,4 +1,3 @@
-using LantaZa.AndroidApp.Resources;
 using LantaZa.AndroidApp.Src.Utilities;
 using LantaZa.Business.Models;
 using LantaZa.Business.Utilities;

@@ -4,7 +4,6 @@ using Android.OS;
 using Android.Views;
 using Android.Widget;
 using AndroidX.RecyclerView.Widget;
-using LantaZa.AndroidApp.Resources;
 using LantaZa.AndroidApp.Src.Utilities;
 
 namespace LantaZa.AndroidApp.Src.Adapters

@@ -3,7 +3,6 @@ using Android.OS;
 using Android.Views;
 using Android.Widget;
 using AndroidX.RecyclerView.Widget;
-using LantaZa.AndroidApp.Resources;
 using LantaZa.Business.Models;
 
 namespace LantaZa.AndroidApp.Src.Adapters

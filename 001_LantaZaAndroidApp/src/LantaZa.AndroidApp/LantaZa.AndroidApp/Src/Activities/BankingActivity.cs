@@ -242,7 +242,7 @@ namespace LantaZa.AndroidApp.Src.Activities
                 txtBankName1.Text = userBankDetails[0].BankName;
                 txtAccountNumber1.Text = "XXXXXX" + userBankDetails[0].LastFour; 
                 txtRoutingNumber1.Text = userBankDetails[0].RoutingNo;
-                txtAccountType1.Text = userBankDetails[0].BankAccountTypeID == Bank_Account_Type.Savings ? "Savings Account" : "Checking Account";
+                txtAccountType1.Text = userBankDetails[0].BankAccountTypeID == (int)Business.AppConstants.AppEnums.BankAccountTypes.Savings ? "Savings Account" : "Checking Account";
                 txtIsDetault1.Text = userBankDetails[0].IsDefault ? "Default" : "";
                 imgEditBank1.Visibility = isBankDetailChangeAllowed ? ViewStates.Visible : ViewStates.Invisible;
 
@@ -298,7 +298,7 @@ namespace LantaZa.AndroidApp.Src.Activities
                     txtBankName2.Text = userBankDetails[1].BankName;
                     txtAccountNumber2.Text = "XXXXXX" + userBankDetails[1].LastFour;
                     txtRoutingNumber2.Text = userBankDetails[1].RoutingNo;
-                    txtAccountType2.Text = userBankDetails[1].BankAccountTypeID == Bank_Account_Type.Savings ? "Savings Account" : "Checking Account";
+                    txtAccountType2.Text = userBankDetails[1].BankAccountTypeID == (int)Business.AppConstants.AppEnums.BankAccountTypes.Savings ? "Savings Account" : "Checking Account";
                     txtIsDetault2.Text = userBankDetails[1].IsDefault ? "Default" : "";
                 }
             }

@@ -171,7 +171,7 @@ namespace LantaZa.AndroidApp.Src.Activities
                 catch (Exception e)
                 {
                     Android.Util.Log.Error(Tag, e.Message);
-                    AndroidUtils.LogLocalException(resetPasswordContext, e, (int)ErrorEventType.ApplicationError);
+                    AndroidUtils.LogLocalException(resetPasswordContext, e, (int)Business.AppConstants.AppEnums.PageId.ResetPassword);
                     AndroidUtils.DismissDialog(progressDialog);
                     AndroidUtils.DisplayDialog(this, Resources.GetString(Resource.String.Warning), "There is something wrong with your application, please contact your administrator.");
                 }
@@ -212,7 +212,7 @@ namespace LantaZa.AndroidApp.Src.Activities
                 catch (Exception e)
                 {
                     Android.Util.Log.Error(Tag, e.Message);
-                    AndroidUtils.LogLocalException(resetPasswordContext, e, (int)ErrorEventType.ApplicationError);
+                    AndroidUtils.LogLocalException(resetPasswordContext, e, (int)Business.AppConstants.AppEnums.PageId.ResetPassword);
                     AndroidUtils.DismissDialog(progressDialog);
                     AndroidUtils.DisplayDialog(resetPasswordContext, Resources.GetString(Resource.String.Warning), "There is something wrong with your application, please contact your administrator.");
                 }

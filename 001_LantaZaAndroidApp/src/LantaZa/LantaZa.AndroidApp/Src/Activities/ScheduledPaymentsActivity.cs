@@ -12,7 +12,6 @@ using Android.Widget;
 using AndroidX.AppCompat.Widget;
 using AndroidX.RecyclerView.Widget;
 using LantaZa.AndroidApp.Src.Adapters;
-using LantaZa.AndroidApp.Src.Fragments;
 using LantaZa.AndroidApp.Src.Utilities;
 using LantaZa.Business.Models;
 using LantaZa.Data;
@@ -122,7 +121,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             catch (Exception e)
             {
                 Android.Util.Log.Error(Tag, e.Message);
-                AndroidUtils.LogLocalException(this, e, (int)ErrorEventType.Paymentexceptions);
+                AndroidUtils.LogLocalException(this, e, (int)Business.AppConstants.AppEnums.PageId.ScheduledPayments);
                 AndroidUtils.DismissDialog(progressDialog);
                 AndroidUtils.DisplayDialog(this, Resources.GetString(Resource.String.Error), "There is something wrong with your application, please contact your administrator.");
             }
@@ -247,7 +246,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             catch (Exception e)
             {
                 Android.Util.Log.Error(Tag, e.Message);
-                AndroidUtils.LogLocalException(this, e, (int)ErrorEventType.Paymentexceptions);
+                AndroidUtils.LogLocalException(this, e, (int)Business.AppConstants.AppEnums.PageId.ScheduledPayments);
                 AndroidUtils.DismissDialog(progressDialog);
                 AndroidUtils.DisplayDialog(this, Resources.GetString(Resource.String.Error), "There is something wrong with your application, please contact your administrator.");
             }

@@ -80,7 +80,7 @@ namespace LantaZa.AndroidApp.Src.Activities
                 catch (Exception e)
                 {
                     Android.Util.Log.Error(Tag, e.Message);
-                    AndroidUtils.LogLocalException(securityQuestionContext, e, (int)ErrorEventType.Securityquestion);
+                    AndroidUtils.LogLocalException(securityQuestionContext, e, (int)Business.AppConstants.AppEnums.PageId.SecurityQuestion);
                     AndroidUtils.DismissDialog(progressDialog);
                     AndroidUtils.DisplayDialog(this, Resources.GetString(Resource.String.Warning), "There is something wrong with your application, please contact your administrator.");
                 }

@@ -167,7 +167,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             catch (Exception ex)
             {
                 Log.Error(Tag, ex.Message);
-                AndroidUtils.LogLocalException(this, ex, (int)PageEnum.PortfolioBreakdown);
+                AndroidUtils.LogLocalException(this, ex, (int)Business.AppConstants.AppEnums.PageId.PortfolioBreakdown);
             }
             PlotPieChart();
         }
@@ -246,7 +246,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             catch (Exception ex)
             {
                 Log.Error(Tag, ex.Message);
-                AndroidUtils.LogLocalException(this, ex, (int)PageEnum.PortfolioBreakdown);
+                AndroidUtils.LogLocalException(this, ex, (int)Business.AppConstants.AppEnums.PageId.PortfolioBreakdown);
             }
 
         }

@@ -203,7 +203,7 @@ namespace LantaZa.AndroidApp.Src.Activities
 
         private void InsertExceptionAfterSessionOut(Exception ex)
         {
-            AndroidUtils.LogLocalException(this, ex, (int)LoginPageId.SessionTimeout);
+            AndroidUtils.LogLocalException(this, ex, (int)Business.AppConstants.AppEnums.PageId.Logout);
         }
 
         private async void SyncExceptionLogs()

@@ -17,7 +17,6 @@ using LantaZa.AndroidApp.Src.Utilities;
 using LantaZa.Business.Models;
 using LantaZa.Data;
 using LantaZa.Data.Database;
-using LantaZa.Data.DataLayer;
 using LantaZa.Data.Interfaces;
 using System;
 using System.Collections.Generic;
@@ -530,7 +529,7 @@ namespace LantaZa.AndroidApp.Src.Activities
         }
         private void InsertExceptionAfterSessionOut(Exception ex)
         {
-            AndroidUtils.LogLocalException(this, ex, (int)ModuleAppIdentifiers.ModuleIdentifierEnum.BaseActivity);
+            AndroidUtils.LogLocalException(this, ex, (int)Business.AppConstants.AppEnums.PageId.Logout);
         }
 
         private async void SyncExceptionLogs()

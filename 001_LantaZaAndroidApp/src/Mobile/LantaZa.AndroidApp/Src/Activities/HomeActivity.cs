@@ -204,7 +204,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             catch(Exception exc)
             {
                 Android.Util.Log.Error(Tag, exc.Message);
-                AndroidUtils.LogLocalException(this, exc);
+                AndroidUtils.LogLocalException(this, exc, (int)PageId.Home);
             }
         }
         #endregion
@@ -251,7 +251,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             catch (Exception ex)
             {
                 Android.Util.Log.Error(Tag, ex.Message);
-                AndroidUtils.LogLocalException(this, ex);
+                AndroidUtils.LogLocalException(this, ex, (int)PageId.Home);
                 AndroidUtils.DismissDialog(homeProgressDialog);
                 AndroidUtils.DisplayDialog(this, Resources.GetString(Resource.String.app_name), "There is something wrong with your application, please contact your administrator.");
             }
@@ -265,35 +265,35 @@ namespace LantaZa.AndroidApp.Src.Activities
                 gridItems.Clear();
                 switch (Singleton.Instance.LoginDetails.MobileAppParticpantType)
                 {
-                    case (int)AppEnums.ParticipantType.Sponsor:
+                    case (int)AppEnums.MobileAppParticpantType.PB:
                         billingSectionLayout.Visibility = ViewStates.Visible;
                         benefitSectionLayout.Visibility = ViewStates.Gone;
                         GetBillingSummary(Singleton.Instance.TpaID, Singleton.Instance.LoginDetails.ParticipantID);
-                        gridItems.Add(new IWantToDTO { Item = AppEnums.IWantToItem.ViewRecentTransactions, Icon = Resource.Drawable.Two_stocks_graph_icon, Text = "View Recent Transactions", IsHighlighted = false });
-                        gridItems.Add(new IWantToDTO { Item = AppEnums.IWantToItem.ViewMyAlerts, Icon = Resource.Drawable.icon_home_alert, Text = "View My Alerts", IsHighlighted = (Singleton.Instance.IsUnAcknowledgedAlertsPresent) ? true : false });
-                        gridItems.Add(new IWantToDTO { Item = AppEnums.IWantToItem.UpdateMyProfile, Icon = Resource.Drawable.icon_user_card, Text = "Update My Profile", IsHighlighted = false });
+                        gridItems.Add(new IWantToDTO { Item = AppEnums.IWantToItem.RecentTransactions, Icon = Resource.Drawable.Two_stocks_graph_icon, Text = "View Recent Transactions", IsHighlighted = false });
+                        gridItems.Add(new IWantToDTO { Item = AppEnums.IWantToItem.Alerts, Icon = Resource.Drawable.icon_home_alert, Text = "View My Alerts", IsHighlighted = (Singleton.Instance.IsUnAcknowledgedAlertsPresent) ? true : false });
+                        gridItems.Add(new IWantToDTO { Item = AppEnums.IWantToItem.Profile, Icon = Resource.Drawable.icon_user_card, Text = "Update My Profile", IsHighlighted = false });
                         break;
-                    case (int)AppEnums.ParticipantType.PB:
+                    case (int)AppEnums.MobileAppParticpantType.CDH_PB:
                         billingSectionLayout.Visibility = ViewStates.Visible;
                         benefitSectionLayout.Visibility = ViewStates.Visible;
                         if (Singleton.Instance.IsSnapClaimFeatureEnabled)
                         {
-                            gridItems.Add(new IWantToDTO { Item = AppEnums.IWantToItem.EnterAClaim, Icon = Resource.Drawable.Hand_write_icon, Text = "Enter A Claim", IsHighlighted = false });
+                            gridItems.Add(new IWantToDTO { Item = AppEnums.IWantToItem.SnapClaim, Icon = Resource.Drawable.Hand_write_icon, Text = "Enter A Claim", IsHighlighted = false });
                         }
                         if (Singleton.Instance.IsWithdrawalEnabled)
                         {
-                            gridItems.Add(new IWantToDTO { Item = AppEnums.IWantToItem.RequestAWithDraw, Icon = Resource.Drawable.Cash_in_icon, Text = "Request A Withdrawal", IsHighlighted = false });
+                            gridItems.Add(new IWantToDTO { Item = AppEnums.IWantToItem.Withdrawal, Icon = Resource.Drawable.Cash_in_icon, Text = "Request A Withdrawal", IsHighlighted = false });
                         }
                         if (Singleton.Instance.IsAllowParticipantInitiatedContribution)
                         {
-                            gridItems.Add(new IWantToDTO { Item = AppEnums.IWantToItem.MakeADeposit, Icon = Resource.Drawable.Cash_out_icon, Text = "Make A Deposit", IsHighlighted = false });
+                            gridItems.Add(new IWantToDTO { Item = AppEnums.IWantToItem.Deposit, Icon = Resource.Drawable.Cash_out_icon, Text = "Make A Deposit", IsHighlighted = false });
                         }
                         gridItems.Add(new IWantToDTO { Item = AppEnums.IWantToItem.ClaimsVault, Icon = Resource.Drawable.icon_claim_vault, Text = "Claims Vault", IsHighlighted = false });
-                        gridItems.Add(new IWantToDTO { Item = AppEnums.IWantToItem.ViewRecentTransactions, Icon = Resource.Drawable.Two_stocks_graph_icon, Text = "View Recent Transactions", IsHighlighted = false });
-                        gridItems.Add(new IWantToDTO { Item = AppEnums.IWantToItem.ViewMyExpenses, Icon = Resource.Drawable.Three_stocks_chart, Text = "View My Expenses By Category", IsHighlighted = false });
-                        gridItems.Add(new IWantToDTO { Item = AppEnums.IWantToItem.ViewMyCards, Icon = Resource.Drawable.icon_bank_card, Text = "View My Cards", IsHighlighted = false });
-                        gridItems.Add(new IWantToDTO { Item = AppEnums.IWantToItem.ViewMyAlerts, Icon = Resource.Drawable.icon_home_alert, Text = "View My Alerts", IsHighlighted = (Singleton.Instance.IsUnAcknowledgedAlertsPresent) ? true : false });
-                        gridItems.Add(new IWantToDTO { Item = AppEnums.IWantToItem.UpdateMyProfile, Icon = Resource.Drawable.icon_user_card, Text = "Update My Profile", IsHighlighted = false });
+                        gridItems.Add(new IWantToDTO { Item = AppEnums.IWantToItem.RecentTransactions, Icon = Resource.Drawable.Two_stocks_graph_icon, Text = "View Recent Transactions", IsHighlighted = false });
+                        gridItems.Add(new IWantToDTO { Item = AppEnums.IWantToItem.ExpenseByCategory, Icon = Resource.Drawable.Three_stocks_chart, Text = "View My Expenses By Category", IsHighlighted = false });
+                        gridItems.Add(new IWantToDTO { Item = AppEnums.IWantToItem.Cards, Icon = Resource.Drawable.icon_bank_card, Text = "View My Cards", IsHighlighted = false });
+                        gridItems.Add(new IWantToDTO { Item = AppEnums.IWantToItem.Alerts, Icon = Resource.Drawable.icon_home_alert, Text = "View My Alerts", IsHighlighted = (Singleton.Instance.IsUnAcknowledgedAlertsPresent) ? true : false });
+                        gridItems.Add(new IWantToDTO { Item = AppEnums.IWantToItem.Profile, Icon = Resource.Drawable.icon_user_card, Text = "Update My Profile", IsHighlighted = false });
                         if (!Singleton.Instance.IsWithdrawalEnabled)
                         {
                             var menuItem = navigationView.Menu.GetItem(4); //Side menu item position for Request Withdrawal menu
@@ -329,27 +329,27 @@ namespace LantaZa.AndroidApp.Src.Activities
                         GetBillingSummary(Singleton.Instance.TpaID, Singleton.Instance.LoginDetails.ParticipantID);
                         GetBenefitSummary(Singleton.Instance.LoginDetails.UserID, Singleton.Instance.LoginDetails.ParticipantID);
                         break;
-                    case (int)AppEnums.ParticipantType.Ben:
+                    case (int)AppEnums.MobileAppParticpantType.CDH:
                         billingSectionLayout.Visibility = ViewStates.Gone;
                         benefitSectionLayout.Visibility = ViewStates.Visible;
                         if (Singleton.Instance.IsSnapClaimFeatureEnabled)
                         {
-                            gridItems.Add(new IWantToDTO { Item = AppEnums.IWantToItem.EnterAClaim, Icon = Resource.Drawable.Hand_write_icon, Text = "Enter A Claim", IsHighlighted = false });
+                            gridItems.Add(new IWantToDTO { Item = AppEnums.IWantToItem.SnapClaim, Icon = Resource.Drawable.Hand_write_icon, Text = "Enter A Claim", IsHighlighted = false });
                         }
                         if (Singleton.Instance.IsWithdrawalEnabled)
                         { 
-                            gridItems.Add(new IWantToDTO { Item = AppEnums.IWantToItem.RequestAWithDraw, Icon = Resource.Drawable.Cash_in_icon, Text = "Request A Withdrawal", IsHighlighted = false });
+                            gridItems.Add(new IWantToDTO { Item = AppEnums.IWantToItem.Withdrawal, Icon = Resource.Drawable.Cash_in_icon, Text = "Request A Withdrawal", IsHighlighted = false });
                         }
                         if (Singleton.Instance.IsAllowParticipantInitiatedContribution)
                         {
-                            gridItems.Add(new IWantToDTO { Item = AppEnums.IWantToItem.MakeADeposit, Icon = Resource.Drawable.Cash_out_icon, Text = "Make A Deposit", IsHighlighted = false });
+                            gridItems.Add(new IWantToDTO { Item = AppEnums.IWantToItem.Deposit, Icon = Resource.Drawable.Cash_out_icon, Text = "Make A Deposit", IsHighlighted = false });
                         }
                         gridItems.Add(new IWantToDTO { Item = AppEnums.IWantToItem.ClaimsVault, Icon = Resource.Drawable.icon_claim_vault, Text = "Claims Vault", IsHighlighted = false });
-                        gridItems.Add(new IWantToDTO { Item = AppEnums.IWantToItem.ViewRecentTransactions, Icon = Resource.Drawable.Two_stocks_graph_icon, Text = "View Recent Transactions", IsHighlighted = false });
-                        gridItems.Add(new IWantToDTO { Item = AppEnums.IWantToItem.ViewMyExpenses, Icon = Resource.Drawable.Three_stocks_chart, Text = "View My Expenses By Category", IsHighlighted = false });
-                        gridItems.Add(new IWantToDTO { Item = AppEnums.IWantToItem.ViewMyCards, Icon = Resource.Drawable.icon_bank_card, Text = "View My Cards", IsHighlighted = false });
-                        gridItems.Add(new IWantToDTO { Item = AppEnums.IWantToItem.ViewMyAlerts, Icon = Resource.Drawable.icon_home_alert, Text = "View My Alerts", IsHighlighted = (Singleton.Instance.IsUnAcknowledgedAlertsPresent) ? true : false });
-                        gridItems.Add(new IWantToDTO { Item = AppEnums.IWantToItem.UpdateMyProfile, Icon = Resource.Drawable.icon_user_card, Text = "Update My Profile", IsHighlighted = false });
+                        gridItems.Add(new IWantToDTO { Item = AppEnums.IWantToItem.RecentTransactions, Icon = Resource.Drawable.Two_stocks_graph_icon, Text = "View Recent Transactions", IsHighlighted = false });
+                        gridItems.Add(new IWantToDTO { Item = AppEnums.IWantToItem.ExpenseByCategory, Icon = Resource.Drawable.Three_stocks_chart, Text = "View My Expenses By Category", IsHighlighted = false });
+                        gridItems.Add(new IWantToDTO { Item = AppEnums.IWantToItem.Cards, Icon = Resource.Drawable.icon_bank_card, Text = "View My Cards", IsHighlighted = false });
+                        gridItems.Add(new IWantToDTO { Item = AppEnums.IWantToItem.Alerts, Icon = Resource.Drawable.icon_home_alert, Text = "View My Alerts", IsHighlighted = (Singleton.Instance.IsUnAcknowledgedAlertsPresent) ? true : false });
+                        gridItems.Add(new IWantToDTO { Item = AppEnums.IWantToItem.Profile, Icon = Resource.Drawable.icon_user_card, Text = "Update My Profile", IsHighlighted = false });
                         if (!Singleton.Instance.IsWithdrawalEnabled)
                         {
                             var menuItem = navigationView.Menu.GetItem(4); //Side menu item position for Request Withdrawal menu
@@ -393,7 +393,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             catch(Exception exc)
             {
                 Android.Util.Log.Error(Tag, exc.Message);
-                AndroidUtils.LogLocalException(homePageContext, exc);
+                AndroidUtils.LogLocalException(homePageContext, exc, (int)PageId.Home);
             }
         }
 
@@ -497,7 +497,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             catch (Exception exc)
             {
                 Android.Util.Log.Error(Tag, exc.Message);
-                AndroidUtils.LogLocalException(homePageContext, exc);
+                AndroidUtils.LogLocalException(homePageContext, exc, (int)PageId.Home);
             }
         }
         private async void GetBenefitSummary(long userID, long participantID)
@@ -515,7 +515,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             catch (Exception exc)
             {
                 Android.Util.Log.Error(Tag, exc.Message);
-                AndroidUtils.LogLocalException(homePageContext, exc);
+                AndroidUtils.LogLocalException(homePageContext, exc, (int)PageId.Home);
             }
         }
         #endregion
@@ -537,7 +537,7 @@ namespace LantaZa.AndroidApp.Src.Activities
                     bool IsFsaStoreLoginEnabled = benefitsList.Where(x => x.IsFsaStoreLoginEnabled).Select(x => x).Any();
                     if (IsFsaStoreLoginEnabled)
                     {
-                        gridItems.Insert(1, new IWantToDTO { Item = AppEnums.IWantToItem.VisitFsaStore, Icon = Resource.Drawable.visit_fsa_store, Text = "Visit FSA Store", IsHighlighted = false });
+                        gridItems.Insert(1, new IWantToDTO { Item = AppEnums.IWantToItem.FSAStore, Icon = Resource.Drawable.visit_fsa_store, Text = "Visit FSA Store", IsHighlighted = false });
                         iWantToAdapter.UpdateList(gridItems);
                         iWantToAdapter.NotifyDataSetChanged();
                     }
@@ -552,7 +552,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             catch(Exception exc)
             {
                 Android.Util.Log.Error(Tag, exc.Message);
-                AndroidUtils.LogLocalException(homePageContext, exc);
+                AndroidUtils.LogLocalException(homePageContext, exc, (int)PageId.Home);
             }
         }
         private void SetBillingLayout(PBSummaryDTO billingSummary)
@@ -628,7 +628,7 @@ namespace LantaZa.AndroidApp.Src.Activities
                                     && billingSummary.LastPaymentAmount <= 0 && string.IsNullOrEmpty(lastCheckNumValueTextView.Text)
                                     && string.IsNullOrEmpty(receivedValueTextView.Text) && billingSummary.PBPlans.Count == 0)
                 {
-                    if (Singleton.Instance.LoginDetails.MobileAppParticpantType == (int)AppEnums.ParticipantType.PB)
+                    if (Singleton.Instance.LoginDetails.MobileAppParticpantType == (int)AppEnums.MobileAppParticpantType.CDH_PB)
                     {
                         billingSectionLayout.Visibility = ViewStates.Gone;
                     }
@@ -668,7 +668,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             catch(Exception exc)
             {
                 Android.Util.Log.Error(Tag, exc.Message);
-                AndroidUtils.LogLocalException(homePageContext, exc);
+                AndroidUtils.LogLocalException(homePageContext, exc, (int)PageId.Home);
             }
         }
 
@@ -700,42 +700,42 @@ namespace LantaZa.AndroidApp.Src.Activities
 
         private void OnIWantToItemClick(object sender, IWantToDTO item)
         {
-            if (item.Item == AppEnums.IWantToItem.ViewRecentTransactions)
+            if (item.Item == AppEnums.IWantToItem.RecentTransactions)
             {
                 var intent = new Intent(this, typeof(TransactionsActivity));
                 StartActivity(intent);
             }
-            else if (item.Item == AppEnums.IWantToItem.ViewMyAlerts)
+            else if (item.Item == AppEnums.IWantToItem.Alerts)
             {
                 var intent = new Intent(this, typeof(AlertsActivity));
                 StartActivity(intent);
             }
-            else if (item.Item == AppEnums.IWantToItem.UpdateMyProfile)
+            else if (item.Item == AppEnums.IWantToItem.Profile)
             {
                 var intent = new Intent(this, typeof(ProfileActivity));
                 StartActivity(intent);
             }
-            else if (item.Item == AppEnums.IWantToItem.EnterAClaim)
+            else if (item.Item == AppEnums.IWantToItem.SnapClaim)
             {
                 var intent = new Intent(this, typeof(SnapclaimActivity));
                 StartActivity(intent);
             }
-            else if (item.Item == AppEnums.IWantToItem.RequestAWithDraw)
+            else if (item.Item == AppEnums.IWantToItem.Withdrawal)
             {
                 var intent = new Intent(this, typeof(WithdrawalActivity));
                 StartActivity(intent);
             }
-            else if (item.Item == AppEnums.IWantToItem.MakeADeposit)
+            else if (item.Item == AppEnums.IWantToItem.Deposit)
             {
                 var intent = new Intent(this, typeof(MakeADepositActivity));
                 StartActivity(intent);
             }
-            else if (item.Item == AppEnums.IWantToItem.ViewMyCards)
+            else if (item.Item == AppEnums.IWantToItem.Cards)
             {
                 var intent = new Intent(this, typeof(CardActivity));
                 StartActivity(intent);
             }
-            else if (item.Item == AppEnums.IWantToItem.ViewMyExpenses)
+            else if (item.Item == AppEnums.IWantToItem.ExpenseByCategory)
             {
                 var intent = new Intent(this, typeof(ExpenseBreakdownActivity));
                 StartActivity(intent);
@@ -745,7 +745,7 @@ namespace LantaZa.AndroidApp.Src.Activities
                 var intent = new Intent(this, typeof(ClaimsVaultActivity));
                 StartActivity(intent);
             }
-            else if (item.Item == AppEnums.IWantToItem.VisitFsaStore)
+            else if (item.Item == AppEnums.IWantToItem.FSAStore)
             {
                 if (Singleton.Instance.IsFsaStoreUserConsentAccepted)
                 {
@@ -812,7 +812,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             catch (Exception ex)
             {
                 Android.Util.Log.Error(Tag, ex.Message);
-                AndroidUtils.LogLocalException(this, ex);
+                AndroidUtils.LogLocalException(this, ex, (int)PageId.Home);
                 AndroidUtils.DismissDialog(homeProgressDialog);
                 AndroidUtils.DisplayDialog(this, Resources.GetString(Resource.String.app_name), "There is something wrong with your application, please contact your administrator.");
             }
@@ -869,7 +869,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             catch (Exception ex)
             {
                 Android.Util.Log.Error(Tag, ex.Message);
-                AndroidUtils.LogLocalException(this, ex);
+                AndroidUtils.LogLocalException(this, ex, (int)PageId.Home);
                 AndroidUtils.DismissDialog(homeProgressDialog);
                 AndroidUtils.DisplayDialog(this, Resources.GetString(Resource.String.app_name), "There is something wrong with your application, please contact your administrator.");
             }

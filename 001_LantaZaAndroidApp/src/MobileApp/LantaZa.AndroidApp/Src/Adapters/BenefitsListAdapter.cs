@@ -5,7 +5,6 @@ using Android.Views;
 using Android.Widget;
 using LantaZa.Business.Models;
 using LantaZa.Business.Utilities;
-using LantaZa.Data.Models;
 using LantaZa.AndroidApp.Src.Utilities;
 using Android.Graphics.Drawables;
 using Android.Content.Res;

@@ -244,7 +244,7 @@ namespace LantaZa.AndroidApp.Src.Activities
         {
             Intent intent = new Intent(this, typeof(InvstTransferFundToFundConfirmationActivity));
             intent.PutExtra("ResultFundToFundTransfer", JsonConvert.SerializeObject(result));
-            StartActivityForResult(intent, (int)ActivityRequestCodes.RequestCodeForFundToFundConfirmation);
+            StartActivityForResult(intent, AndroidConstants.TRANSFER_FUND_TO_FUND_CONFIRMATION_OK_CODE);
         }
 
         /// <summary>
@@ -256,7 +256,7 @@ namespace LantaZa.AndroidApp.Src.Activities
         protected override void OnActivityResult(int requestCode, [GeneratedEnum] Result resultCode, Intent data)
         {
             base.OnActivityResult(requestCode, resultCode, data);
-            if (requestCode == (int)ActivityRequestCodes.RequestCodeForFundToFundConfirmation && (int)resultCode == -1)
+            if (requestCode == AndroidConstants.TRANSFER_FUND_TO_FUND_CONFIRMATION_OK_CODE && (int)resultCode == -1)
             {
                 SetResult(Android.App.Result.Ok);
                 Finish();

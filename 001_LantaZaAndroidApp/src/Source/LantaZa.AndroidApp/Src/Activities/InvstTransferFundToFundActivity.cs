@@ -156,7 +156,7 @@ namespace LantaZa.AndroidApp.Src.Activities
                 Intent intent = new Intent(this, typeof(InvstTransferSelectedFundActivity));
                 intent.PutExtra("SelectedBenefitPlanId", planID);
                 intent.PutExtra("SelectedCustomFundToTransfer", JsonConvert.SerializeObject(selectedItem));
-                StartActivityForResult(intent, (int)ActivityRequestCodes.RequestCodeForFundToFundTransfer);
+                StartActivityForResult(intent, AndroidConstants.TRANSFER_FUND_TO_FUND_SELECT_FUND_CANCEL_CODE);
             }
             else
             {
@@ -173,7 +173,7 @@ namespace LantaZa.AndroidApp.Src.Activities
         protected override void OnActivityResult(int requestCode, [GeneratedEnum] Result resultCode, Intent data)
         {
             base.OnActivityResult(requestCode, resultCode, data);
-            if (requestCode == (int)ActivityRequestCodes.RequestCodeForFundToFundTransfer && (int)resultCode == -1)
+            if (requestCode == AndroidConstants.TRANSFER_FUND_TO_FUND_SELECT_FUND_CANCEL_CODE && (int)resultCode == -1)
             {
                 this.Finish();
             }

@@ -139,7 +139,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             catch (System.Exception ex)
             {
                 Log.Error(Tag, ex.Message);
-                AndroidUtils.LogLocalException(this, ex, LocalExceptionDTO.SeverityCode.Normal);
+                AndroidUtils.LogLocalException(this, ex, (int)Business.AppConstants.AppEnums.PageId.Contact);
                 AndroidUtils.DismissDialog(progressDialog);
                 AndroidUtils.DisplayDialog(this, Resources.GetString(Resource.String.ErrorTitle), "There is something wrong with your application, please contact your administrator.");
             }

@@ -191,7 +191,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             catch (System.Exception ex)
             {
                 global::Android.Util.Log.Error(Tag, ex.Message);
-                AndroidUtils.LogLocalException(this, ex, LocalExceptionDTO.SeverityCode.Normal);
+                AndroidUtils.LogLocalException(this, ex, (int)Business.AppConstants.AppEnums.PageId.ReportCard);
                 AndroidUtils.DismissDialog(progressDialog);
                 AndroidUtils.DisplayDialog(this, Resources.GetString(Resource.String.ErrorTitle), "There is something wrong with your application, please contact your administrator.");
             }
@@ -220,7 +220,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             catch (System.Exception ex)
             {
                 global::Android.Util.Log.Error(Tag, ex.Message);
-                AndroidUtils.LogLocalException(this, ex, LocalExceptionDTO.SeverityCode.Normal);
+                AndroidUtils.LogLocalException(this, ex, (int)Business.AppConstants.AppEnums.PageId.ReportCard);
                 AndroidUtils.DismissDialog(progressDialog);
                 AndroidUtils.DisplayDialog(this, Resources.GetString(Resource.String.ErrorTitle), "There is something wrong with your application, please contact your administrator.");
             }

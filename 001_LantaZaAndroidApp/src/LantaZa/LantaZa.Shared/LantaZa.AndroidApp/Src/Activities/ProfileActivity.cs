@@ -5,7 +5,6 @@ using Android.OS;
 using Android.Widget;
 using AndroidX.Core.Content;
 using LantaZa.AndroidApp.Src.Utilities;
-using LantaZa.Business.Interfaces;
 using LantaZa.Business.Models;
 using LantaZa.Data;
 using LantaZa.Data.Implementations;
