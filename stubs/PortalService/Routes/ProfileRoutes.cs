@@ -1,0 +1,24 @@
+// Stand-in for the portal web service: ProfileRepository's calls (profile details and their change, password
+// check, FSA Store consent and its history).
+namespace LantaZa.PortalService;
+
+public static class ProfileRoutes
+{
+    public static void Map(WebApplication app, Store s)
+    {
+        app.MapPost(P + "SaveFsaStoreUserConsent", (HttpContext c) =>
+        {
+            var user = s.Users.Find(u => string.Equals(u.LoginName, c.S("loginName"), StringComparison.OrdinalIgnoreCase));
+            if (user == null) return false;
+            if (!s.Consents.Any(x => x.UserID == user.UserID && x.Status == "Active"))
+            {
+                s.Consents.Add(new Consent
+                {
+                    UserID = user.UserID, UserConsentId = s.NewID(), ConsentType = "FSA Store data sharing", CreatedDate = DateTime.Now,
+                    ExpirationDate = DateTime.Today.AddYears(1), Status = "Active",
+                });
+            }
+            return true;
+        });
+    }
+}
