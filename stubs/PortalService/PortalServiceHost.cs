@@ -47,6 +47,7 @@ public sealed class PortalServiceHost : IDisposable
 
         LoginRoutes.Map(app, store);
         HomeRoutes.Map(app, store);
+        UserRoutes.Map(app, store);
         ProfileRoutes.Map(app, store);
         AccountRoutes.Map(app, store);
 

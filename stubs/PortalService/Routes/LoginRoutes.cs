@@ -65,6 +65,8 @@ public static class LoginRoutes
             return J("OK");
         });
 
+        app.MapGet(P + "GetPrivacyPolicy", (HttpContext c) => J((s.TpaOf(s.Me(c)) ?? s.Tpas[0]).PrivacyPolicy));
+
         app.MapPost(P + "SyncMobileExceptionLog", (List<MobileExceptionLogDTO> logs) =>
         {
             s.ExceptionLogs.AddRange(logs ?? new());

@@ -4,6 +4,14 @@ namespace LantaZa.PortalService;
 
 public static class ProfileRoutes
 {
+    public static ParticipantDetailsDTO Details(Store s, User user)
+    {
+        if (user == null) return null;
+        var details = Store.Copy<ParticipantDetailsDTO>(user);
+        details.States = s.States;
+        return details;
+    }
+
     public static void Map(WebApplication app, Store s)
     {
         app.MapPost(P + "SaveFsaStoreUserConsent", (HttpContext c) =>
