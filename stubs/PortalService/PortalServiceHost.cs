@@ -50,6 +50,8 @@ public sealed class PortalServiceHost : IDisposable
         UserRoutes.Map(app, store);
         ProfileRoutes.Map(app, store);
         AccountRoutes.Map(app, store);
+        NotificationRoutes.Map(app, store);
+        TransactionRoutes.Map(app, store);
 
         app.StartAsync().GetAwaiter().GetResult();
         var url = app.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First();

@@ -35,7 +35,9 @@ public static class Req
         if (string.IsNullOrWhiteSpace(text)) return null;
         text = text.Replace('\u202F', ' ').Replace('\u00A0', ' ').Trim();
         if (text.Contains('%')) text = WebUtility.UrlDecode(text);
-        foreach (var culture in Cultures)
+        // "10.11.2026" is day first wherever dots separate the parts.
+        var cultures = System.Text.RegularExpressions.Regex.IsMatch(text, @"^\d{1,2}\.\d{1,2}\.") ? Cultures.Skip(2) : Cultures;
+        foreach (var culture in cultures)
         {
             if (DateTime.TryParse(text, culture, DateTimeStyles.AllowWhiteSpaces, out var d)) return d;
         }

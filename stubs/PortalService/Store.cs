@@ -210,6 +210,11 @@ public class Store
         t.TradeTxnDate ??= Day(t.Date);
     }
 
+    /// <summary>The market value of what a plan holds in funds.</summary>
+    public decimal Invested(long participantPlanID) =>
+        InvestmentAccounts.Find(a => a.ParticipantPlanID == participantPlanID)?.Holdings
+            .Sum(h => Math.Round(h.Shares * (Funds.Find(f => f.FundID == h.FundID)?.Price ?? 0), 2)) ?? 0;
+
     public User UserByID(long userID) => Users.Find(u => u.UserID == userID);
 
     public User Participant(long participantID) => Users.Find(u => u.ParticipantID == participantID && u.Relationship == null);
