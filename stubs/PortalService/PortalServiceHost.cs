@@ -52,6 +52,7 @@ public sealed class PortalServiceHost : IDisposable
         AccountRoutes.Map(app, store);
         NotificationRoutes.Map(app, store);
         TransactionRoutes.Map(app, store);
+        ClaimRoutes.Map(app, store);
 
         app.StartAsync().GetAwaiter().GetResult();
         var url = app.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First();
