@@ -53,6 +53,9 @@ public sealed class PortalServiceHost : IDisposable
         NotificationRoutes.Map(app, store);
         TransactionRoutes.Map(app, store);
         ClaimRoutes.Map(app, store);
+        PaymentRoutes.Map(app, store);
+        BankRoutes.Map(app, store);
+        ContributionRoutes.Map(app, store);
 
         app.StartAsync().GetAwaiter().GetResult();
         var url = app.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First();

@@ -38,6 +38,43 @@ public static class ClaimRoutes
 
     public static void Map(WebApplication app, Store s)
     {
+        app.MapGet(P + "GetWithdrawalPageDetails", (HttpContext c) =>
+        {
+            var user = s.Part(c);
+            if (user == null) return null;
+            return new WithdrawalPageDetailsDTO
+            {
+                Plans = s.Plans.Where(p => p.ParticipantID == user.ParticipantID && p.IsWithdrawalAllowed && p.ParticipantPlanStatusID == 1).Select(p => new WithdrawalPlanDTO
+                {
+                    ParticipantPlanID = p.ParticipantPlan_ID, PlanCode = p.PlanCode, PlanName = p.Name, Balance = p.DisbursableBalance, IsDisplayNonQualifiedDisclaimer = p.PlanType == "HSA",
+                    NonQualifiedDisclaimerText = p.PlanType == "HSA" ? "A non-qualified distribution is taxable income and, before age 65, carries an additional 20% tax." : null,
+                }).ToList(),
+                ReimbursementMethodID = s.BanksOf(user.ParticipantID).Count > 0 ? user.ReimbursementMethodID : 1,
+                IsAllowOverrideParticipantReimbursementMethod = s.EmployerOf(user).IsAllowOverrideParticipantReimbursementMethod,
+            };
+        });
+
+        // A withdrawal up to the plan's balance (direct deposit needs a bank account); the balance drops at once.
+        app.MapPost(P + "SaveWithdrawalDetails", (SaveWithdrawalDetailsDTO x) =>
+        {
+            var plan = s.PlanByID(x.DestinationPlanID);
+            if (plan == null || plan.ParticipantID != x.ParticipantID || !plan.IsWithdrawalAllowed || x.Amount <= 0 || x.Amount > plan.DisbursableBalance
+                || (x.DistributionMethodID == 2 && s.BanksOf(x.ParticipantID).Count == 0))
+            {
+                return 0L;
+            }
+            plan.DisbursableBalance -= x.Amount;
+            var withdrawal = new Txn
+            {
+                ClaimNumber = s.NewID(), ParticipantID = x.ParticipantID, ParticipantPlanID = plan.ParticipantPlan_ID, ClaimantUserID = s.Participant(x.ParticipantID).UserID,
+                TransactionType = "Withdrawal", TransactionStatus = "Pending", ProcessedDate = DateTime.Today, TransactionAmount = x.Amount, ApprovedAmount = x.Amount,
+                PaymentMethod = x.DistributionMethodID == 2 ? "Direct Deposit" : "Check", IsQualified = x.IsQualified,
+            };
+            s.Fill(withdrawal);
+            s.Transactions.Add(withdrawal);
+            return withdrawal.ClaimNumber;
+        });
+
         app.MapGet(P + "GetSnapClaimPageDetails", (HttpContext c) =>
         {
             var user = s.Part(c);
