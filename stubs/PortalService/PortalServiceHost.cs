@@ -56,6 +56,8 @@ public sealed class PortalServiceHost : IDisposable
         PaymentRoutes.Map(app, store);
         BankRoutes.Map(app, store);
         ContributionRoutes.Map(app, store);
+        CardRoutes.Map(app, store);
+        ContactRoutes.Map(app, store);
 
         app.StartAsync().GetAwaiter().GetResult();
         var url = app.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First();
