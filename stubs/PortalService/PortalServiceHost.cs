@@ -58,6 +58,7 @@ public sealed class PortalServiceHost : IDisposable
         ContributionRoutes.Map(app, store);
         CardRoutes.Map(app, store);
         ContactRoutes.Map(app, store);
+        PBOnlineElectionRoutes.Map(app, store);
 
         app.StartAsync().GetAwaiter().GetResult();
         var url = app.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First();

@@ -95,7 +95,7 @@ public class Recurring
     public List<DateTime> Skipped = new();
 }
 
-public class Election : PBOnlineElectionCoverageDTO { public long ParticipantID, PlanID; public string Status = "Open"; }
+public class Election : PBOnlineElectionCoverageDTO { public long ParticipantID, PlanID; public string PlanType, Status = "Open"; }
 
 public class Fund { public int FundID, FundsinPlanID; public string FundName, Ticker, SecurityType; public decimal Price; }
 

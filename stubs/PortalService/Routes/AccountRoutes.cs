@@ -117,6 +117,22 @@ public static class AccountRoutes
             return Statement(s, c, $"{title} - Tax Year {c.I("year")}", new DateTime(c.I("year"), 1, 1), new DateTime(c.I("year"), 12, 31), credits, debits);
         });
 
+        app.MapGet(P + "GetPBCoverageDetails", (HttpContext c) =>
+            s.PbCoverages.Where(x => x.ParticipantID == s.Part(c)?.ParticipantID).Cast<PBCoverageDetailsDTO>().ToList());
+
+        app.MapGet(P + "GetPBEventDetails", (HttpContext c) =>
+            s.PbEvents.Where(e => e.ParticipantID == s.Part(c)?.ParticipantID && e.PlanID == c.L("planID")).OrderByDescending(e => e.EventDate).Cast<PBEventDTO>().ToList());
+
+        // The notices behind an event's attachment (comma-separated document IDs), one after another in a PDF.
+        app.MapGet(P + "GetPBEventAttachment", (HttpContext c) =>
+        {
+            var ids = (c.S("documentIDs") ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
+            var documents = s.Documents.Where(d => ids.Contains(d.DocumentID)).ToList();
+            if (documents.Count == 0) return Results.NotFound();
+            var lines = documents.SelectMany((d, i) => (i == 0 ? new[] { "" } : new[] { "", d.Title, "" }).Concat(d.Text.Split('|')));
+            return Results.File(Pdf.Make(documents[0].Title, lines), "application/pdf");
+        });
+
         app.MapGet(P + "GetFsaStoreSsoUrl", (HttpContext c) =>
         {
             var user = s.Users.Find(u => string.Equals(u.LoginName, c.S("loginName"), StringComparison.OrdinalIgnoreCase));
