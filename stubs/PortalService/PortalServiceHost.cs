@@ -59,6 +59,7 @@ public sealed class PortalServiceHost : IDisposable
         CardRoutes.Map(app, store);
         ContactRoutes.Map(app, store);
         PBOnlineElectionRoutes.Map(app, store);
+        InvestmentRoutes.Map(app, store);
 
         app.StartAsync().GetAwaiter().GetResult();
         var url = app.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First();
