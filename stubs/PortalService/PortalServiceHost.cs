@@ -37,10 +37,11 @@ public sealed class PortalServiceHost : IDisposable
         var store = Store.Load(Path.Combine(dir, "seed.json"), builder.Configuration);
         var app = builder.Build();
 
-        // One request at a time: the store is plain lists.
+        // One request at a time (the store is plain lists), and answers written the same in every culture.
         var gate = new SemaphoreSlim(1);
         app.Use(async (context, next) =>
         {
+            System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
             await gate.WaitAsync();
             try { await next(); } finally { gate.Release(); }
         });

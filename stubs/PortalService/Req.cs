@@ -4,6 +4,7 @@ global using LantaZa.Business.Models;
 global using static LantaZa.PortalService.Req;
 using System.Globalization;
 using System.Net;
+using System.Text.RegularExpressions;
 
 namespace LantaZa.PortalService;
 
@@ -12,7 +13,7 @@ public static class Req
     public const string P = "/api/PPService/";
 
     private static readonly CultureInfo[] Cultures =
-        { CultureInfo.GetCultureInfo("en-US"), CultureInfo.InvariantCulture, CultureInfo.GetCultureInfo("de-DE"), CultureInfo.GetCultureInfo("en-GB"), CultureInfo.GetCultureInfo("fr-FR") };
+        { CultureInfo.GetCultureInfo("en-US"), CultureInfo.InvariantCulture, CultureInfo.GetCultureInfo("en-GB"), CultureInfo.GetCultureInfo("de-DE"), CultureInfo.GetCultureInfo("fr-FR") };
 
     public static string S(this HttpContext c, string name) => c.Request.Query[name].ToString() is { Length: > 0 } v ? v : null;
 
@@ -35,8 +36,10 @@ public static class Req
         if (string.IsNullOrWhiteSpace(text)) return null;
         text = text.Replace('\u202F', ' ').Replace('\u00A0', ' ').Trim();
         if (text.Contains('%')) text = WebUtility.UrlDecode(text);
-        // "10.11.2026" is day first wherever dots separate the parts.
-        var cultures = System.Text.RegularExpressions.Regex.IsMatch(text, @"^\d{1,2}\.\d{1,2}\.") ? Cultures.Skip(2) : Cultures;
+        // Day first where dots separate the parts ("10.11.2026"); month first with slashes, as en-US and the invariant
+        // culture write them ("11/10/2026 1:45:00 PM", "11/10/2026 13:45:00"), then day first (en-GB) if that fails.
+        var dayFirst = Regex.IsMatch(text, @"^\d{1,2}\.\d{1,2}\.");
+        var cultures = dayFirst ? Cultures.Skip(2) : Cultures;
         foreach (var culture in cultures)
         {
             if (DateTime.TryParse(text, culture, DateTimeStyles.AllowWhiteSpaces, out var d)) return d;
