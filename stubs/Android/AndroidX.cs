@@ -391,7 +391,7 @@ namespace AndroidX.DrawerLayout.Widget
             if (Attr(e, "layout_gravity") is "start" or "left") Drawer = child;
         }
 
-        internal override IEnumerable<Android.Views.View> Children => ChildList.Where(c => c != Drawer || Open);
+        internal override IEnumerable<Android.Views.View> ShownChildren => ChildList.Where(c => c != Drawer || Open);
 
         public void AddDrawerListener(IDrawerListener listener) => listeners.Add(listener);
         public void RemoveDrawerListener(IDrawerListener listener) => listeners.Remove(listener);
@@ -592,7 +592,8 @@ namespace AndroidX.ViewPager2.Widget
         public void UnregisterOnPageChangeCallback(OnPageChangeCallback callback) => callbacks.Remove(callback);
 
         internal int PageCount => Adapter?.ItemCount ?? 0;
-        internal override IEnumerable<Android.Views.View> Children => ChildList.Concat(pages.GetHolders().Skip(current).Take(1).Select(h => h.ItemView));
+        internal override IEnumerable<Android.Views.View> Children => ChildList.Concat(pages.GetHolders().Select(h => h.ItemView));
+        internal override IEnumerable<Android.Views.View> ShownChildren => ChildList.Concat(pages.GetHolders().Skip(current).Take(1).Select(h => h.ItemView));
     }
 }
 

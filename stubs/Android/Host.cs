@@ -25,6 +25,7 @@ namespace StandIn
     {
         internal static int Outstanding;
         static int httpInFlight;
+        static volatile bool executing;
         static long sequence;
         static readonly SortedDictionary<(long due, long seq), Action> queue = new();
         static readonly Thread uiThread;
@@ -126,8 +127,10 @@ namespace StandIn
                             Monitor.Wait(queue);
                     }
                 }
+                executing = true;
                 try { next(); }
                 catch (Exception e) { Crashes.Add(e.ToString()); Console.Error.WriteLine("crash: " + e); }
+                finally { executing = false; }
             }
         }
 
@@ -140,7 +143,7 @@ namespace StandIn
             {
                 bool busy;
                 lock (queue)
-                    busy = Volatile.Read(ref Outstanding) - Volatile.Read(ref UserWaits) > 0 || Volatile.Read(ref httpInFlight) > 0
+                    busy = executing || Volatile.Read(ref Outstanding) - Volatile.Read(ref UserWaits) > 0 || Volatile.Read(ref httpInFlight) > 0
                         || (queue.Count > 0 && queue.First().Key.due <= end);
                 quiet = busy ? 0 : quiet + 1;
                 if (quiet >= 3)

@@ -168,6 +168,7 @@ namespace Android.Views
         public View FindViewWithTag(Java.Lang.Object tag) => Tag == tag ? this : Children.Select(c => c.FindViewWithTag(tag)).FirstOrDefault(v => v != null);
 
         internal virtual IEnumerable<View> Children => Enumerable.Empty<View>();
+        internal virtual IEnumerable<View> ShownChildren => Children;
 
         /// <summary>Reads the view's own attributes from its layout element.</summary>
         protected internal virtual void Inflate(XElement e)

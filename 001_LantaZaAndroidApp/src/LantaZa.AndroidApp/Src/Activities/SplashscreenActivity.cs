@@ -24,7 +24,7 @@ namespace LantaZa.AndroidApp.Src.Activities
     {
         private const int NotificationRequestCode = 9001;
 
-        private Context splashContext;
+        private Activity splashContext;
         private ProgressBar splashProgress;
 
         private ILoginRepository LoginRepository => IocRegistration.Instance.GetInstance<ILoginRepository>();

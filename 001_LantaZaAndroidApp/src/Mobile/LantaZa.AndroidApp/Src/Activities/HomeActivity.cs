@@ -404,7 +404,7 @@ namespace LantaZa.AndroidApp.Src.Activities
         protected override void OnResume()
         {
             base.OnResume();
-            navigationView.Menu.FindItem(Resource.Id.nav_home).SetChecked(true);
+            navigationView.Menu.FindItem(Resource.Id.nav_Dashboard).SetChecked(true);
             SetIconBadgesForAlerts();
             bool hasBankingDetailsChangedValue = Preferences.Get("HasBankingDetailsChangedKeyValue", false);
             if (hasBankingDetailsChangedValue)
