@@ -237,11 +237,13 @@ namespace AndroidX.AppCompat.App
     {
         public ActionBarDrawerToggle(Activity activity, AndroidX.DrawerLayout.Widget.DrawerLayout drawer, AndroidX.AppCompat.Widget.Toolbar toolbar, int openRes, int closeRes)
         {
+            this.toolbar = toolbar;
             if (toolbar != null)
-                toolbar.NavigationAction = () => { if (drawer.IsDrawerOpen(Core.View.GravityCompat.Start)) drawer.CloseDrawer(Core.View.GravityCompat.Start); else drawer.OpenDrawer(Core.View.GravityCompat.Start); };
+                toolbar.DrawerAction = () => { if (drawer.IsDrawerOpen(Core.View.GravityCompat.Start)) drawer.CloseDrawer(Core.View.GravityCompat.Start); else drawer.OpenDrawer(Core.View.GravityCompat.Start); };
         }
 
-        public bool DrawerIndicatorEnabled { get; set; } = true;
+        readonly AndroidX.AppCompat.Widget.Toolbar toolbar;
+        public bool DrawerIndicatorEnabled { get => toolbar?.DrawerIndicator ?? false; set { if (toolbar != null) toolbar.DrawerIndicator = value; } }
         public void SyncState() { }
         public void OnConfigurationChanged(Android.Content.Res.Configuration newConfig) { }
         public bool OnOptionsItemSelected(IMenuItem item) => false;
@@ -319,7 +321,8 @@ namespace AndroidX.AppCompat.Widget
     {
         public Toolbar(Context context) : base(context) { }
         public Toolbar(Context context, Android.Util.IAttributeSet attrs) : base(context) { }
-        internal Action NavigationAction;
+        internal Action NavigationAction, DrawerAction;   // the up button's action; a drawer toggle's, which wins while its indicator shows
+        internal bool DrawerIndicator = true;
         public string Title { get; set; }
         public string Subtitle { get; set; }
         public Android.Graphics.Drawables.Drawable NavigationIcon { get; set; }
@@ -334,8 +337,9 @@ namespace AndroidX.AppCompat.Widget
         internal bool PressNavigation()
         {
             if (NavigationClick != null) { NavigationClick(this, new NavigationClickEventArgs()); return true; }
-            if (NavigationAction == null) return false;
-            NavigationAction();
+            var action = DrawerAction != null && DrawerIndicator ? DrawerAction : NavigationAction;
+            if (action == null) return false;
+            action();
             return true;
         }
 

@@ -473,7 +473,7 @@ namespace Android.Widget
 
     public class ArrayAdapter : BaseAdapter
     {
-        internal readonly List<object> Items;
+        internal readonly System.Collections.IList Items;   // the caller's list, as Android keeps it
         readonly Context context;
         readonly int resource, textViewId;
         int dropDownResource;
@@ -483,7 +483,7 @@ namespace Android.Widget
             this.context = context;
             this.resource = dropDownResource = resource;
             this.textViewId = textViewId;
-            Items = items.Cast<object>().ToList();
+            Items = items as System.Collections.IList ?? items.Cast<object>().ToList();
         }
 
         public Context Context => context;
@@ -516,7 +516,7 @@ namespace Android.Widget
         public new T GetItem(int position) => (T)Items[position];
         public int GetPosition(T item) => Items.IndexOf(item);
         public void Add(T item) { Items.Add(item); NotifyDataSetChanged(); }
-        public void AddAll(ICollection<T> items) { Items.AddRange(items.Cast<object>()); NotifyDataSetChanged(); }
+        public void AddAll(ICollection<T> items) { foreach (var item in items) Items.Add(item); NotifyDataSetChanged(); }
         public void Remove(T item) { Items.Remove(item); NotifyDataSetChanged(); }
         public void Insert(T item, int index) { Items.Insert(index, item); NotifyDataSetChanged(); }
     }
