@@ -77,7 +77,7 @@ namespace LantaZa.Device
                     return;
                 case "item":
                     Touch(activity);
-                    Item(Find(args), Number(args, 1), args.Length > 2 ? args[2] : null);
+                    Item(Find(args), Number(args, 1), args.Length > 1 && args[1].Split(' ').Length > 1 ? args[1].Split(' ')[1] : null);
                     return;
                 case "link":
                     Touch(activity);
@@ -131,6 +131,8 @@ namespace LantaZa.Device
         {
             if (args.Length == 0) throw new ArgumentException("an id is missing");
             var name = args[0];
+            // A field tapped in a list row has the focus: typing goes there, not to the first row's field of that id.
+            if (Host.Top?.Focused is View focused && focused.Id != -1 && Res.Name(focused.Id) == name && Printer.Shown(focused)) return focused;
             var roots = Printer.Dialogs().Select(Printer.ContentOf).Reverse().Append(Host.Top?.Content).Where(r => r != null);
             var view = roots.SelectMany(Taps.Flatten).FirstOrDefault(v => v.Id != -1 && Res.Name(v.Id) == name && Printer.Shown(v));
             return view ?? throw new ArgumentException("no view " + name + " on the screen");
@@ -157,7 +159,11 @@ namespace LantaZa.Device
             };
             if (n < 0 || n >= rows.Count) throw new ArgumentException("the list has " + rows.Count + " rows");
             if (child != null)
-                (Taps.Flatten(rows[n]).FirstOrDefault(v => v.Id != -1 && Res.Name(v.Id) == child) ?? throw new ArgumentException("no " + child + " in row " + n)).PerformClick();
+            {
+                var target = Taps.Flatten(rows[n]).FirstOrDefault(v => v.Id != -1 && Res.Name(v.Id) == child) ?? throw new ArgumentException("no " + child + " in row " + n);
+                if (target is EditText) target.RequestFocus();   // a tap on a text field focuses it, as on a phone
+                target.PerformClick();
+            }
             else if (view is AdapterView adapterView)
                 adapterView.ClickRow(n);
             else

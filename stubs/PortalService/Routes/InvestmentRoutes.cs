@@ -82,7 +82,7 @@ public static class InvestmentRoutes
                 InvestmentAllocationPercentage = x.Account.AllocationPercentage,
                 InvestmentModels = s.Models.Select(m => new InvestmentModelDTO { AllocationID = m.AllocationID, Description = m.Description, IsCurrentModel = m.AllocationID == x.Account.AllocationID }).ToList(),
                 PortfolioDetails = x.Account.Holdings.Where(h => h.Shares > 0).Select(h => Portfolio(s, h))
-                    .Append(new PortfolioDetailsDTO { Fund = "Savings", MarketValue = x.Plan.DisbursableBalance, Ticker = "" }).ToList(),
+                    .Append(new PortfolioDetailsDTO { Fund = "Savings", Share = x.Plan.DisbursableBalance, MarketValue = x.Plan.DisbursableBalance, Ticker = "" }).ToList(),
                 StatementOfInvestmentPolicyLink = tpa.StatementOfInvestmentPolicyLink, InvestmentDisclaimerLink = tpa.InvestmentDisclaimerLink, PrivacyPolicyLink = tpa.PrivacyPolicyLink,
             };
         });
@@ -119,7 +119,8 @@ public static class InvestmentRoutes
             var x = Find(s, d.ParticipantPlanID);
             var model = s.Models.Find(m => m.AllocationID == d.InvestmentModelID);
             var upto = x == null ? 0 : Math.Min(x.Account.InvestmentLimit, x.Plan.DisbursableBalance - MinimumCash);
-            var custom = d.FundDetails?.Where(f => f.Percentage > 0).Select(f => new FundShare { FundID = f.FundID, Percentage = f.Percentage }).ToList();
+            var custom = d.FundDetails?.Where(f => f.Percentage > 0).Select(f => new FundShare { FundID = f.FundID > 0 ? f.FundID : s.Funds.Find(p => p.FundsinPlanID == f.FundsinPlanID)?.FundID ?? 0, Percentage = f.Percentage })
+                .ToList();   // the app sends a fund's FundsinPlanID only
             if (x == null || model == null || d.InvestmentAllocationPercentage is < 0 or > 100 || d.Cash < 0 || (d.IsCashInvested && d.Cash > upto)
                 || (model.Description == "Custom" && custom?.Count > 0 && Math.Abs(custom.Sum(f => f.Percentage) - 100) > 0.01))
             {
@@ -137,8 +138,8 @@ public static class InvestmentRoutes
             }
             return new SaveInvestmentDetailsResultDTO
             {
-                AccountOwner = x.Owner?.FullName, AccountNumber = x.Account.AccountNumber, FutureContributionsAllocation = $"{x.Account.AllocationPercentage}%",
-                CashAllocation = Money(cash), InvestmentModel = model.Description, ConfirmationNumber = (int)s.NewID(), Processor = x.Account.Processor, ConfirmationDate = Now(),
+                AccountOwner = x.Owner?.FullName, AccountNumber = x.Account.AccountNumber, FutureContributionsAllocation = x.Account.AllocationPercentage.ToString(),
+                CashAllocation = cash.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture), InvestmentModel = model.Description, ConfirmationNumber = (int)s.NewID(), Processor = x.Account.Processor, ConfirmationDate = Now(),
             };
         });
 
