@@ -82,6 +82,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             //Dynamic ClickHandlers
             imgEditProfileIcon.Click += EditProfileIconOnClick;
             lytBanking.Click += BankingOnClick;
+            lytFSAStoreAccessSettings.Click += (sender, e) => StartActivity(new Intent(this, typeof(FSAStoreAccessSettingsActivity)));
 
             if (Singleton.Instance.LoginDetails.MobileCustomizableElementID > 0)
             {
@@ -120,7 +121,7 @@ namespace LantaZa.AndroidApp.Src.Activities
         protected override void OnResume()
         {
             base.OnResume();
-            navigationView.Menu.FindItem(Resource.Id.nav_profile).SetChecked(true);
+            navigationView.Menu.FindItem(Resource.Id.nav_Profile).SetChecked(true);
         }
 
         protected override void OnActivityResult(int requestCode, Result resultCode, Intent data)
