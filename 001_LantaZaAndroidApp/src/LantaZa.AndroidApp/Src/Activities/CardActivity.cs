@@ -153,7 +153,7 @@ namespace LantaZa.AndroidApp.Src.Activities
         protected override void OnResume()
         {
             base.OnResume();
-            navigationView.Menu.FindItem(Resource.Id.nav_cards).SetChecked(true);
+            navigationView.Menu.FindItem(Resource.Id.nav_cardning).SetChecked(true);
         }
 
         protected override void OnActivityResult(int requestCode, Result resultCode, Intent data)

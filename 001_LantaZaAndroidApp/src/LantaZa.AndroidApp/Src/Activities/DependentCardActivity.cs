@@ -5,6 +5,7 @@ using Android.Content.Res;
 using Android.Graphics;
 using Android.OS;
 using Android.Util;
+using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 using AndroidX.AppCompat.App;

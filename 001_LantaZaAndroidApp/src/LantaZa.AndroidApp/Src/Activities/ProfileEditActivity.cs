@@ -19,6 +19,7 @@ using LantaZa.Business.Utilities;
 using Newtonsoft.Json;
 using LantaZa.Data.Interfaces;
 using LantaZa.Data;
+using AlertDialog = Android.App.AlertDialog;
 
 namespace LantaZa.AndroidApp.Src.Activities
 {
@@ -654,7 +655,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             {
                 var url = Preferences.Get("tpaURL", "");
                 var username = Preferences.Get("userNamekey", "");
-                var password = Preferences.Get("passwordkey", "");
+                var password = SecureStorage.GetAsync("passwordkey").Result;
 
                 if (!string.IsNullOrEmpty(url) && !string.IsNullOrEmpty(username) && !string.IsNullOrEmpty(password))
                 {

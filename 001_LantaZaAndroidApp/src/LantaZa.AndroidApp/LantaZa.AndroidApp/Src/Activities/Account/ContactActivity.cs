@@ -113,7 +113,7 @@ namespace LantaZa.AndroidApp.Src.Activities
         protected override void OnResume()
         {
             base.OnResume();
-            navigationView.Menu.FindItem(Resource.Id.nav_contact).SetChecked(true);
+            navigationView.Menu.FindItem(Resource.Id.nav_HelpContact).SetChecked(true);
         }
 
         private async void GetTpaContactDetails(long tpaID)
