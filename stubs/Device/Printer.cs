@@ -142,8 +142,8 @@ namespace LantaZa.Device
                     if (text.TextFormatted is Android.Text.SpannableString spans && spans.Links.Any())
                         s.Append(" links: " + string.Join(", ", spans.Links.Select(l => "\"" + l.text + "\"")));
                     break;
-                case ImageView image when image.Drawable?.Name != null:
-                    s.Append(" (" + image.Drawable.Name + ")");
+                case ImageView image when (image.Drawable ?? image.Background)?.Name != null:
+                    s.Append(" (" + (image.Drawable ?? image.Background).Name + ")");
                     break;
                 case ImageView image when image.Drawable is Android.Graphics.Drawables.BitmapDrawable { Bitmap: not null } bitmap:
                     s.Append(" (image " + bitmap.Bitmap.Width + "x" + bitmap.Bitmap.Height + ")");

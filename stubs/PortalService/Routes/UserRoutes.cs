@@ -19,6 +19,7 @@ public static class UserRoutes
             {
                 user.TempPassword = "Temp" + Random.Shared.Next(100000, 999999) + "!";
                 s.SentMails.Add($"To {user.EmailAddress}: your temporary {tpa.TpaName} password is {user.TempPassword}");
+                Console.WriteLine("Mail sent: " + s.SentMails[^1]);   // so a person running the service by hand can read it
             }
             return new ForgotPasswordDTO { UserID = user.UserID, LoginName = user.LoginName, TpaID = tpa.TpaID, IsMailSent = true, IsSecurityQuestionRequired = !byMail };
         });
