@@ -47,8 +47,8 @@ class SelectedCoverageTierAdapter : RecyclerView.Adapter
         // Define the properties of the view that we are interested in
         LinearLayout tierLayout = (LinearLayout)view.ItemViewLayout.FindViewById(Resource.Id.tierItemLayout);
         LinearLayout tierCostLayout = (LinearLayout)view.ItemViewLayout.FindViewById(Resource.Id.costViewLayout);
-        CheckBox isChecked = (CheckBox)view.ItemViewLayout.FindViewById(Resource.Id.isElectedCheckBox);
-        RadioButton isCheckedNoSmt = (RadioButton)view.ItemViewLayout.FindViewById(Resource.Id.isElectedRadioButton);
+        CheckBox isChecked = (CheckBox)view.ItemViewLayout.FindViewById(Resource.Id.chkSelectTier);
+        RadioButton isCheckedNoSmt = (RadioButton)view.ItemViewLayout.FindViewById(Resource.Id.radTier);
         TextView tierName = (TextView)view.ItemViewLayout.FindViewById(Resource.Id.tierNameTextView);
         TextView cost = (TextView)view.ItemViewLayout.FindViewById(Resource.Id.costTextView);
         TextView tpaFee = (TextView)view.ItemViewLayout.FindViewById(Resource.Id.tpafeeTextView);

@@ -56,7 +56,7 @@ public static class PBOnlineElectionRoutes
                 (coverage.Tier_Level, coverage.Premium, coverage.NextAmountDue) = (tier.TierDisplayName, tier.Premium, tier.Premium);
                 result.ElectedCoverages.Add(new ElectedCoverageDTO
                 {
-                    BenefitName = x.BenefitName, Tier = tier.TierDisplayName, Cost = tier.Premium,
+                    BenefitName = x.BenefitName, Tier = tier.TierDisplayName, Cost = tier.Premium + tier.TpaFee + tier.EmployerFee,
                     Dependents = covered.Count == 0 ? "None" : string.Join(", ", covered.Select(d => $"{d.FirstName} {d.LastName}")),
                 });
             }

@@ -284,7 +284,7 @@ namespace LantaZa.AndroidApp.Src.Activities
 
             // Modify the total ELections header background color and use transparency
             GradientDrawable drawable = (GradientDrawable)lytElectionsTotalHeader.Background;
-            drawable.SetColor((int)iconColor.TintAndParseColor(0.5));
+            drawable.SetColor((int)AndroidUtils.TintAndParseColor(iconColor, 0.5));
 
             lytElectionsTotalHeader.Background = drawable;
 
@@ -700,7 +700,7 @@ namespace LantaZa.AndroidApp.Src.Activities
         private async void ValidateCoverageElection(List<PBOnlineElectionCoverageDTO> userElectedCoveragesList)
         {
             // Start the progress bar
-            progressDialog = this.GetProgressBar("Validating your coverage election..");
+            progressDialog = AndroidUtils.GetProgressBar(this, "Validating your coverage election..");
 
             try
             {

@@ -54,7 +54,7 @@ namespace LantaZa.AndroidApp.Src.Adapters
             txtUserFullName.Text = myPBEventAttachment.UserFullName;
             txtAddress.Text = myPBEventAttachment.AddressType;
 
-            if (myPBEventAttachment.IsByEmail == true)
+            if (myPBEventAttachment.IsByLetter == true)
             {
                 imgVwLetterCheck.SetImageResource(Resource.Drawable.greencheck);
             }
@@ -63,7 +63,7 @@ namespace LantaZa.AndroidApp.Src.Adapters
                 imgVwLetterCheck.SetImageResource(Resource.Drawable.redcheck);
             }
 
-            if (myPBEventAttachment.IsByLetter == true)
+            if (myPBEventAttachment.IsByEmail == true)
             {
                 imgVwEmailCheck.SetImageResource(Resource.Drawable.greencheck);
             }

@@ -3,6 +3,7 @@ using AndroidX.RecyclerView.Widget;
 using Android.Views;
 using Android.Widget;
 using LantaZa.Business.Models;
+using LantaZa.Business.Utilities;
 using System;
 using LantaZa.AndroidApp.Src.Utilities;
 using Android.Graphics.Drawables;
@@ -40,7 +41,7 @@ namespace LantaZa.AndroidApp.Src.Adapters
         {
             PBOnlineElectionCoverageDTO item = onlineElectionCoveragesList[position];
             var viewholder = holder as CoverageElectionListAdapterViewHolder;
-            CheckBox checkbox = (CheckBox)viewholder.ItemViewLayout.FindViewById(Resource.Id.checkboxchecked);
+            CheckBox checkbox = (CheckBox)viewholder.ItemViewLayout.FindViewById(Resource.Id.chkSelectCoverage);
             TextView txt_planname = (TextView)viewholder.ItemViewLayout.FindViewById(Resource.Id.txt_planname);
             TextView txt_plandetails = (TextView)viewholder.ItemViewLayout.FindViewById(Resource.Id.txt_plandetails);
             ImageView img_downarrow = (ImageView)viewholder.ItemViewLayout.FindViewById(Resource.Id.img_downarrow);
