@@ -596,8 +596,10 @@ namespace AndroidX.ViewPager2.Widget
         public void UnregisterOnPageChangeCallback(OnPageChangeCallback callback) => callbacks.Remove(callback);
 
         internal int PageCount => Adapter?.ItemCount ?? 0;
-        internal override IEnumerable<Android.Views.View> Children => ChildList.Concat(pages.GetHolders().Select(h => h.ItemView));
-        internal override IEnumerable<Android.Views.View> ShownChildren => ChildList.Concat(pages.GetHolders().Skip(current).Take(1).Select(h => h.ItemView));
+        // The pages hang under the pager (not its inner list), so only the current one counts as shown.
+        List<Android.Views.View> Pages() { var rows = pages.Rows; rows.ForEach(r => r.ParentGroup = this); return rows; }
+        internal override IEnumerable<Android.Views.View> Children => ChildList.Concat(Pages());
+        internal override IEnumerable<Android.Views.View> ShownChildren => ChildList.Concat(Pages().Skip(current).Take(1));
     }
 }
 
