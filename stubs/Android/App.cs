@@ -276,7 +276,9 @@ namespace Android.App
                 var copy = System.IO.Path.Combine(Host.DataDir, "picked", System.IO.Path.GetFileName(path));
                 System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(copy));
                 System.IO.File.Copy(path, copy, true);
-                data.SetData(Android.Net.Uri.Parse("file://" + copy));
+                data.SetData(Android.Net.Uri.Parse("content://media" + copy));   // a picker answers with a content:// address, also as its clip
+                data.ClipData = new ClipData();
+                data.ClipData.Items.Add(new ClipData.Item { Uri = data.Data });
             }
             from.CallResult(requestCode, Result.Ok, data);
         }

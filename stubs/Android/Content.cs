@@ -223,13 +223,13 @@ namespace Android.Content
 
     public class ContentResolver : Java.Lang.Object
     {
-        /// <summary>A new media file in the device's pictures folder.</summary>
+        /// <summary>A new media file in the device's pictures folder, under a content:// address as MediaStore gives.</summary>
         public Android.Net.Uri Insert(Android.Net.Uri uri, ContentValues values)
         {
             var dir = Android.OS.Environment.GetExternalStoragePublicDirectory(Android.OS.Environment.DirectoryPictures).AbsolutePath;
             var path = System.IO.Path.Combine(dir, values.Values.TryGetValue("_display_name", out var name) ? name : Guid.NewGuid().ToString("N"));
             System.IO.File.WriteAllBytes(path, System.Array.Empty<byte>());
-            return Android.Net.Uri.Parse("file://" + path);
+            return Android.Net.Uri.Parse("content://media" + path);
         }
 
         public System.IO.Stream OpenInputStream(Android.Net.Uri uri) => System.IO.File.OpenRead(uri.Path);

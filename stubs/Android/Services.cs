@@ -157,6 +157,7 @@ namespace Xamarin.Essentials
             Host.PendingAttach = path =>
             {
                 System.Threading.Interlocked.Decrement(ref Host.UserWaits);
+                Host.PendingAttach = null;
                 answer.SetResult(path == null ? Enumerable.Empty<FileResult>() : new[] { new FileResult(path) });
             };
             return answer.Task;

@@ -550,7 +550,7 @@ namespace Android.Widget
 
         IAdapter adapter;
         internal List<View> Rows;
-        int selected = -1;
+        int selected = -1, reported = -1;   // reported: the position the listener last heard of
         bool selectionReported;
 
         protected AdapterView(Context context) : base(context) { }
@@ -573,6 +573,7 @@ namespace Android.Widget
                 Rows = null;
                 selected = adapter?.Count > 0 ? 0 : -1;
                 selectionReported = false;
+                reported = -1;
                 if (this is Spinner) Host.Post(ReportFirstSelection);
             }
         }
@@ -605,7 +606,7 @@ namespace Android.Widget
             if (position < 0 || position >= Count) return;
             bool changed = position != selected || !selectionReported;
             selected = position;
-            if (changed && this is Spinner) Host.Post(() => { if (selected == position) RaiseSelected(position); });
+            if (changed && this is Spinner) Host.Post(() => { if (selected == position && reported != position) RaiseSelected(position); });
         }
 
         /// <summary>The person chose entry N (the device's "pick").</summary>
@@ -619,6 +620,7 @@ namespace Android.Widget
         void RaiseSelected(int position)
         {
             selectionReported = true;
+            reported = position;
             var view = adapter.GetView(position, null, this);
             ItemSelected?.Invoke(this, new ItemSelectedEventArgs(this, view, position, adapter.GetItemId(position)));
             OnItemSelectedListener?.OnItemSelected(this, view, position, adapter.GetItemId(position));

@@ -929,6 +929,7 @@ namespace LantaZa.AndroidApp.Src.Activities
                     if (isClaimDeleted)
                     {
                         AndroidUtils.DismissDialog(this.progressDialog);
+                        SQLiteDBHelper.GetInstance.DeleteAllReceipts(false);
                         ClaimsVaultActivity.shouldReload = true; //Reload flag is set so that the list of claims will be refreshed with updated information when redirected to the first page.
                         AndroidUtils.DisplayAlert(this, this.Resources.GetString(Resource.String.alert_title), "Claim removed successfully.", true);
                     }

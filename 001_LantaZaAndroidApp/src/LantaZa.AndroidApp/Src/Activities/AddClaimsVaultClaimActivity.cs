@@ -192,7 +192,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             };
 
             //Get local Receipts
-            List<Receipt> receipts = SQLiteDBHelper.GetInstance.GetAllReceipts(isDraft: false);
+            List<Receipt> receipts = SQLiteDBHelper.GetInstance.GetAllReceipts(isSnapClaim: false);
             txtAddedImageCount.Text = "You have added " + receipts.Count.ToString() + " file(s).";
         }
 
@@ -212,7 +212,7 @@ namespace LantaZa.AndroidApp.Src.Activities
 
             if (requestCode == 6005 && resultCode == Result.Ok)
             {
-                List<Receipt> receipts = SQLiteDBHelper.GetInstance.GetAllReceipts(isDraft: false);
+                List<Receipt> receipts = SQLiteDBHelper.GetInstance.GetAllReceipts(isSnapClaim: false);
                 txtAddedImageCount.Text = "You have added " + receipts.Count.ToString() + " file(s).";
             }
         }
@@ -340,7 +340,7 @@ namespace LantaZa.AndroidApp.Src.Activities
                 int uploadedImageCount = 0;
 
                 //Upload images one at a time
-                List<Receipt> receiptsToUpload = SQLiteDBHelper.GetInstance.GetAllReceiptsForUpload(isDraft: false);
+                List<Receipt> receiptsToUpload = SQLiteDBHelper.GetInstance.GetAllReceiptsForUpload(isSnapClaim: false);
 
                 foreach (var receipt in receiptsToUpload)
                 {
@@ -358,7 +358,7 @@ namespace LantaZa.AndroidApp.Src.Activities
                 //Proceed to Claim
                 if (receiptsToUpload.Count == uploadedImageCount)
                 {
-                    List<long> uploadedZipLineFileIDs = SQLiteDBHelper.GetInstance.GetAllUploadedReceipts(isDraft: false).Select(x => x.ClaimZipLineFileID ?? 0).ToList();
+                    List<long> uploadedZipLineFileIDs = SQLiteDBHelper.GetInstance.GetAllUploadedReceipts(isSnapClaim: false).Select(x => x.ClaimZipLineFileID ?? 0).ToList();
                     saveClaimsVaultClaim.UploadedZipLineFileIDs = uploadedZipLineFileIDs;
                     SubmitClaim(saveClaimsVaultClaim);
                 }
@@ -537,11 +537,11 @@ namespace LantaZa.AndroidApp.Src.Activities
                 var dialogBtnOK = dialog.GetButton((int)DialogButtonType.Positive);
                 dialogBtnOK.Click += (object sender, EventArgs args) =>
                 {
-                    List<long> uploadedZipLineFileIDs = SQLiteDBHelper.GetInstance.GetAllUploadedReceipts(isDraft: false).Select(x => x.ClaimZipLineFileID ?? 0).ToList();
+                    List<long> uploadedZipLineFileIDs = SQLiteDBHelper.GetInstance.GetAllUploadedReceipts(isSnapClaim: false).Select(x => x.ClaimZipLineFileID ?? 0).ToList();
                     this.DeleteOrphanedImages(uploadedZipLineFileIDs);
 
                     //Clear the local image file list
-                    SQLiteDBHelper.GetInstance.DeleteAllReceipts(isDraft: false);
+                    SQLiteDBHelper.GetInstance.DeleteAllReceipts(isSnapClaim: false);
 
                     if (dialog.IsShowing)
                     {

@@ -287,7 +287,7 @@ namespace LantaZa.AndroidApp.Src.Activities
 		protected override void OnResume()
 		{
 			base.OnResume();
-			navigationView.Menu.FindItem(Resource.Id.snapclaim_nav_menu).SetChecked(true);
+			navigationView.Menu.FindItem(Resource.Id.nav_SnapClaim).SetChecked(true);
 		}
 
 		public override void OnBackPressed()
@@ -606,7 +606,7 @@ namespace LantaZa.AndroidApp.Src.Activities
 					claimantSpinner.SetSelection(existingClaimIndex);
 
 					//Set reimbursement method Spinner Value
-					if (unfinishedClaim.ClaimPaymentMethodID == (long)ReimbursementMethod.Direct_Deposit_EFT)
+					if (unfinishedClaim.ClaimPaymentMethodID == (long)AppEnums.ReimbursementMethod.DirectDeposit)
 					{
 						reimbursementMethodSpinner.SetSelection(1);
 					}
@@ -1248,15 +1248,15 @@ namespace LantaZa.AndroidApp.Src.Activities
 
 		public void SetReimbursementMethodSpinnerDefaults()
         {
-			if (snapclaimPageDetails.ReimbursementMethodID == (int)ReimbursementMethod.Check)
+			if (snapclaimPageDetails.ReimbursementMethodID == (int)AppEnums.ReimbursementMethod.Check)
 			{
 				reimbursementMethodSpinner.SetSelection(1);
 			}
-			else if (snapclaimPageDetails.ReimbursementMethodID == (int)ReimbursementMethod.Manually_Printed_Check)
+			else if (snapclaimPageDetails.ReimbursementMethodID == (int)AppEnums.OrganizationReimbursementMethod.Check)
 			{
 				reimbursementMethodSpinner.SetSelection(2);
 			}
-			else if (snapclaimPageDetails.ReimbursementMethodID == (int)ReimbursementMethod.Direct_Deposit_EFT)
+			else if (snapclaimPageDetails.ReimbursementMethodID == (int)AppEnums.ReimbursementMethod.DirectDeposit)
 			{
 				//Set to bank account if the bank account is setup
 				if (Singleton.Instance.UserBankDetails.Count > 0)

@@ -90,7 +90,7 @@ namespace LantaZa.AndroidApp.Src.Activities
         protected override void OnResume()
         {
             base.OnResume();
-            var claimTabItem = navigationView.Menu.FindItem(Resource.Id.nav_claimsVault);
+            var claimTabItem = navigationView.Menu.FindItem(Resource.Id.nav_ClaimVault);
             claimTabItem.SetChecked(true);
             if (shouldReload)
             {
