@@ -305,7 +305,7 @@ namespace LantaZa.AndroidApp.Src.Activities
                 lytStatusRow = view.FindViewById<LinearLayout>(Resource.Id.lytStatusRow);
                 txtReimbursementTypeFilter = view.FindViewById<TextView>(Resource.Id.txtReimbursementTypeFilter);
 
-                if (Singleton.Instance.LoginDetails.MobileAppParticpantType == (int)MobileAppParticpantType.PB)
+                if (Singleton.Instance.LoginDetails.MobileAppParticpantType == (int)Business.AppConstants.AppEnums.MobileAppParticpantType.PB)
                 {
                     lytPlanTypeRow.Visibility = ViewStates.Gone;
                     lytClaimantRow.Visibility = ViewStates.Gone;

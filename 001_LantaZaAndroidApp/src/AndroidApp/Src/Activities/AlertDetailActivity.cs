@@ -23,6 +23,7 @@ using Android.Graphics;
 using System.Linq;
 using Android.Content.Res;
 using static LantaZa.Business.Utilities.AppUtils;
+using LantaZa.Business.Utilities;
 
 namespace LantaZa.AndroidApp.Src.Activities
 {
@@ -197,7 +198,7 @@ namespace LantaZa.AndroidApp.Src.Activities
                 var makeARepaymentIntent = new Intent(this, typeof(MakeARepaymentActivity));
                 makeARepaymentIntent.PutExtra("RepaymentServiceDateKey", ConvertNullableDateTimeToMMDDYYYY(selectedAlertItem.TransactionDate));
                 makeARepaymentIntent.PutExtra("RepaymentProviderKey", provider);
-                makeARepaymentIntent.PutExtra("RepaymentTxnAmountKey", ConvertToCurrency(selectedAlertItem.TransactionAmount)); //this is shown in repayment page
+                makeARepaymentIntent.PutExtra("RepaymentTxnAmountKey", AppUtils.ConvertToCurrency(selectedAlertItem.TransactionAmount)); //this is shown in repayment page
                 makeARepaymentIntent.PutExtra("RepaymentBalanceDueKey", selectedAlertItem.BalanceDue.ToString());
                 makeARepaymentIntent.PutExtra("RepaymentClaimProcessIdKey", selectedAlertItem.ClaimProcessID);
                 StartActivity(makeARepaymentIntent);
@@ -306,11 +307,11 @@ namespace LantaZa.AndroidApp.Src.Activities
                 
                 if (selectedAlertItem.ProviderDescription != null)
                 {
-                    txtLine3.Text = $"{selectedAlertItem.ProviderDescription}: {ConvertToCurrency(selectedAlertItem.BalanceDue)}{"(Ineligible)"}";
+                    txtLine3.Text = $"{selectedAlertItem.ProviderDescription}: {AppUtils.ConvertToCurrency(selectedAlertItem.BalanceDue)}{"(Ineligible)"}";
                 }
                 else
                 {
-                    txtLine3.Text = $"{selectedAlertItem.MerchantName}: {ConvertToCurrency(selectedAlertItem.BalanceDue)}{"(Ineligible)"}";
+                    txtLine3.Text = $"{selectedAlertItem.MerchantName}: {AppUtils.ConvertToCurrency(selectedAlertItem.BalanceDue)}{"(Ineligible)"}";
                 }
                 btnAction.Text = "Repay Now";
                 txtLine1.Text = ConvertDateTimeToFullDateString(selectedAlertItem.TransactionDate);
@@ -324,7 +325,7 @@ namespace LantaZa.AndroidApp.Src.Activities
 
                 if (selectedAlertItem.IsManualEntry)
                 {
-                    var convertedApprovedAmount = ConvertToCurrency(selectedAlertItem.ApprovedAmount);
+                    var convertedApprovedAmount = AppUtils.ConvertToCurrency(selectedAlertItem.ApprovedAmount);
                     string txtLine3Value = string.IsNullOrEmpty(selectedAlertItem.ProviderDescription) ? $"{convertedApprovedAmount} ({selectedAlertItem.TransactionStatus})" :
                     $"{selectedAlertItem.ProviderDescription}: {convertedApprovedAmount} ({selectedAlertItem.TransactionStatus})";
 
@@ -332,7 +333,7 @@ namespace LantaZa.AndroidApp.Src.Activities
                 }
                 else
                 {
-                    var convertedApprovedAmount3 = ConvertToCurrency(selectedAlertItem.ApprovedAmount);
+                    var convertedApprovedAmount3 = AppUtils.ConvertToCurrency(selectedAlertItem.ApprovedAmount);
                     string txtLine3Value3 = string.IsNullOrEmpty(selectedAlertItem.MerchantName) ? $"{convertedApprovedAmount3} ({selectedAlertItem.TransactionStatus})" :
                     $"{selectedAlertItem.MerchantName}: {convertedApprovedAmount3} ({selectedAlertItem.TransactionStatus})";
 
@@ -363,7 +364,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             txtAlertDetailTypeTitle.Text = $"Card Transaction { selectedAlertItem.TransactionStatus}";
             txtProviderOrMerchantValue.Text = selectedAlertItem.MerchantName;
             txtDateValue.Text = ConvertNullableDateTimeToMMDDYYYY(selectedAlertItem.TransactionDate);
-            txtAmountValue.Text = ConvertToCurrency(selectedAlertItem.TransactionAmount);
+            txtAmountValue.Text = AppUtils.ConvertToCurrency(selectedAlertItem.TransactionAmount);
             txtStatusValue.Text = selectedAlertItem.TransactionStatus;
             txtReasonForDeclineValue.Text = selectedAlertItem.ReasonForDecline;
         }

@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using Android.Views;
 using Android.Content;
 using LantaZa.AndroidApp.Src.Utilities;
+using LantaZa.Business.Utilities;
 using Android.Graphics.Drawables;
 using Android.Graphics;
 

@@ -25,7 +25,7 @@ using Color = Android.Graphics.Color;
 
 namespace LantaZa.AndroidApp.Src.Activities
 {
-    [Activity(Label = "", LaunchMode = LaunchMode.SingleTop,
+    [Activity(Label = "", LaunchMode = Android.Content.PM.LaunchMode.SingleTop,
           ScreenOrientation = Android.Content.PM.ScreenOrientation.Portrait)]
     public class ExpenseBreakdownActivity : AppCompatActivity
     {
@@ -82,7 +82,7 @@ namespace LantaZa.AndroidApp.Src.Activities
 
         bool isOpenEndedPlanSelected;
         PlanYearSpinnerAdapter planYearAdapter;
-        AlertDialog progressDialog;
+        Android.App.AlertDialog progressDialog;
 
         const string Tag = "***LantaZa.ExpenseBreakdownActivity***";
 
@@ -261,7 +261,7 @@ namespace LantaZa.AndroidApp.Src.Activities
                     .OrderByDescending(x => x.PlanEndDate).ToList();
                 if (selectedPlansDetails.Any())
                 {
-                    if (selectedPlansDetails[0].PlanStructureID == (long)AppConstants.PlanStructureType.FixedDateRange)
+                    if (selectedPlansDetails[0].PlanStructureID == (long)Business.AppConstants.AppEnums.AppPlanStructureType.AnnualRenewal)
                     {
                         isOpenEndedPlanSelected = false;
                         txtYearSpinnerTitle.Text = "Pick a Plan Year";
