@@ -596,8 +596,16 @@ namespace AndroidX.ViewPager2.Widget
         public void UnregisterOnPageChangeCallback(OnPageChangeCallback callback) => callbacks.Remove(callback);
 
         internal int PageCount => Adapter?.ItemCount ?? 0;
-        internal override IEnumerable<Android.Views.View> Children => ChildList.Concat(pages.GetHolders().Select(h => h.ItemView));
-        internal override IEnumerable<Android.Views.View> ShownChildren => ChildList.Concat(pages.GetHolders().Skip(current).Take(1).Select(h => h.ItemView));
+        internal override IEnumerable<Android.Views.View> Children => ChildList.Concat(Pages());
+        internal override IEnumerable<Android.Views.View> ShownChildren => ChildList.Concat(Pages().Skip(current).Take(1));
+
+        // The pages sit in this view (not in the adapter's hidden list), so only the current one counts as shown.
+        List<Android.Views.View> Pages()
+        {
+            var views = pages.GetHolders().Select(h => h.ItemView).ToList();
+            foreach (var view in views) view.ParentGroup = this;
+            return views;
+        }
     }
 }
 

@@ -419,7 +419,7 @@ namespace Android.Widget
             public bool Handled { get; set; } = true;
         }
 
-        public PopupMenu(Context context, View anchor) { Context = context; Menu = new Android.Views.Menu(context); }
+        public PopupMenu(Context context, View anchor) { Context = anchor?.Context ?? context; Menu = new Android.Views.Menu(context); }   // it shows over the anchor's screen
         public PopupMenu(Context context, View anchor, GravityFlags gravity) : this(context, anchor) { }
         internal Context Context { get; }
         public IMenu Menu { get; }
@@ -551,7 +551,7 @@ namespace Android.Widget
         IAdapter adapter;
         internal List<View> Rows;
         int selected = -1;
-        bool selectionReported;
+        int reported = -1;   // the position last reported: like Android, a selection is reported once however often it is set before then
 
         protected AdapterView(Context context) : base(context) { }
 
@@ -572,7 +572,7 @@ namespace Android.Widget
                 if (adapter is BaseAdapter b) b.Changed += Invalidate;
                 Rows = null;
                 selected = adapter?.Count > 0 ? 0 : -1;
-                selectionReported = false;
+                reported = -1;
                 if (this is Spinner) Host.Post(ReportFirstSelection);
             }
         }
@@ -586,7 +586,7 @@ namespace Android.Widget
 
         void ReportFirstSelection()
         {
-            if (selectionReported || selected < 0) return;
+            if (selected < 0 || selected == reported) return;
             RaiseSelected(selected);
         }
 
@@ -603,9 +603,8 @@ namespace Android.Widget
         public void SetSelection(int position, bool animate)
         {
             if (position < 0 || position >= Count) return;
-            bool changed = position != selected || !selectionReported;
             selected = position;
-            if (changed && this is Spinner) Host.Post(() => { if (selected == position) RaiseSelected(position); });
+            if (this is Spinner) Host.Post(() => { if (selected == position && reported != position) RaiseSelected(position); });
         }
 
         /// <summary>The person chose entry N (the device's "pick").</summary>
@@ -618,7 +617,7 @@ namespace Android.Widget
 
         void RaiseSelected(int position)
         {
-            selectionReported = true;
+            reported = position;
             var view = adapter.GetView(position, null, this);
             ItemSelected?.Invoke(this, new ItemSelectedEventArgs(this, view, position, adapter.GetItemId(position)));
             OnItemSelectedListener?.OnItemSelected(this, view, position, adapter.GetItemId(position));

@@ -10,6 +10,7 @@ public static class TransactionRoutes
         foreach (var t in s.Transactions.Where(t => t.ParticipantID == participantID))
         {
             t.AsOnDate = asOn;
+            t.ServiceStartDate ??= t.ProcessedDate;   // the app dates (and sorts) a transaction by its service date; a deposit's is its own date
             yield return t;
         }
         foreach (var p in s.PbPayments.Where(p => p.ParticipantID == participantID))
@@ -35,7 +36,7 @@ public static class TransactionRoutes
 
         app.MapGet(P + "GetPlanRecentTransactions", (HttpContext c) =>
             s.Transactions.Where(t => t.ParticipantPlanID == c.L("participantPlanID")).OrderByDescending(t => t.When()).Take(20)
-                .Select(t => { t.AsOnDate = Day(DateTime.Today); return (TransactionDetailDTO)t; }).ToList());
+                .Select(t => { t.AsOnDate = Day(DateTime.Today); t.ServiceStartDate ??= t.ProcessedDate; return (TransactionDetailDTO)t; }).ToList());
 
         app.MapGet(P + "GetPBPremiumPaymentBreakdown", (HttpContext c) =>
             s.PbPayments.Find(p => p.PBPaymentID == c.L("pbReceiptID") && p.ParticipantID == s.Part(c)?.ParticipantID)?.Breakdown ?? new());

@@ -147,7 +147,7 @@ namespace LantaZa.AndroidApp.Src.Activities
         protected override void OnResume()
         {
             base.OnResume();
-            navigationView.Menu.FindItem(Resource.Id.nav_transactions).SetChecked(true);
+            navigationView.Menu.FindItem(Resource.Id.nav_HistoricalTransactions).SetChecked(true);
             if (shouldReloadTransactions)
             {
                 GetTransactions(Singleton.Instance.LoginDetails.UserID, Singleton.Instance.LoginDetails.ParticipantID, 0, 0, strStartDate, strEndDate);

@@ -126,7 +126,7 @@ namespace LantaZa.AndroidApp.Src.Activities
         {
             base.OnResume();
             //set the selected nav item (showing checked state)
-            navigationView.Menu.FindItem(Resource.Id.nav_notifications).SetChecked(true);
+            navigationView.Menu.FindItem(Resource.Id.nav_Alerts).SetChecked(true);
 
 
             if (shouldReload)

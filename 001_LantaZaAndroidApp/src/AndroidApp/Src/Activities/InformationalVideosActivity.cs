@@ -97,7 +97,7 @@ namespace LantaZa.AndroidApp.Src.Activities
         protected override void OnResume()
         {
             base.OnResume();
-            this.navigationView.Menu.FindItem(Resource.Id.nav_informational_videos).SetChecked(true);
+            this.navigationView.Menu.FindItem(Resource.Id.nav_Informational_Videos).SetChecked(true);
         }
 
         private void PlayButtonClicked(object sender, EventArgs e)

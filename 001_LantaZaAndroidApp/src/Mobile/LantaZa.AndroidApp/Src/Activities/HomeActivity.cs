@@ -407,7 +407,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             navigationView.Menu.FindItem(Resource.Id.nav_Dashboard).SetChecked(true);
             SetIconBadgesForAlerts();
             bool hasBankingDetailsChangedValue = Preferences.Get("HasBankingDetailsChangedKeyValue", false);
-            if (hasBankingDetailsChangedValue)
+            if (hasBankingDetailsChangedValue || isBackFromAlertsPage)
             {
                 Preferences.Set("HasBankingDetailsChangedKeyValue", false);
                 GetSettingsAndInitiatePageLoad(Singleton.Instance.LoginDetails.UserID,
