@@ -1,6 +1,4 @@
 using System.Linq;
-using Android.Content;
-using LantaZa.AndroidApp.Src.Activities;
 using Xunit;
 
 namespace LantaZa.Tests
@@ -9,23 +7,12 @@ namespace LantaZa.Tests
     [Collection("Device")]
     public class Issue11JobTests
     {
-        /// <summary>Signs in and opens the investment hub with the extras AccountDetailsActivity's "View investments" sends.</summary>
+        /// <summary>Signs in, opens the HSA from Home's benefits list and taps "View Investments": the investment hub.</summary>
         internal static string OpenInvestments(JobHarness job)
         {
             job.SignIn("jordan.miles", "Summer#2026");
-            return StartHub(job);
-        }
-
-        static string StartHub(JobHarness job)
-        {
-            var intent = new Intent(Android.App.Application.Context, typeof(InvestmentActivity));
-            intent.PutExtra("SelectedBenefitPlanId", 5001L);
-            intent.PutExtra("AccountBalanceKey", "4250.00");
-            intent.PutExtra("ContributionsPerPayPeriodKey", "100.00");
-            intent.PutExtra("PriorContributionsKey", "90.00");
-            intent.PutExtra("TotalAccountsValueKey", "$11,361.50");
-            Android.App.Application.Context.StartActivity(intent);
-            return job.Phone.Run("screen");
+            Assert.StartsWith("AccountDetailsActivity", job.Phone.Run("item benefitsRecyclerView 0"));
+            return job.Phone.Run("tap lytViewInvestments");
         }
 
         [Fact]
@@ -184,7 +171,7 @@ namespace LantaZa.Tests
             job.Service.Store.InvestmentAccounts.Single(a => a.ParticipantPlanID == 5001).InvestmentLimit = 0;
             job.Phone.Run("tap button_Cancel");
             job.Phone.Run("back");
-            StartHub(job);
+            job.Phone.Run("tap lytViewInvestments");
             job.Phone.Run("tap imgEditIcon");
             job.Phone.Run("type txtInvestAvailableCash 10");
             Assert.Contains("\"You have exceeded the maximum allowed investment amount for this year.\"", job.Phone.Run("tap button_Next"));
