@@ -40,7 +40,7 @@ public static class InvestmentRoutes
         var trade = new Trade
         {
             ParticipantPlanID = x.Plan.ParticipantPlan_ID, Date = DateTime.Today, BatchID = pending.BatchID ?? 0, ReferenceNumber = $"TR-{s.NewID()}", FundID = fundID,
-            TransactionType = type, Transaction = text, DollarValue = Math.Abs(dollars), Shares = Math.Abs(shares), SharePrice = fund.Price, IsCash = type == "Sell", IsSave = true,
+            TransactionType = text, Transaction = type, DollarValue = Math.Abs(dollars), Shares = Math.Abs(shares), SharePrice = fund.Price, IsCash = type == "Sell", IsSave = true,
         };
         s.Fill(trade);
         s.Trades.Add(trade);
@@ -258,7 +258,7 @@ public static class InvestmentRoutes
             var trades = Trades(s, c);
             if (x == null || trades.Count == 0) return Results.Bytes(Array.Empty<byte>(), "application/pdf");
             var lines = new List<string> { $"Account holder: {x.Owner?.FullName}", $"Account: {x.Account.AccountNumber}", $"Period: {c.S("startDate")} to {c.S("endDate")}", "" }
-                .Concat(trades.Select(t => $"{t.TradeTxnDate}  {t.TransactionType,-12} {t.FundName,-42} {t.Shares,10:0.000} sh @ {Money(t.SharePrice)} = {Money(t.DollarValue)}"));
+                .Concat(trades.Select(t => $"{t.TradeTxnDate}  {t.Transaction,-12} {t.FundName,-42} {t.Shares,10:0.000} sh @ {Money(t.SharePrice)} = {Money(t.DollarValue)}"));
             return Results.File(Pdf.Make("Detail Trade History", lines), "application/pdf");
         });
 

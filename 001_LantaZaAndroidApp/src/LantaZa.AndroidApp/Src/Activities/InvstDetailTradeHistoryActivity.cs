@@ -8,6 +8,7 @@ using Android.Util;
 using Android.Views;
 using Android.Widget;
 using AndroidX.AppCompat.App;
+using AlertDialog = Android.App.AlertDialog;
 using AndroidX.AppCompat.Widget;
 using AndroidX.RecyclerView.Widget;
 using LantaZa.AndroidApp.Src.Adapters;

@@ -3,6 +3,7 @@ using Android.Content.PM;
 using Android.Views;
 using Android.Widget;
 using AndroidX.AppCompat.App;
+using AlertDialog = Android.App.AlertDialog;
 using AndroidX.AppCompat.Widget;
 using AndroidX.RecyclerView.Widget;
 using LantaZa.AndroidApp.Src.Adapters;
@@ -193,7 +194,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             {
                 fundsListLayoutManager = new LinearLayoutManager(this);
                 rvFundsList.SetLayoutManager(fundsListLayoutManager);
-                var mFundsListAdapter = new InvestmentPortfolioListAdapter(liquidateToSavginsDetails.LiquidateToSavingsFunds, this);
+                var mFundsListAdapter = new InvestmentPortfolioListAdapter(liquidateToSavginsDetails.LiquidateToSavingsFunds.ToList(), this);
                 rvFundsList.SetAdapter(mFundsListAdapter);
 
                 //set total MV

@@ -4,6 +4,7 @@ using Android.Content.PM;
 using Android.Views;
 using Android.Widget;
 using AndroidX.AppCompat.App;
+using AlertDialog = Android.App.AlertDialog;
 using AndroidX.AppCompat.Widget;
 using AndroidX.RecyclerView.Widget;
 using Newtonsoft.Json;
@@ -100,7 +101,7 @@ namespace LantaZa.AndroidApp.Src.Activities
                 {
                     fundsListLayoutManager = new LinearLayoutManager(this);
                     rvFundsList.SetLayoutManager(fundsListLayoutManager);
-                    var mFundsListAdapter = new InvestmentPortfolioListAdapter(liquidationConfirmationDetails.LiquidateToSavingsFunds, this);
+                    var mFundsListAdapter = new InvestmentPortfolioListAdapter(liquidationConfirmationDetails.LiquidateToSavingsFunds.ToList(), this);
                     rvFundsList.SetAdapter(mFundsListAdapter);
 
                     txtTotalMarketValue.Text = AppUtils.ConvertToCurrency(liquidationConfirmationDetails.LiquidateToSavingsFunds.Sum(x => x.MarketValue));

@@ -131,14 +131,15 @@ namespace LantaZa.AndroidApp.Src.Activities
                     this.progressDialog.Show();
 
                     var pendingTransactionResponse = await this.InvestmentRepository
-                                                               .GetPendingInvestmentTransactionsAsync(planID: planID,
-                                                                                                      tpaId: Singleton.Instance.TpaID);
+                                                               .GetPendingInvestmentTransactionsAsync(participantPlanID: planID,
+                                                                                                      tpaID: Singleton.Instance.TpaID);
                     if (pendingTransactionResponse == null || !pendingTransactionResponse.Any())
                     {
                         AndroidUtils.DismissDialog(this.progressDialog);
                         AndroidUtils.DisplayAlert(context: this,
                                                   title: this.Resources.GetString(Resource.String.common_text_exception),
-                                                  message: "No pending transaction details found.");
+                                                  message: "No pending transaction details found.",
+                                                  ShouldActivityBeFinished: true);
                         return;
                     }
 
@@ -170,8 +171,8 @@ namespace LantaZa.AndroidApp.Src.Activities
                     this.progressDialog.Show();
 
                     bool isTransactionCancelled = await this.InvestmentRepository
-                                                               .CancelPendingTransactionAsync(planID: planID,
-                                                                                              tpaId: tpaID,
+                                                               .CancelPendingTransactionAsync(participantPlanID: planID,
+                                                                                              tpaID: tpaID,
                                                                                               transactionType: transactionType,
                                                                                               batchId: batchId);
 
@@ -288,7 +289,7 @@ namespace LantaZa.AndroidApp.Src.Activities
 
         private string CreateCancelTransactionConfirmationString(DateTime? transactionDate, string transferType, decimal? amount)
         {
-            string formattedTransactionDate = AppUtils.ConvertNullableDateTimeToMMDDYYYY(dateValue: transactionDate);
+            string formattedTransactionDate = AppUtils.ConvertNullableDateTimeToMMDDYYYY(dateTime: transactionDate);
             string formattedAmount = AppUtils.ConvertToCurrency(amount);
 
             if (transferType.Equals("Rebalance") || transferType.Equals("Transfer"))

@@ -42,7 +42,7 @@ public class PendingInvestmentTransactionAdapter : RecyclerView.Adapter
         PendingInvestmentTransactionDTO pendingTransaction = pendingInvestmentTransactions[position];
 
         pendingTransactionHolder.txtType.SetText(pendingTransaction.TransferType, TextView.BufferType.Normal);
-        pendingTransactionHolder.txtDate.SetText(pendingTransaction.TransactionDate.ConvertNullableDateTimeToMMDDYYYY(), TextView.BufferType.Normal);
+        pendingTransactionHolder.txtDate.SetText(AppUtils.ConvertNullableDateTimeToMMDDYYYY(pendingTransaction.TransactionDate), TextView.BufferType.Normal);
         
         // don't display amount if its for a rebalance or online transfer
         if (pendingTransaction.TransferType != "Rebalance" && pendingTransaction.TransferType != "Transfer")
