@@ -155,6 +155,14 @@ namespace Android.Widget
         public void SetAdapter<T>(T adapter) where T : IListAdapter => Adapter = adapter;
         public void ShowDropDown() { }
         public void DismissDropDown() { }
+
+        /// <summary>The person chose suggestion N of the drop-down (the device's "pick"): its text fills the field.</summary>
+        internal void Choose(int position)
+        {
+            if (Adapter == null || position < 0 || position >= Adapter.Count) throw new ArgumentOutOfRangeException(nameof(position), "the drop-down has " + (Adapter?.Count ?? 0) + " entries");
+            Text = Adapter.GetItem(position)?.ToString();
+            ItemClick?.Invoke(this, new AdapterView.ItemClickEventArgs(null, this, position, Adapter.GetItemId(position)));
+        }
     }
 
     public class Button : TextView

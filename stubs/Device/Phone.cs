@@ -141,9 +141,10 @@ namespace LantaZa.Device
             switch (view)
             {
                 case Spinner spinner: spinner.Pick(n); break;
+                case AutoCompleteTextView field: field.Choose(n); break;
                 case Google.Android.Material.Tabs.TabLayout tabs: (tabs.GetTabAt(n) ?? throw new ArgumentException("no tab " + n)).Select(); break;
                 case AndroidX.ViewPager2.Widget.ViewPager2 pager: pager.SetCurrentItem(n, true); break;
-                default: throw new ArgumentException("pick needs a spinner, tabs or pages");
+                default: throw new ArgumentException("pick needs a spinner, a drop-down field, tabs or pages");
             }
         }
 

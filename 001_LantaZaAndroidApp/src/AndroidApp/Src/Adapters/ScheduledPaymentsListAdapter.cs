@@ -91,7 +91,7 @@ class ScheduledPaymentsListAdapter : RecyclerView.Adapter
 
         paymentMethod.Text = selectedItem.PaymentMethod;
         bankAccount.Text = selectedItem.BankAccount;
-        effectiveDate.Text = selectedItem.PaymentDate.ConvertDateTimeToString();
+        effectiveDate.Text = AppUtils.ConvertDateTimeToString(selectedItem.PaymentDate);
     }
 
     public override RecyclerView.ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType)

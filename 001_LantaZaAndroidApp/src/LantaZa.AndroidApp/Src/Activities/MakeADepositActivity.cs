@@ -123,7 +123,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             base.OnResume();
 
             //Set the navigationview menu item active
-            var item = navigationView.Menu.FindItem(Resource.Id.nav_make_a_deposit).SetChecked(true);
+            var item = navigationView.Menu.FindItem(Resource.Id.nav_MakeDeposit).SetChecked(true);
         }
 
         protected override void OnActivityResult(int requestCode, [GeneratedEnum] Result resultCode, Intent data)

@@ -21,7 +21,6 @@ namespace LantaZa.AndroidApp.Src.Activities
 
     using LantaZa.AndroidApp.Src.Adapters;
     using LantaZa.AndroidApp.Src.Utilities;
-    using LantaZa.Business.Exceptions;
     using LantaZa.Business.Models;
     using LantaZa.Business.Utilities;
     using LantaZa.Data;
@@ -163,7 +162,7 @@ namespace LantaZa.AndroidApp.Src.Activities
         protected override void OnResume()
         {
             base.OnResume();
-            navigationView.Menu.FindItem(Resource.Id.nav_request_payments).SetChecked(true);
+            navigationView.Menu.FindItem(Resource.Id.nav_Withdrawal).SetChecked(true);
         }
 
         protected override void OnActivityResult(int requestCode, [GeneratedEnum] Result resultCode, Android.Content.Intent data)
