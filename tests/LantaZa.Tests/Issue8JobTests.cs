@@ -185,7 +185,9 @@ namespace LantaZa.Tests
         {
             using var job = new JobHarness();
             job.SignIn("pat.billing", "Winter#2026");
-            var screen = StartFromTop(job, typeof(BankingActivity), i => { });
+            job.Phone.Run("menu");
+            job.Phone.Run("menu nav_Profile");
+            var screen = job.Phone.Run("tap lytBanking");
             Assert.Contains("TextView txtBankName1 \"Metro Credit Union\"", screen);
 
             screen = job.Phone.Run("tap lytAddBank");
