@@ -77,6 +77,12 @@ namespace LantaZa.Tests
             Assert.Contains("toast \"Recurring payments scheduled succsesfully!\"", screen);
             Assert.Equal(firstDraft, job.Service.Store.RecurringPayments.Single().DraftFirstPaymentOn);
 
+            screen = job.Phone.Run("tap txtRecurringPaymentLink");
+            Assert.Contains("TextView txtRecurringPaymentsTitle \"Edit Recurring Payment\"", screen);
+            Assert.Contains("TextView txtNextDueDateValue \"" + firstDraft.ToString("MM/dd/yyyy") + "\"", screen);
+            job.Phone.Run("check acknowledgementCheckbox");
+            job.Phone.Run("tap btnSave");
+
             screen = job.Phone.Run("tap txtViewSchedulesLink");
             Assert.Contains("RecyclerView rvScheduledPaymentsList 4 rows", screen);
             Assert.Contains("TextView effectiveDateTextView \"" + firstDraft.ToString("MM/dd/yyyy") + "\"", screen);

@@ -109,7 +109,8 @@ public static class PaymentRoutes
             var schedule = s.RecurringPayments.Find(r => r.ParticipantID == x.ParticipantID);
             if (schedule == null) s.RecurringPayments.Add(schedule = new Recurring { PBRecurringPaymentScheduleID = s.NewID(), ParticipantID = x.ParticipantID });
             schedule.UserBankID = x.UserBankID;
-            schedule.DraftFirstPaymentOn = x.DraftFirstPaymentOn.Date;
+            // Changing a schedule sends no first draft date (the app hides it then): the drafts stay on their days.
+            if (x.DraftFirstPaymentOn != DateTime.MinValue) schedule.DraftFirstPaymentOn = x.DraftFirstPaymentOn.Date;
             return true;
         });
 
