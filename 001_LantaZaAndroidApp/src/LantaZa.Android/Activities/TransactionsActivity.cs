@@ -147,7 +147,7 @@ namespace LantaZa.AndroidApp.Src.Activities
         protected override void OnResume()
         {
             base.OnResume();
-            navigationView.Menu.FindItem(Resource.Id.nav_transactions).SetChecked(true);
+            navigationView.Menu.FindItem(Resource.Id.nav_HistoricalTransactions).SetChecked(true);
             if (shouldReloadTransactions)
             {
                 GetTransactions(Singleton.Instance.LoginDetails.UserID, Singleton.Instance.LoginDetails.ParticipantID, 0, 0, strStartDate, strEndDate);
@@ -305,7 +305,7 @@ namespace LantaZa.AndroidApp.Src.Activities
                 lytStatusRow = view.FindViewById<LinearLayout>(Resource.Id.lytStatusRow);
                 txtReimbursementTypeFilter = view.FindViewById<TextView>(Resource.Id.txtReimbursementTypeFilter);
 
-                if (Singleton.Instance.LoginDetails.MobileAppParticpantType == (int)MobileAppParticpantType.PB)
+                if (Singleton.Instance.LoginDetails.MobileAppParticpantType == (int)Business.AppConstants.AppEnums.MobileAppParticpantType.PB)
                 {
                     lytPlanTypeRow.Visibility = ViewStates.Gone;
                     lytClaimantRow.Visibility = ViewStates.Gone;
