@@ -1,10 +1,6 @@
 using System;
 using System.Linq;
 using System.Text.RegularExpressions;
-using Android.App;
-using Android.Content;
-using Android.OS;
-using LantaZa.AndroidApp.Src.Activities;
 using Xunit;
 
 namespace LantaZa.Tests
@@ -13,18 +9,6 @@ namespace LantaZa.Tests
     [Collection("Device")]
     public class Issue8JobTests
     {
-        /// <summary>Starts a screen from the one showing, with the extras its caller hands it (for callers not yet in the build).</summary>
-        public static string StartFromTop(JobHarness job, Type screen, Action<Intent> extras)
-        {
-            new Handler(Looper.MainLooper).Post(() =>
-            {
-                var intent = new Intent(Application.Context, screen);
-                extras(intent);
-                Application.Context.StartActivity(intent);
-            });
-            return job.Phone.Run("screen");
-        }
-
         [Fact]
         public void PayThePremiumDueNowAndSeeItInTheBreakdown()
         {
@@ -46,11 +30,10 @@ namespace LantaZa.Tests
             Assert.StartsWith("HomeActivity", screen);
             Assert.Contains("TextView totalAmountDueValue \"$0.00\"", screen);
 
-            screen = StartFromTop(job, typeof(PBPaymentBreakdownActivity), i =>
-            {
-                i.PutExtra("PBTransactionClaimNumberKey", payment.PBPaymentID);
-                i.PutExtra("PBTransactionAmountKey", payment.Amount.ToString());
-            });
+            job.Phone.Run("item i_want_to_recycle_view 0");
+            screen = job.Phone.Run("item rvTransactionsList 1");
+            Assert.Contains("TextView txtIdValue \"" + payment.PBPaymentID + "\"", screen);
+            screen = job.Phone.Run("tap txtPbPaymentBreakdownLink");
             Assert.StartsWith("PBPaymentBreakdownActivity", screen);
             Assert.Contains("slice \"1\" 87.49", screen);
             Assert.Contains("slice \"3\" 5.55", screen);
@@ -101,14 +84,11 @@ namespace LantaZa.Tests
         {
             using var job = new JobHarness();
             job.SignIn("jordan.miles", "Summer#2026");
-            var screen = StartFromTop(job, typeof(MakeARepaymentActivity), i =>
-            {
-                i.PutExtra("RepaymentServiceDateKey", "10/16/2026");
-                i.PutExtra("RepaymentProviderKey", "Wellness Labs");
-                i.PutExtra("RepaymentTxnAmountKey", "$45.00");
-                i.PutExtra("RepaymentBalanceDueKey", "45.00");
-                i.PutExtra("RepaymentClaimProcessIdKey", 6006L);
-            });
+            job.Phone.Run("menu");
+            job.Phone.Run("menu nav_HistoricalTransactions");
+            var screen = job.Phone.Run("item rvTransactionsList 7");
+            Assert.Contains("TextView txtProviderOrMerchant \"Wellness Labs\"", screen);
+            screen = job.Phone.Run("tap btnAction");
             Assert.Contains("TextView txtBalancedueValue \"$45.00\"", screen);
             Assert.Contains("Spinner spinnerBankAccount \"First National Bank-6789\" (1 of 2)", screen);
 

@@ -1,5 +1,4 @@
 using System.Linq;
-using LantaZa.AndroidApp.Src.Activities;
 using Xunit;
 
 namespace LantaZa.Tests
@@ -68,11 +67,10 @@ namespace LantaZa.Tests
         {
             using var job = new JobHarness();
             job.SignIn("jordan.miles", "Summer#2026");
-            Issue8JobTests.StartFromTop(job, typeof(MakeARepaymentActivity), i =>
-            {
-                i.PutExtra("RepaymentBalanceDueKey", "45.00");
-                i.PutExtra("RepaymentClaimProcessIdKey", 6006L);
-            });
+            job.Phone.Run("menu");
+            job.Phone.Run("menu nav_Alerts");
+            job.Phone.Run("item AlertsRecyclerView 3");
+            job.Phone.Run("tap btnAction");
             job.Phone.Run("type edtRepaymentAmount 45.01");
             Assert.Contains("\"Please enter a valid amount.\"", job.Phone.Run("tap btnSubmit"));
             job.Phone.Run("button neutral");
