@@ -35,7 +35,7 @@ namespace LantaZa.Tests
             job.Phone.Run("type paymentAmountEditText 120.50");
             screen = job.Phone.Run("tap saveButton");
             Assert.Contains("https://speedpay.example/pay?participant=2101&amount=120.50", screen);
-            Assert.Empty(job.Service.Store.PbPayments.Where(p => p.Amount == 1000m || p.Amount == 120.50m));
+            Assert.DoesNotContain(job.Service.Store.PbPayments, p => p.Amount == 1000m || p.Amount == 120.50m);
         }
 
         [Fact]
