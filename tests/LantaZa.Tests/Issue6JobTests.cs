@@ -1,7 +1,9 @@
 using System;
 using System.IO;
+using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
+using LantaZa.AndroidApp.Src.Activities;
 using LantaZa.Business.AppConstants;
 using Xunit;
 
@@ -38,7 +40,12 @@ namespace LantaZa.Tests
             job.SignIn("jordan.miles", "Summer#2026");
             var screen = job.Phone.Run("item i_want_to_recycle_view 5");
             Assert.StartsWith("TransactionsActivity", screen);
-            Assert.Contains("RecyclerView rvTransactionsList 17 rows", screen);
+            // The first list holds just the year its label names.
+            var yearAgo = DateTime.Today.AddDays(-365);
+            Assert.Contains($"txtTransactionDateRangeMessage \"Showing transactions from {yearAgo:MM/dd/yyyy} to {DateTime.Today:MM/dd/yyyy}\"", screen);
+            Assert.Contains("RecyclerView rvTransactionsList 12 rows", screen);
+            Assert.All(Regex.Matches(screen, "dateText \"([^\"]*)\"").Select(m => DateTime.ParseExact(m.Groups[1].Value, "MM/dd/yyyy", CultureInfo.InvariantCulture)),
+                d => Assert.InRange(d, yearAgo.Date, DateTime.Today));
 
             FilterDates(job, DateTime.Today.AddDays(-1), DateTime.Today.AddDays(-10));
             screen = job.Phone.Run("tap btnApply");
@@ -49,12 +56,12 @@ namespace LantaZa.Tests
             PickEntry(job, "txnTypeSpinner", "Claim");
             PickEntry(job, "statusSpinner", "Paid");
             screen = job.Phone.Run("tap btnApply");
-            Assert.Contains("RecyclerView rvTransactionsList 6 rows", screen);
+            Assert.Contains("RecyclerView rvTransactionsList 3 rows", screen);
 
             job.Phone.Run("tap imgSort");
             screen = job.Phone.Run("menu sort_amounthightolow");
             var amounts = Regex.Matches(screen, "moneyText \"([^\"]*)\"").Select(m => m.Groups[1].Value).ToArray();
-            Assert.Equal(new[] { "$400.00", "$250.00", "$180.00", "$180.00", "$150.00", "$120.00" }, amounts);
+            Assert.Equal(new[] { "$400.00", "$250.00", "$120.00" }, amounts);
 
             screen = job.Phone.Run("item rvTransactionsList 0");
             Assert.StartsWith("TransactionDetailActivity", screen);
@@ -70,6 +77,25 @@ namespace LantaZa.Tests
             Assert.Contains("RecyclerView rvTransactionsList 4 rows", screen);
             Assert.Equal(4, Regex.Matches(screen, "planText \"FSA\"").Count);
             Assert.Contains("TextView statusText \"Receipt Required\"", screen);
+        }
+
+        [Fact]
+        public void UploadAReceiptFromAnAccountsRecentTransactions()
+        {
+            TransactionsActivity.transactionsListAdapter = null;   // a new run of the app: the Transactions screen never opened
+            using var job = new JobHarness();
+            job.SignIn("jordan.miles", "Summer#2026");
+            job.Phone.Run("item benefitsRecyclerView 1");
+            job.Phone.Run("tap lytRecentTransactions");
+            var screen = job.Phone.Run("item rvTransactionsList 1");
+            Assert.Contains("Button btnAction \"Upload Receipt\"", screen);
+            job.Phone.Run("tap btnAction");
+            job.Phone.Run("tap galleryBtn");
+            job.Phone.Run("attach " + Issue7JobTests.Receipt("pharmacy-receipt.png"));
+            screen = job.Phone.Run("tap finishSnapclaimBtn");
+            Assert.Empty(StandIn.Host.Crashes);
+            Assert.DoesNotContain("btnAction", screen);
+            Assert.False(job.Service.Store.Transactions.Single(t => t.ClaimNumber == 6004).IsReceiptRequired);
         }
 
         [Fact]

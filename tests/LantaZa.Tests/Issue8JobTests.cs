@@ -31,7 +31,7 @@ namespace LantaZa.Tests
             Assert.Contains("TextView totalAmountDueValue \"$0.00\"", screen);
 
             job.Phone.Run("item i_want_to_recycle_view 0");
-            screen = job.Phone.Run("item rvTransactionsList 1");
+            screen = job.Phone.Run("item rvTransactionsList 0");
             Assert.Contains("TextView txtIdValue \"" + payment.PBPaymentID + "\"", screen);
             screen = job.Phone.Run("tap txtPbPaymentBreakdownLink");
             Assert.StartsWith("PBPaymentBreakdownActivity", screen);

@@ -28,9 +28,10 @@ public static class TransactionRoutes
     {
         app.MapGet(P + "GetTransactions", (HttpContext c) =>
         {
-            DateTime? start = c.D("startDate"), end = c.D("endDate");
+            // no dates given: the last 365 days up to today, as the Transactions screen's first label says
+            DateTime start = c.D("startDate") ?? DateTime.Today.AddDays(-365), end = c.D("endDate") ?? DateTime.Today;
             return Of(s, s.Part(c)?.ParticipantID ?? 0)
-                .Where(t => (t.ProcessedDate ?? t.ServiceStartDate) is DateTime d && (start == null || d.Date >= start.Value.Date) && (end == null || d.Date <= end.Value.Date))
+                .Where(t => (t.ProcessedDate ?? t.ServiceStartDate) is DateTime d && d.Date >= start.Date && d.Date <= end.Date)
                 .OrderByDescending(t => t.ProcessedDate ?? t.ServiceStartDate).ToList();
         });
 

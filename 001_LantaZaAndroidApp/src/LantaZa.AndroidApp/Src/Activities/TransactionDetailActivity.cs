@@ -150,8 +150,8 @@ namespace LantaZa.AndroidApp.Src.Activities
                             }
                             transactionDetailAdapter.UpdateList(transactionDetailItems);
                             transactionDetailAdapter.NotifyDataSetChanged();
-                            TransactionsActivity.transactionsListAdapter.UpdateList(transactionDetailItems);
-                            TransactionsActivity.transactionsListAdapter.NotifyDataSetChanged();
+                            TransactionsActivity.transactionsListAdapter?.UpdateList(transactionDetailItems);
+                            TransactionsActivity.transactionsListAdapter?.NotifyDataSetChanged();
                             return;
                         }
 
