@@ -31,6 +31,16 @@ namespace LantaZa.Tests
             Assert.Contains("\"Your request for card activation has been initiated!\"", screen);
             Assert.Contains("TextView txtCardStatus \"Active\"", screen);
             Assert.Equal("Active", job.Service.Store.Cards.Single(c => c.CardDetailID == 8002).CardStatus);
+
+            // Reported lost from Riley's screen, the replacement is activated there too.
+            job.Phone.Run("button neutral");
+            job.Phone.Run("tap btnReportCard");
+            job.Phone.Run("tap btnSave");
+            screen = job.Phone.Run("button neutral");
+            Assert.Contains("TextView txtCardStatus \"Issued\"", screen);
+            screen = job.Phone.Run("tap btnReportCard");
+            Assert.Contains("\"Your request for card activation has been initiated!\"", screen);
+            Assert.Equal(new[] { "Lost/Stolen", "Active" }, job.Service.Store.Cards.Where(c => c.UserID == 1002).Select(c => c.CardStatus));
         }
 
         [Fact]

@@ -27,7 +27,13 @@ public static class CardRoutes
             return details;
         });
 
-        app.MapGet(P + "GetDependentCardDetails", (HttpContext c) => (CardDetailsDTO)CardOf(s, c.L("userID")));
+        // A dependent's card screen calls a replacement waiting for activation "Issued" (the participant's screen: "Requested").
+        app.MapGet(P + "GetDependentCardDetails", (HttpContext c) =>
+        {
+            var card = CardOf(s, c.L("userID")) is Card held ? Store.Copy<CardDetailsDTO>(held) : null;
+            if (card?.CardStatus == "Requested") card.CardStatus = "Issued";
+            return card;
+        });
 
         // Option 1 ships to the participant's home address; otherwise to where the card was last sent.
         app.MapGet(P + "GetLostStolenCardPageDetails", (HttpContext c) =>
