@@ -5,9 +5,9 @@ using Xunit;
 
 namespace LantaZa.Tests
 {
-    /// <summary>Issue 8's jobs: payments, recurring and scheduled payments, repayment, deposit, withdrawal, bank accounts.</summary>
+    /// <summary>The jobs of payments, recurring and scheduled payments, repayment, deposit, withdrawal, bank accounts.</summary>
     [Collection("Device")]
-    public class Issue8JobTests
+    public class PaymentBankingJobTests
     {
         [Fact]
         public void PayThePremiumDueNowAndSeeItInTheBreakdown()

@@ -3,9 +3,9 @@ using Xunit;
 
 namespace LantaZa.Tests
 {
-    /// <summary>The investment hub's jobs (issue 11): Jordan's HSA 5001, on the Custom model with 25% of contributions invested.</summary>
+    /// <summary>The investment hub's jobs: Jordan's HSA 5001, on the Custom model with 25% of contributions invested.</summary>
     [Collection("Device")]
-    public class Issue11JobTests
+    public class InvestmentJobTests
     {
         /// <summary>Signs in, opens the HSA from Home's benefits list and taps "View Investments": the investment hub.</summary>
         internal static string OpenInvestments(JobHarness job)

@@ -5,9 +5,9 @@ using Xunit;
 
 namespace LantaZa.Tests
 {
-    /// <summary>Password recovery, registration and the privacy policy, from the app's start (issue 5).</summary>
+    /// <summary>Password recovery, registration and the privacy policy, from the app's start.</summary>
     [Collection("Device")]
-    public class Issue5JobTests
+    public class PasswordRecoveryRegistrationJobTests
     {
         static string Do(Phone phone, params string[] commands)
         {

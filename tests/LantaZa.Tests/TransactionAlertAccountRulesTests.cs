@@ -8,7 +8,7 @@ using Xunit;
 namespace LantaZa.Tests
 {
     /// <summary>The rules the transaction, alert and account screens rest on: sorting, search, filters, formats, the alert dot.</summary>
-    public class Issue6RulesTests
+    public class TransactionAlertAccountRulesTests
     {
         static readonly DateTime Service = new DateTime(2026, 3, 4), Processed = new DateTime(2026, 3, 9);
 
@@ -51,7 +51,7 @@ namespace LantaZa.Tests
     }
 
     [Collection("Device")]
-    public class Issue6ScreenRulesTests
+    public class TransactionAlertAccountScreenRulesTests
     {
         [Fact]
         public void TransactionsFilterByTheServicesDateRangeThenByAmountRange()
@@ -62,7 +62,7 @@ namespace LantaZa.Tests
             job.Phone.Run("menu nav_HistoricalTransactions");
             var year = DateTime.Today.Year - 1;
 
-            Issue6JobTests.FilterDates(job, new DateTime(year, 1, 1), new DateTime(year, 6, 30));
+            TransactionAlertAccountJobTests.FilterDates(job, new DateTime(year, 1, 1), new DateTime(year, 6, 30));
             job.Phone.Run("pick amountSpinner 2");
             var screen = job.Phone.Run("tap btnApply");
 

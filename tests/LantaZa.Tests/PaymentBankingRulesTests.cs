@@ -3,9 +3,9 @@ using Xunit;
 
 namespace LantaZa.Tests
 {
-    /// <summary>The checks issue 8's screens make before anything reaches the service: amounts, fees, balances, bank numbers.</summary>
+    /// <summary>The checks the payment and banking screens make before anything reaches the service: amounts, fees, balances, bank numbers.</summary>
     [Collection("Device")]
-    public class Issue8RulesTests
+    public class PaymentBankingRulesTests
     {
         [Fact]
         public void PaymentAddsTheFeeAndChecksAmountCardMaximumAndAuthorization()

@@ -9,9 +9,9 @@ using Xunit;
 
 namespace LantaZa.Tests
 {
-    /// <summary>Issue 6's jobs as jordan.miles, from the app's start: transactions, alerts, accounts, expenses, tax statements, videos.</summary>
+    /// <summary>The jobs as jordan.miles, from the app's start: transactions, alerts, accounts, expenses, tax statements, videos.</summary>
     [Collection("Device")]
-    public class Issue6JobTests
+    public class TransactionAlertAccountJobTests
     {
         /// <summary>Picks the spinner entry with that text (entries follow the data, so their places vary).</summary>
         internal static string PickEntry(JobHarness job, string spinner, string text)
@@ -91,7 +91,7 @@ namespace LantaZa.Tests
             Assert.Contains("Button btnAction \"Upload Receipt\"", screen);
             job.Phone.Run("tap btnAction");
             job.Phone.Run("tap galleryBtn");
-            job.Phone.Run("attach " + Issue7JobTests.Receipt("pharmacy-receipt.png"));
+            job.Phone.Run("attach " + ClaimJobTests.Receipt("pharmacy-receipt.png"));
             screen = job.Phone.Run("tap finishSnapclaimBtn");
             Assert.Empty(StandIn.Host.Crashes);
             Assert.DoesNotContain("btnAction", screen);

@@ -3,7 +3,7 @@ using Xunit;
 namespace LantaZa.Tests
 {
     [Collection("Device")]
-    public class Issue10RulesTests
+    public class CoverageElectionRulesTests
     {
         static string StepTwo(JobHarness job, bool signIn = true)
         {

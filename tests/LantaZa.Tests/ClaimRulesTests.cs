@@ -9,9 +9,9 @@ namespace LantaZa.Tests
 {
     /// <summary>The rules the claim screens rest on: the date and amount checks of the claim forms, and the receipt queue.</summary>
     [Collection("Device")]
-    public class Issue7RulesTests
+    public class ClaimRulesTests
     {
-        static string Do(JobHarness job, params string[] commands) => Issue7JobTests.Do(job, commands);
+        static string Do(JobHarness job, params string[] commands) => ClaimJobTests.Do(job, commands);
 
         static readonly string Today = DateTime.Today.ToString("yyyy-MM-dd"), Tomorrow = DateTime.Today.AddDays(1).ToString("yyyy-MM-dd");
 

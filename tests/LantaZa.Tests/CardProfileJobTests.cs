@@ -3,9 +3,9 @@ using Xunit;
 
 namespace LantaZa.Tests
 {
-    /// <summary>Issue 9's jobs through the phone: cards, PIN, lost/stolen, profile, contact, FSA store settings.</summary>
+    /// <summary>The jobs through the phone: cards, PIN, lost/stolen, profile, contact, FSA store settings.</summary>
     [Collection("Device")]
-    public class Issue9JobTests
+    public class CardProfileJobTests
     {
         private static string OpenFromDrawer(JobHarness job, string item)
         {

@@ -3,9 +3,9 @@ using Xunit;
 
 namespace LantaZa.Tests
 {
-    /// <summary>The rules issue 9's screens rest on: what each card status offers, the profile's phone and e-mail checks.</summary>
+    /// <summary>The rules the card and profile screens rest on: what each card status offers, the profile's phone and e-mail checks.</summary>
     [Collection("Device")]
-    public class Issue9RulesTests
+    public class CardProfileRulesTests
     {
         private static string OpenCards(JobHarness job)
         {

@@ -6,7 +6,7 @@ using Xunit;
 namespace LantaZa.Tests
 {
     [Collection("Device")]
-    public class Issue10JobTests
+    public class CoverageElectionJobTests
     {
         [Fact]
         public void APlanFromHomeShowsItsCoverageDetailsOneTabPerCoverage()

@@ -6,9 +6,9 @@ using Xunit;
 
 namespace LantaZa.Tests
 {
-    /// <summary>Fund-to-fund transfers, pending transactions, liquidation and trade history (issue 12), on Jordan's Custom model.</summary>
+    /// <summary>Fund-to-fund transfers, pending transactions, liquidation and trade history, on Jordan's Custom model.</summary>
     [Collection("Device")]
-    public class Issue12JobTests
+    public class FundTransferJobTests
     {
         static string Day(int daysAgo) => DateTime.Today.AddDays(-daysAgo).ToString("yyyy-MM-dd");
 
@@ -25,7 +25,7 @@ namespace LantaZa.Tests
         public void TransferFromOneFundToTwoOthersAndSeeItPending()
         {
             using var job = new JobHarness();
-            Issue11JobTests.OpenInvestments(job);
+            InvestmentJobTests.OpenInvestments(job);
             var screen = job.Phone.Run("item iWantTorecyclerView 6");
             Assert.Contains("RecyclerView rvInvestedFunds 4 rows", screen);
 
@@ -67,7 +67,7 @@ namespace LantaZa.Tests
             var store = job.Service.Store;
             store.InvestmentAccounts.Single(a => a.ParticipantPlanID == 5001).RebalancePending = true;
             store.PendingInvestments.Add(new PendingTxn { ParticipantPlanID = 5001, BatchID = 70002, TransactionDate = DateTime.Today, TransferType = "Rebalance", Amount = 0 });
-            Issue11JobTests.OpenInvestments(job);
+            InvestmentJobTests.OpenInvestments(job);
             job.Phone.Run("item iWantTorecyclerView 5");
 
             var screen = job.Phone.Run("item pendingTransactionsList 1 btnDelete");
@@ -86,7 +86,7 @@ namespace LantaZa.Tests
         public void LiquidateToSavingsAndDownloadTheConfirmation()
         {
             using var job = new JobHarness();
-            Issue11JobTests.OpenInvestments(job);
+            InvestmentJobTests.OpenInvestments(job);
             var screen = job.Phone.Run("item iWantTorecyclerView 8");
             Assert.Contains("TextView txtLiquidateUptoValue \"$7,111.50\"", screen);
             job.Phone.Run("type edtAmount 9000");
@@ -109,7 +109,7 @@ namespace LantaZa.Tests
         public void SeeAFundsTradeHistoryForADateRangeAndDownloadIt()
         {
             using var job = new JobHarness();
-            Issue11JobTests.OpenInvestments(job);
+            InvestmentJobTests.OpenInvestments(job);
             var screen = job.Phone.Run("item iWantTorecyclerView 7");
             Assert.Contains("Spinner spinnerSelectFund \"All Funds\" (1 of 6)", screen);
 
@@ -138,7 +138,7 @@ namespace LantaZa.Tests
         {
             using var job = new JobHarness();
             job.Service.Store.PendingInvestments.Add(new PendingTxn { ParticipantPlanID = 5001, BatchID = 70003, TransactionDate = DateTime.Today, TransferType = "Transfer", SourceFundID = 12 });
-            Issue11JobTests.OpenInvestments(job);
+            InvestmentJobTests.OpenInvestments(job);
             job.Phone.Run("item iWantTorecyclerView 6");
             job.Phone.Run("item rvInvestedFunds 0 rbFund");
             Assert.Contains("\"A transfer out of Fidelity 500 Index is already pending. Cancel it or wait until it is done.\"", job.Phone.Run("tap btnContinue"));
@@ -167,7 +167,7 @@ namespace LantaZa.Tests
         public void LiquidationNeedsAnAmountAndNoPendingRebalance()
         {
             using var job = new JobHarness();
-            Issue11JobTests.OpenInvestments(job);
+            InvestmentJobTests.OpenInvestments(job);
             job.Phone.Run("item iWantTorecyclerView 8");
             Assert.Contains("\"Please enter a valid amount.\"", job.Phone.Run("tap btnSaveInvstOrder"));
 
@@ -183,7 +183,7 @@ namespace LantaZa.Tests
         public void TradeHistoryNeedsDatesAndAStartDateAloneRunsToToday()
         {
             using var job = new JobHarness();
-            Issue11JobTests.OpenInvestments(job);
+            InvestmentJobTests.OpenInvestments(job);
             job.Phone.Run("item iWantTorecyclerView 7");
             Assert.Contains("\"Please pick a start date and end date.\"", job.Phone.Run("tap btnViewTrades"));
 
