@@ -79,7 +79,7 @@ public class ReceiptAdapterViewHolder : RecyclerView.ViewHolder
 
         view.Click += (sender, e) =>
         {
-            listener(receipts[LayoutPosition]);
+            listener(ReceiptAdapter.receipts[LayoutPosition]);
         };
     }
 }
