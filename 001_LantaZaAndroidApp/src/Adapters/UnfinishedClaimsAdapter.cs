@@ -48,6 +48,7 @@ namespace LantaZa.AndroidApp.Src.Adapters
         {
             UnfinishedClaimDTO item = claimsList[position];
             var mHolder = holder as UnfinishedClaimsAdapterViewHolder;
+            mHolder.ClaimsList = claimsList;
 
             TextView claimNameTextview = ((TextView)mHolder.ItemViewLayout.FindViewById(Resource.Id.claimant));
             TextView date = ((TextView)mHolder.ItemViewLayout.FindViewById(Resource.Id.dateText));
@@ -89,11 +90,13 @@ namespace LantaZa.AndroidApp.Src.Adapters
         public class UnfinishedClaimsAdapterViewHolder : RecyclerView.ViewHolder
         {
             public ConstraintLayout ItemViewLayout { get; set; }
+            internal IList<UnfinishedClaimDTO> ClaimsList { get; set; }
 
             public UnfinishedClaimsAdapterViewHolder(ConstraintLayout view, Action<UnfinishedClaimDTO> listener, IList<UnfinishedClaimDTO> claimsList) : base(view)
             {
                 ItemViewLayout = view;
-                view.Click += delegate { listener(claimsList[base.LayoutPosition]); };
+                ClaimsList = claimsList;
+                view.Click += delegate { listener(ClaimsList[base.LayoutPosition]); };
             }
 
         }
