@@ -262,7 +262,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             txtServiceEndDate.Text = AppUtils.ConvertNullableDateTimeToMMDDYYYY(endDateTime);
             isEndDatePicked = true;
             txtServiceEndDate.Enabled = true;
-            edtClaimAmount.Text = claim.TotalClaimAmount.ToString();
+            edtClaimAmount.Text = claim.TotalClaimAmount.ToString(System.Globalization.CultureInfo.InvariantCulture);
             edtProviderName.Text = claim.ProviderDescription;
             edtServiceDescription.Text = claim.ServiceDescription;
             edtNotes.Text = claim.Note;
@@ -457,7 +457,12 @@ namespace LantaZa.AndroidApp.Src.Activities
 
             if (requestCode == AndroidConstants.ADD_BANKING_REQUEST_CODE && resultCode == Result.Ok)
             {
-                SetClaimPageLayout();
+                if (reimbursementMethodSpinner.SelectedItemPosition == 1 && Singleton.Instance.UserBankDetails.Count > 0)
+                {
+                    btnSubmit.Clickable = true;
+                    lytNoBankAccountNote.Visibility = ViewStates.Gone;
+                    selectedReimbursementMethod = (int)Business.AppConstants.AppEnums.ReimbursementMethod.DirectDeposit;
+                }
             }
         }
 
@@ -579,6 +584,7 @@ namespace LantaZa.AndroidApp.Src.Activities
                     AndroidUtils.DisplayDialog(this, this.Resources.GetString(Resource.String.alert_title), "Start Date cannot fall after End Date.");
                     return;
                 }
+                this.btnSubmit.Enabled = true;
                 this.serviceCategorySpinner.Enabled = true;
                 this.serviceCategorySpinner.SetSelection(0);
             }
@@ -595,6 +601,7 @@ namespace LantaZa.AndroidApp.Src.Activities
                 this.btnSubmit.Enabled = false;
                 return;
             }
+            this.btnSubmit.Enabled = true;
             this.serviceCategorySpinner.Enabled = true;
             this.serviceCategorySpinner.SetSelection(0);
         }
@@ -612,7 +619,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             {
                 reimburseClaimsVaultClaim = new ReimburseClaimDTO
                 {
-                    Amount = System.Convert.ToDecimal(edtClaimAmount.Text),
+                    Amount = System.Convert.ToDecimal(edtClaimAmount.Text, System.Globalization.CultureInfo.InvariantCulture),
                     ClaimantUserID = claimPageDetail.Claimants[claimantSpinner.SelectedItemPosition].ClaimantUserID,
                     ClaimReceivedDate = claim.ClaimReceivedDate,
                     DestinationPlanID = this.destinantionPlans[this.planSpinner.SelectedItemPosition].PlanID,
