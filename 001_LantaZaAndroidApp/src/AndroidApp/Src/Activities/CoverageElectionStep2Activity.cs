@@ -320,7 +320,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             // Then get the view for that position (the LinearLayout)
             // Then get the coverage checkbox from within that LinearLayout
             coveragePosition = position;
-            var linearLayout = (LinearLayout)coveragesListRecyclerView.GetChildAt(position);
+            var linearLayout = (LinearLayout)coveragesListLayoutManager.FindViewByPosition(position);
             coverageCheckbox = ((View)linearLayout).FindViewById<CheckBox>(Resource.Id.chkSelectCoverage);
 
             // If we have customization data then use it, otherwise use default
@@ -475,7 +475,7 @@ namespace LantaZa.AndroidApp.Src.Activities
         {
             // Get the position of the item clicked
             // Then get the view for that position (the LinearLayout)
-            var linearLayout = (LinearLayout)tierListRecyclerView.GetChildAt(position);
+            var linearLayout = (LinearLayout)tierListRecyclerView.GetLayoutManager().FindViewByPosition(position);
 
             // Get the tier checkbox from within that LinearLayout
             tierCheckBox = ((View)linearLayout).FindViewById<CheckBox>(Resource.Id.chkSelectTier);
@@ -503,7 +503,13 @@ namespace LantaZa.AndroidApp.Src.Activities
                 {
                     // Get the position of the item clicked
                     // Then get the view for that position (the LinearLayout)
-                    var currentLinearLayout = (LinearLayout)tierListRecyclerView.GetChildAt(i);
+                    var currentLinearLayout = (LinearLayout)tierListRecyclerView.GetLayoutManager().FindViewByPosition(i);
+
+                    // Rows that are not laid out keep their current selection
+                    if (currentLinearLayout == null)
+                    {
+                        continue;
+                    }
 
                     // Get the tier radio button from within that LinearLayout
                     var currentRadioButton = ((View)currentLinearLayout).FindViewById<RadioButton>(Resource.Id.radTier);
@@ -534,7 +540,13 @@ namespace LantaZa.AndroidApp.Src.Activities
             {
                 // Get the position of the item clicked
                 // Then get the view for that position (the LinearLayout)
-                var linearLayout = (LinearLayout)tierListRecyclerView.GetChildAt(i);
+                var linearLayout = (LinearLayout)tierListRecyclerView.GetLayoutManager().FindViewByPosition(i);
+
+                // Rows that are not laid out keep their current selection
+                if (linearLayout == null)
+                {
+                    continue;
+                }
 
                 // Get the tier checkbox from within that LinearLayout
                 tierCheckBox = ((View)linearLayout).FindViewById<CheckBox>(Resource.Id.chkSelectTier);
