@@ -408,7 +408,7 @@ namespace LantaZa.AndroidApp.Src.Activities
                 {
                     if (!investmentAmount.Equals("."))
                     {
-                        decimal investmentAmountValue = Convert.ToDecimal(investmentAmount);
+                        decimal investmentAmountValue = Convert.ToDecimal(investmentAmount, System.Globalization.CultureInfo.InvariantCulture);
                         if (investmentAmountValue > 0 && investmentAmountValue <= investmentDetails.InvestmentUpto)
                         {
                             this.isCashInvested = true;
@@ -439,7 +439,7 @@ namespace LantaZa.AndroidApp.Src.Activities
                 {
                     if (!investmentAmount.Equals("."))
                     {
-                        decimal investmentAmountValue = Convert.ToDecimal(investmentAmount);
+                        decimal investmentAmountValue = Convert.ToDecimal(investmentAmount, System.Globalization.CultureInfo.InvariantCulture);
 
                         if (investmentAmountValue > 0)
                         {
