@@ -136,10 +136,11 @@ namespace LantaZa.AndroidApp.Src.Utilities
 
 			AlertDialog dialog = alert.Create();
 			dialog.SetCanceledOnTouchOutside(false);
-			if (!((Activity)context).IsFinishing)
+			if (((Activity)context).IsFinishing)
 			{
-				dialog.Show();
+				return;
 			}
+			dialog.Show();
 
 			Button btn = dialog.GetButton(((int)DialogButtonType.Neutral));
 
@@ -179,10 +180,11 @@ namespace LantaZa.AndroidApp.Src.Utilities
 
 			AlertDialog dialog = alert.Create();
 			dialog.SetCanceledOnTouchOutside(false);
-			if (!((Activity)context).IsFinishing)
+			if (((Activity)context).IsFinishing)
 			{
-				dialog.Show();
+				return;
 			}
+			dialog.Show();
 
 			Button btn = dialog.GetButton(((int)DialogButtonType.Neutral));
 
@@ -334,7 +336,7 @@ namespace LantaZa.AndroidApp.Src.Utilities
 		{
 			WifiManager wifiManager = (WifiManager)context.GetSystemService(Android.Content.Context.WifiService);
 			string id = wifiManager.ConnectionInfo.MacAddress;
-			if (string.IsNullOrEmpty(id))
+			if (string.IsNullOrEmpty(id) || Build.VERSION.SdkInt >= BuildVersionCodes.M)
 			{
 				id = Settings.Secure.GetString(context.ContentResolver, Settings.Secure.AndroidId);
 			}
