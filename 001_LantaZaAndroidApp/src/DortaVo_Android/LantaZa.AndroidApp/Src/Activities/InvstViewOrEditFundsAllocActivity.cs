@@ -170,6 +170,7 @@ namespace LantaZa.AndroidApp.Src.Activities
                     fundDetailsList = await InvestmentRepository.GetCurrentAndSelectedInvestmentModelFundDetailsAsync(participantPlanID, tpaID,selectedAllocationID);
                     if (fundDetailsList == null)
                     {
+                        fundDetailsList = new List<FundDetailsDTO>();
                         AndroidUtils.DismissDialog(this.progressDialog);
                         AndroidUtils.DisplayDialog(this, Resources.GetString(Resource.String.msg_invalidation_failed), "Fund details not available!");
                         return;
