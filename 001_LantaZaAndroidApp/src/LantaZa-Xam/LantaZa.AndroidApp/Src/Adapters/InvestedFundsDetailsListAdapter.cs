@@ -71,17 +71,14 @@ namespace LantaZa.AndroidApp.Src.Adapters
                 dataHolder.RadioButton.Enabled = false;
                 dataHolder.lytTickrRow.Visibility=ViewStates.Gone;
             }
+            else
+            {
+                dataHolder.RadioButton.Enabled = true;
+                dataHolder.lytTickrRow.Visibility=ViewStates.Visible;
+            }
            
 
             dataHolder.RadioButton.Checked = position == selectedPosition;
-
-
-            dataHolder.RadioButton.Click += (sender, e) =>
-            {
-                selectedPosition = position;
-                NotifyItemRangeChanged(0, fundDetailsList.Count);
-
-            };
             
             if (Singleton.Instance.LoginDetails.MobileCustomizableElementID > 0)
             {
@@ -104,6 +101,13 @@ namespace LantaZa.AndroidApp.Src.Adapters
             View itemView = LayoutInflater.From(parent.Context).Inflate(Resource.Layout.fund_list_data_card, parent, false);
 
             var viewHolder = new InvestedFundsDetailsListAdapterViewHolder(itemView);
+
+            viewHolder.RadioButton.Click += (sender, e) =>
+            {
+                selectedPosition = viewHolder.AdapterPosition;
+                NotifyItemRangeChanged(0, fundDetailsList.Count);
+
+            };
 
             return viewHolder;
         }
