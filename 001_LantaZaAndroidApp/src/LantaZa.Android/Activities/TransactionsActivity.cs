@@ -326,8 +326,8 @@ namespace LantaZa.AndroidApp.Src.Activities
                 txtEndDate.Text = strEndDate;
 
                 DateTime dateTimeNow = DateTime.Now;
-                DateTime startDateTime = DateTime.Parse(this.strStartDate);
-                DateTime endDateTime = DateTime.Parse(this.strEndDate);
+                DateTime startDateTime = DateTime.Parse(this.strStartDate, new CultureInfo("en-US"));
+                DateTime endDateTime = DateTime.Parse(this.strEndDate, new CultureInfo("en-US"));
 
                 txtStartDate.Click += delegate
                 {
@@ -517,10 +517,11 @@ namespace LantaZa.AndroidApp.Src.Activities
             progressDialog = AndroidUtils.GetProgressBar(this, "Fetching your Transactions..");
             try
             {
-                if (transactions != null)
-                    transactions.Clear();
                 if (AndroidUtils.IsNetworkAvailable(this))
                 {
+                    if (transactions != null)
+                        transactions.Clear();
+                    transactionsListAdapter?.NotifyDataSetChanged();
                     progressDialog.Show();
 
                     var taskDetail = TransactionRepository.GetTransactionsAsync(userID, participantID, AppUtils.FormatDateToyyyyMMdd(startDate), AppUtils.FormatDateToyyyyMMdd(endDate));
@@ -575,10 +576,10 @@ namespace LantaZa.AndroidApp.Src.Activities
                 if (amountSpinner.SelectedItemPosition > 0)
                 {
                     if (iFilterAmountUpperLimit == 0)
-                        filteredTransactions = filteredTransactions.Where(x => x.GetAmountForSorting() >= iFilterAmountLowerLimit).ToList();
+                        filteredTransactions = filteredTransactions.Where(x => x.GetAmountForSorting() > iFilterAmountLowerLimit - 1).ToList();
                     else
                     {
-                        filteredTransactions = filteredTransactions.Where(x => x.GetAmountForSorting() >= iFilterAmountLowerLimit && x.GetAmountForSorting() <= iFilterAmountUpperLimit).ToList();
+                        filteredTransactions = filteredTransactions.Where(x => x.GetAmountForSorting() > iFilterAmountLowerLimit - 1 && x.GetAmountForSorting() <= iFilterAmountUpperLimit).ToList();
                     }
                 }
                 if (claimantSpinner.SelectedItemPosition > 0)
