@@ -21,7 +21,7 @@ namespace LantaZa.AndroidApp.Src.Adapters
         public IWantToAdapter(Context context, IList<IWantToDTO> items)
         {
             Context = context;
-            Items = items;
+            Items = items.ToList();
         }
 
         public override int ItemCount => Items.Count;
@@ -33,7 +33,10 @@ namespace LantaZa.AndroidApp.Src.Adapters
 
         public void UpdateList(IList<IWantToDTO> list)
         {
-            Items = list.ToList();
+            var newItems = list.ToList();
+            Items.Clear();
+            foreach (var newItem in newItems)
+                Items.Add(newItem);
         }
 
         public override void OnBindViewHolder(RecyclerView.ViewHolder holder, int position)
