@@ -34,6 +34,9 @@ namespace LantaZa.AndroidApp.Src.Adapters
             myHolder.txtFundName.Text = item.Fund.Trim();
             myHolder.txtTicker.Text = (item.Ticker != null) ? item.Ticker.Trim() : "";
             myHolder.txtMarketValue.Text = AppUtils.ConvertToCurrency(item.MarketValue);
+            myHolder.edtAllocPercentage.Text = (listWithPercentage[position].Percentage > 0) ? listWithPercentage[position].Percentage.ToString() : "";
+            if (myHolder.HandlersAttached) return;
+            myHolder.HandlersAttached = true;
 
             myHolder.edtAllocPercentage.TextChanged += (object sender, TextChangedEventArgs e) =>
             {
@@ -42,7 +45,7 @@ namespace LantaZa.AndroidApp.Src.Adapters
                 {
                     try
                     {
-                        listWithPercentage[position].Percentage = AppUtils.ConvertToDouble(edtTxt.Text);
+                        listWithPercentage[myHolder.AdapterPosition].Percentage = AppUtils.ConvertToDouble(edtTxt.Text);
                         var sum = listWithPercentage.Sum(x => x.Percentage);
                         if (mContext is Activities.InvstTransferFundAllocationActivity)
                         {
@@ -75,7 +78,7 @@ namespace LantaZa.AndroidApp.Src.Adapters
                     {
                         edtTxt.Text = "";
                     }
-                    listWithPercentage[position].Percentage = AppUtils.ConvertToDouble(edtTxt.Text);
+                    listWithPercentage[myHolder.AdapterPosition].Percentage = AppUtils.ConvertToDouble(edtTxt.Text);
                     var sum = listWithPercentage.Sum(x => x.Percentage);
                     if (mContext is Activities.InvstTransferFundAllocationActivity)
                     {
@@ -106,6 +109,7 @@ namespace LantaZa.AndroidApp.Src.Adapters
        public TextView txtTicker { get; private set; }
         public EditText edtAllocPercentage { get; private set; }
        public TextView txtMarketValue { get; private set; }
+       public bool HandlersAttached { get; set; }
 
 
         public InvstTransferFundAllocationListAdapterViewHolder(View itemView) : base(itemView)
