@@ -210,9 +210,14 @@ namespace LantaZa.AndroidApp.Src.Activities
                 lytFaxNumberRow.Visibility = ViewStates.Visible;
                 txtFax.Text = contactDetails.SupportFaxNumber;
                 txtFax.Click += (object sender, System.EventArgs args) => {
-                    Intent callIntent = new Intent(Intent.ActionDial);
-                    callIntent.SetData(Android.Net.Uri.Parse("tel:" + contactDetails.SupportFaxNumber));
-                    StartActivity(callIntent);
+                    try {
+                        Intent callIntent = new Intent(Intent.ActionDial);
+                        callIntent.SetData(Android.Net.Uri.Parse("tel:" + contactDetails.SupportFaxNumber));
+                        StartActivity(callIntent);
+                    }
+                    catch (System.Exception) {
+                        Toast.MakeText(this, "Unable to make phone calls", ToastLength.Long).Show();
+                    }
                 };
             }
             else
