@@ -152,7 +152,7 @@ namespace LantaZa.AndroidApp.Src.Activities
         void SaveButtonOnClick(object sender, System.EventArgs e)
         {
             bool isValid = ValidateFields();
-            if (!isValid)
+            if (!isValid || reportLostOrStolenPageDetails == null)
             {
                 return;
             }
