@@ -74,7 +74,7 @@ namespace LantaZa.AndroidApp.Src.Activities
 
                         viewPager2.Adapter = acctAdapter;
                         long selectedPlanId = this.Intent.GetLongExtra("SelectedBenefitPlanId", 0);
-                        var currentIndex = accountsList.IndexOf(accountsList.Where(x => x.ParticipantPlan_ID == selectedPlanId).Single());
+                        var currentIndex = Math.Max(0, accountsList.IndexOf(accountsList.FirstOrDefault(x => x.ParticipantPlan_ID == selectedPlanId)));
                         viewPager2.SetCurrentItem(currentIndex, false);
 
                         var tab = FindViewById<TabLayout>(Resource.Id.tabDots);
@@ -115,7 +115,7 @@ namespace LantaZa.AndroidApp.Src.Activities
                         };
                     }
             }
-            catch (Java.Lang.Exception ex)
+            catch (Exception ex)
             {
                 Log.Error(Tag, ex.Message);
                 AndroidUtils.LogLocalException(this, ex, (int)Business.AppConstants.AppEnums.PageId.AccountsDetail);
@@ -164,7 +164,7 @@ namespace LantaZa.AndroidApp.Src.Activities
                     }
                 }
             }
-            catch (Java.Lang.Exception ex)
+            catch (Exception ex)
             {
                 Log.Error(Tag, ex.Message);
                 AndroidUtils.LogLocalException(this, ex, (int)Business.AppConstants.AppEnums.PageId.AccountsDetail);
@@ -234,7 +234,7 @@ namespace LantaZa.AndroidApp.Src.Activities
                     RedirectToFsaStore();
                 }
             }
-            catch (Java.Lang.Exception ex)
+            catch (Exception ex)
             {
                 Log.Error(Tag, ex.Message);
                 AndroidUtils.LogLocalException(this, ex, (int)Business.AppConstants.AppEnums.PageId.AccountsDetail);
@@ -304,7 +304,7 @@ namespace LantaZa.AndroidApp.Src.Activities
                     }
                 }
             }
-            catch (Java.Lang.Exception ex)
+            catch (Exception ex)
             {
                 Log.Error(Tag, ex.Message);
                 AndroidUtils.LogLocalException(this, ex, (int)Business.AppConstants.AppEnums.PageId.AccountsDetail);
