@@ -23,9 +23,13 @@ namespace LantaZa.Tests
             Assert.Contains("TextView txtCardStatus \"Active\"", screen);
             Assert.Contains("TextView txtName \"Riley Miles\"", screen);
 
+            // An address without a second line still shows the card and where it was mailed.
+            job.Service.Store.Cards.Single(c => c.CardDetailID == 8002).CardIssuanceAddress.AddressLine2 = null;
             screen = job.Phone.Run("item dependentsWithCardGridView 0");
             Assert.StartsWith("DependentCardActivity", screen);
             Assert.Contains("TextView txtCardStatus \"Issued\"", screen);
+            Assert.Contains("12 Harbor Street", job.Phone.Run("tap txtMailedToLink"));
+            job.Phone.Run("button neutral");
 
             screen = job.Phone.Run("tap btnReportCard");
             Assert.Contains("\"Your request for card activation has been initiated!\"", screen);

@@ -229,7 +229,7 @@ namespace LantaZa.AndroidApp.Src.Activities
                 {
                     participantAddress = addressLine1;
                 }
-                if (!addressLine2.Equals(string.Empty))
+                if (!string.IsNullOrEmpty(addressLine2))
                 {
                     participantAddress = participantAddress + skipLine + addressLine2;
                 }
