@@ -52,7 +52,7 @@ namespace LantaZa.AndroidApp.Src.Activities
         private List<string> routingNumbers = new List<string>();
 
         private IList<BankDTO> banksList;
-        private List<string> bankNames;
+        private List<string> bankNames = new List<string>();
         private List<int> bankIDs;
         
         private const string Tag = "***LantaZa.EditBankingActivity***";
@@ -156,6 +156,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             else
             {
                 cbAllowAutoDraft.Visibility = ViewStates.Gone;
+                cbAllowAutoDraft.Checked = false;
             }
         }
 
