@@ -127,6 +127,7 @@ namespace LantaZa.AndroidApp.Src.Activities
 
             AndroidX.AppCompat.App.AlertDialog dialog = mResumeAlertDialog.Create();
             dialog.SetCanceledOnTouchOutside(false);
+            dialog.SetCancelable(false);
 
             if (!((Activity)context).IsFinishing)
                 dialog.Show();
@@ -181,7 +182,7 @@ namespace LantaZa.AndroidApp.Src.Activities
                     }
                 }
             }
-            catch (Exception e)
+            catch (System.Exception e)
             {
                 Android.Util.Log.Error(Tag, e.Message);
                 AndroidUtils.LogLocalException(this, e, (int)Business.AppConstants.AppEnums.PageId.FsaStoreAccessSettings);
@@ -222,7 +223,7 @@ namespace LantaZa.AndroidApp.Src.Activities
                     }
                 }
             }
-            catch (Exception e)
+            catch (System.Exception e)
             {
                 Android.Util.Log.Error(Tag, e.Message);
                 AndroidUtils.LogLocalException(this, e, (int)Business.AppConstants.AppEnums.PageId.FsaStoreAccessSettings);
@@ -253,7 +254,7 @@ namespace LantaZa.AndroidApp.Src.Activities
                     }
                 }
             }
-            catch (Exception e)
+            catch (System.Exception e)
             {
                 Android.Util.Log.Error(Tag, e.Message);
                 AndroidUtils.LogLocalException(this, e, (int)Business.AppConstants.AppEnums.PageId.FsaStoreAccessSettings);
