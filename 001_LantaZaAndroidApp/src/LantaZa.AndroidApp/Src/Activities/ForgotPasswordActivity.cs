@@ -116,6 +116,12 @@ namespace LantaZa.AndroidApp.Src.Activities
                         activity2.PutExtra("Bundle", bundle);
                         StartActivity(activity2);
                     }
+                    else
+                    {
+                        AndroidUtils.DismissDialog(progressDialog);
+                        AndroidUtils.DisplayDialog(this, Resources.GetString(Resource.String.lantaZaTitle),
+                            "Unable to send the email. Please try again later.");
+                    }
                 }
                 else
                 {
