@@ -169,8 +169,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             isCustomModel = investmentDetails.InvestmentModels
                 .Where(x => x.IsCurrentModel)
                 .Select(x => x.Description)
-                .FirstOrDefault()
-                .Equals("Custom") ? true : false;
+                .FirstOrDefault() == "Custom";
             invstUpToAmount = investmentDetails.InvestmentUpto > 0 ? investmentDetails.InvestmentUpto.ToString() : "";
             txtInvestmentBalance.Text = investmentBalance;
             txtInvestmentBalanceAsOf.Text = invstAsOf;
