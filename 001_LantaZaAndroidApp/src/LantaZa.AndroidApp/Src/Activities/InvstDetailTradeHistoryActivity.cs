@@ -49,7 +49,7 @@ namespace LantaZa.AndroidApp.Src.Activities
         {
             base.OnCreate(savedInstanceState);
             SetContentView(Resource.Layout.actvty_detail_trade_history_page);
-            var toolbar = FindViewById<Toolbar>(Resource.Id.toolbar);
+            var toolbar = FindViewById<AndroidX.AppCompat.Widget.Toolbar>(Resource.Id.toolbar);
             SetSupportActionBar(toolbar);
             if (SupportActionBar != null)
             {
@@ -217,8 +217,8 @@ namespace LantaZa.AndroidApp.Src.Activities
                 return;
             }
             int fundsInPlanID = (int)spinnerSelectFund.SelectedItemId;
-            DateTime validStartDate = DateTime.Parse(txtStartDate.Text);
-            DateTime validEndDate = DateTime.Parse(txtEndDate.Text);
+            DateTime validStartDate = startDateTime;
+            DateTime validEndDate = endDateTime;
             if (validEndDate < validStartDate)
             {
                 AndroidUtils.DisplayDialog(this, Resources.GetString(Resource.String.popup_error_text), "Start Date cannot fall after End Date.");
