@@ -53,7 +53,7 @@ namespace LantaZa.AndroidApp.Src.Activities
         {
             base.OnCreate(savedInstanceState);
             SetContentView(Resource.Layout.invst_liquidate_to_savings_confirmation);
-            var toolbar = FindViewById<Toolbar>(Resource.Id.toolbar);
+            var toolbar = FindViewById<AndroidX.AppCompat.Widget.Toolbar>(Resource.Id.toolbar);
             SetSupportActionBar(toolbar);
             if (SupportActionBar != null)
             {
