@@ -369,16 +369,16 @@ namespace LantaZa.AndroidApp.Src.Activities
 
         void ToggleUnmaskPassword(object sender1, EventArgs e)
         {
-            if (passwordEditText.InputType == InputTypes.TextVariationVisiblePassword)
+            if (passwordEditText.InputType == (InputTypes.ClassText | InputTypes.TextVariationVisiblePassword))
             {
-                passwordEditText.InputType = InputTypes.TextVariationPassword;
+                passwordEditText.InputType = InputTypes.ClassText | InputTypes.TextVariationPassword;
                 passwordEditText.TransformationMethod = PasswordTransformationMethod.Instance;
 
                 unmaskPasswordImageView.SetImageResource(Resource.Drawable.mask_icon);  // "mask" image
             }
             else
             {
-                passwordEditText.InputType = InputTypes.TextVariationVisiblePassword;
+                passwordEditText.InputType = InputTypes.ClassText | InputTypes.TextVariationVisiblePassword;
                 passwordEditText.TransformationMethod = null;
 
                 unmaskPasswordImageView.SetImageResource(Resource.Drawable.unmask_icon); // "unmask" image
@@ -388,9 +388,16 @@ namespace LantaZa.AndroidApp.Src.Activities
 
         private async void SaveRegistrationDetails(long userID, int mobileDeviceTypeID, long tpaOrganizationID)
         {
-            // Get the device token for push notifications
-            var token = await FirebaseMessaging.Instance.GetToken();
-            LoginRepository.SaveMobileRegistrationDetailsAsync(token.ToString(), userID, mobileDeviceTypeID, tpaOrganizationID);
+            try
+            {
+                // Get the device token for push notifications
+                var token = await FirebaseMessaging.Instance.GetToken();
+                LoginRepository.SaveMobileRegistrationDetailsAsync(token.ToString(), userID, mobileDeviceTypeID, tpaOrganizationID);
+            }
+            catch (Exception ex)
+            {
+                Log.Error(Tag, ex.Message);
+            }
         }
 
         private void SaveUsageAuditDetails(long userID,bool isLoggedIn)
