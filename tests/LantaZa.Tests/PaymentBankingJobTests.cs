@@ -128,6 +128,9 @@ namespace LantaZa.Tests
             screen = job.Phone.Run("tap btnSubmit");
             Assert.Contains("TextView txtAmountValue \"$250.00\"", screen);
             Assert.Contains("TextView txtBankValue \"****4321|Harbor Savings Bank\"", screen);
+            Assert.Contains("TextView txtNoteValue \"Birthday money\"", screen);
+            Assert.Contains("TextView txtDepositToValue \"Normal contribution\"", screen);
+            Assert.Contains("TextView txtTaxYearValue \"" + DateTime.Today.Year + "\"", screen);
 
             screen = job.Phone.Run("tap btnOk");
             Assert.Contains("dialog \"Deposit Submitted\" \"Deposit request submitted Successfully!\"", screen);

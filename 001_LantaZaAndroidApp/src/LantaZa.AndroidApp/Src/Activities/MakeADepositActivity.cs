@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Android.App;
@@ -250,6 +251,9 @@ namespace LantaZa.AndroidApp.Src.Activities
             txtPlanNameValue.Text = selectedPlan.PlanCode + "-" + selectedPlan.PlanName;
             var bankDetail = Singleton.Instance.UserBankDetails[spinnerBankAccount.SelectedItemPosition];
             txtBankValue.Text = "****" + bankDetail.LastFour + "|" + bankDetail.BankName;
+            txtNoteValue.Text = edtNotes.Text.Trim();
+            txtDepositToValue.Text = rbNormalContribution.Checked ? rbNormalContribution.Text : (rbReturnDistribution.Checked ? rbReturnDistribution.Text : "");
+            txtTaxYearValue.Text = taxYearsList[spinnerTaxYear.SelectedItemPosition].ToString();
 
             AlertDialog dialogPopup = builder.Create();
             dialogPopup.SetCanceledOnTouchOutside(false);
@@ -294,7 +298,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             {
                 contributionToSave.TaxTreatmentFundingMethodID = 6;
             }
-            contributionToSave.Amount = Convert.ToDecimal(edtDepositAmount.Text.Trim());
+            contributionToSave.Amount = Convert.ToDecimal(edtDepositAmount.Text.Trim(), CultureInfo.InvariantCulture);
             contributionToSave.UserBankID = Singleton.Instance.UserBankDetails[spinnerBankAccount.SelectedItemPosition].UserBankID;
             contributionToSave.Note = string.IsNullOrEmpty(edtNotes.Text.Trim()) ? "" : edtNotes.Text.Trim(); ;
 
@@ -439,11 +443,8 @@ namespace LantaZa.AndroidApp.Src.Activities
                     {
                         lytSetOneUpNote.Visibility = ViewStates.Visible;
                         lytNoBankAccountText.Visibility = ViewStates.Gone;
-                        txtSetOneUpNowLink.Click += delegate (object sender, EventArgs args)
-                        {
-                            var intent = new Intent(this, typeof(AddBankingActivity));
-                            StartActivityForResult(intent, 3010);
-                        };
+                        txtSetOneUpNowLink.Click -= SetOneUpNowLinkOnClick;
+                        txtSetOneUpNowLink.Click += SetOneUpNowLinkOnClick;
                     }
                 }
                 else //have bank details
@@ -453,13 +454,8 @@ namespace LantaZa.AndroidApp.Src.Activities
                     lytNoBankAccountText.Visibility = ViewStates.Gone;
                     imgEditBankIcon.Visibility = Singleton.Instance.IsBankDetailChangeAllowed ? ViewStates.Visible : ViewStates.Gone;
 
-                    imgEditBankIcon.Click += delegate (object sender, EventArgs args)
-                    {
-                        var isPrimaryBank = spinnerBankAccount.SelectedItemPosition == 0;
-                        var intent = new Intent(this, typeof(EditBankingActivity));
-                        intent.PutExtra("IsPrimaryBankKey", isPrimaryBank);
-                        StartActivityForResult(intent, 3005);
-                    };
+                    imgEditBankIcon.Click -= EditBankIconOnClick;
+                    imgEditBankIcon.Click += EditBankIconOnClick;
 
                     var pos = 0;
                     var bankSpinnerAdapter = new BankSpinnerAdapter(this, Singleton.Instance.UserBankDetails);
@@ -484,6 +480,20 @@ namespace LantaZa.AndroidApp.Src.Activities
             {
                 AndroidUtils.DisplayDialog(this, Resources.GetString(Resource.String.error_some_thing_went_title), "You have no plans to make a contribution.");
             }
+        }
+
+        private void SetOneUpNowLinkOnClick(object sender, EventArgs args)
+        {
+            var intent = new Intent(this, typeof(AddBankingActivity));
+            StartActivityForResult(intent, 3010);
+        }
+
+        private void EditBankIconOnClick(object sender, EventArgs args)
+        {
+            var isPrimaryBank = spinnerBankAccount.SelectedItemPosition == 0;
+            var intent = new Intent(this, typeof(EditBankingActivity));
+            intent.PutExtra("IsPrimaryBankKey", isPrimaryBank);
+            StartActivityForResult(intent, 3005);
         }
 
         //Plan Code Selection Change
