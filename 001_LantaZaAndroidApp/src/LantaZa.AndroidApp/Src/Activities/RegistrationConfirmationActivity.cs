@@ -65,7 +65,7 @@ namespace LantaZa.AndroidApp.Src.Activities
 
             registrationContext = this;
 
-            var toolbar = FindViewById<Toolbar>(Resource.Id.toolbar);
+            var toolbar = FindViewById<AndroidX.AppCompat.Widget.Toolbar>(Resource.Id.toolbar);
             SetSupportActionBar(toolbar);
             if (SupportActionBar != null)
             {
@@ -297,10 +297,17 @@ namespace LantaZa.AndroidApp.Src.Activities
 
         private async void SaveRegistrationDetails(long userID, int mobileDeviceTypeID, long tpaOrganizationID)
         {
-            string messagingDeviceRegistrationToken = (await FirebaseMessaging.Instance.GetToken()).ToString();
+            try
+            {
+                string messagingDeviceRegistrationToken = (await FirebaseMessaging.Instance.GetToken()).ToString();
 
-            LoginRepository.SaveMobileRegistrationDetailsAsync(messagingDeviceRegistrationToken, userID, mobileDeviceTypeID,
-                   tpaOrganizationID);
+                LoginRepository.SaveMobileRegistrationDetailsAsync(messagingDeviceRegistrationToken, userID, mobileDeviceTypeID,
+                       tpaOrganizationID);
+            }
+            catch (Exception exc)
+            {
+                Android.Util.Log.Error(Tag, exc.Message);
+            }
         }
 
         private void SaveUsageAuditDetails(long userID, bool isLoggedIn)
