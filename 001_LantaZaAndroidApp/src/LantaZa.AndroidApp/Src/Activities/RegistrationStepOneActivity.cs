@@ -278,7 +278,7 @@ namespace LantaZa.AndroidApp.Src.Activities
 
         private async void VerifyLoginName(string strLoginId)
         {
-            progressDialog = AndroidUtils.GetProgressBar(this, "Checking Login name availability..");
+            var progressDialog = AndroidUtils.GetProgressBar(this, "Checking Login name availability..");
 
             try
             {
@@ -381,6 +381,8 @@ namespace LantaZa.AndroidApp.Src.Activities
                 {
                     progressDialog.Show();
 
+                    hasValidParticipantId = false;
+                    strEncryptedUserId = null;
                     var participantDetails = await UserRepository.GetParticipantDetailsAsync(strParticipantId, selectedEmployerId, Src.Utilities.Singleton.Instance.TpaID, portalParticipantRegistrationTypeID);
                     if (participantDetails == null)
                     {
@@ -437,12 +439,22 @@ namespace LantaZa.AndroidApp.Src.Activities
                     var employerDetails = await UserRepository.GetEmployerDetailsAsync(strEmployerID, Src.Utilities.Singleton.Instance.TpaID);
                     if (employerDetails == null || employerDetails.EmployerID == 0)
                     {
+                        hasValidErId = false;
+                        selectedEmployerId = 0;
+                        strEmployerName = "";
                         AndroidUtils.DismissDialog(progressDialog);
                         AndroidUtils.DisplayDialog(this, Resources.GetString(Resource.String.dialog_title), "Employer ID not found. Please contact your system administrator.");
                         return;
                     }
 
                     strEmployerName = employerDetails.EmployerName;
+                    if (hasValidParticipantId && selectedEmployerId != employerDetails.EmployerID)
+                    {
+                        hasValidParticipantId = false;
+                        edtParticipantId.Text = "";
+                        txtParticipantName.Text = "";
+                        txtParticipantName.Visibility = ViewStates.Gone;
+                    }
                     selectedEmployerId = employerDetails.EmployerID;
                     portalParticipantRegistrationTypeID = employerDetails.PortalParticipantRegistrationTypeID;
                     txtEmployerName.Text = strEmployerName;
