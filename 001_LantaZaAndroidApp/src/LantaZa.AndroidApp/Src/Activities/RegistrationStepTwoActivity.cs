@@ -254,6 +254,12 @@ namespace LantaZa.AndroidApp.Src.Activities
 
         private void NextButtonOnClick(object sender, EventArgs e)
         {
+            if (securityQuestionList == null)
+            {
+                AndroidUtils.DisplayDialog(registrationContext, Resources.GetString(Resource.String.MsgTitleError), "Security questions are not available. Please try again later.");
+                return;
+            }
+
             string strQuestionOne = securityQuestionList[(int)questionOneSpinner.SelectedItemPosition].Question;
             string strQuestionTwo = securityQuestionList[(int)questionTwoSpinner.SelectedItemPosition].Question;
 
@@ -339,14 +345,18 @@ namespace LantaZa.AndroidApp.Src.Activities
                 progressDialog.Show();
 
                 securityQuestionList = await UserRepository.GetSecurityQuestionsAsync(tpaID);
+                AndroidUtils.DismissDialog(progressDialog);
                 if (securityQuestionList != null)
                 {
-                    AndroidUtils.DismissDialog(progressDialog);
 
                     SecurityQuestionsAdapter questionOneAdapter = new SecurityQuestionsAdapter(registrationContext, securityQuestionList);
                     questionOneSpinner.Adapter = questionOneAdapter;
                     SecurityQuestionsAdapter questionTwoAdapter = new SecurityQuestionsAdapter(registrationContext, securityQuestionList);
                     questionTwoSpinner.Adapter = questionTwoAdapter;
+                }
+                else
+                {
+                    AndroidUtils.DisplayDialog(registrationContext, Resources.GetString(Resource.String.MsgTitleError), "Security questions are not available. Please try again later.");
                 }
 
                 if (Preferences.Get("HasSavedState", false))
@@ -391,15 +401,15 @@ namespace LantaZa.AndroidApp.Src.Activities
             {
                 case Resource.Id.passwordUnmask:
                     {
-                        if (edtPassword.InputType == Android.Text.InputTypes.TextVariationVisiblePassword)
+                        if (edtPassword.InputType == (Android.Text.InputTypes.ClassText | Android.Text.InputTypes.TextVariationVisiblePassword))
                         {
-                            edtPassword.InputType = Android.Text.InputTypes.TextVariationPassword;
+                            edtPassword.InputType = Android.Text.InputTypes.ClassText | Android.Text.InputTypes.TextVariationPassword;
                             edtPassword.TransformationMethod = PasswordTransformationMethod.Instance;
                             imgPasswordUnmask1.SetImageResource(Resource.Drawable.ic_visibility_off);
                         }
                         else
                         {
-                            edtPassword.InputType = Android.Text.InputTypes.TextVariationVisiblePassword;
+                            edtPassword.InputType = Android.Text.InputTypes.ClassText | Android.Text.InputTypes.TextVariationVisiblePassword;
                             edtPassword.TransformationMethod = null;
                             imgPasswordUnmask1.SetImageResource(Resource.Drawable.ic_visibility_on);
                         }
@@ -407,15 +417,15 @@ namespace LantaZa.AndroidApp.Src.Activities
                     break;
                 case Resource.Id.confirmpasswordUnmask:
                     {
-                        if (edtConfirmPassword.InputType == Android.Text.InputTypes.TextVariationVisiblePassword)
+                        if (edtConfirmPassword.InputType == (Android.Text.InputTypes.ClassText | Android.Text.InputTypes.TextVariationVisiblePassword))
                         {
-                            edtConfirmPassword.InputType = Android.Text.InputTypes.TextVariationPassword;
+                            edtConfirmPassword.InputType = Android.Text.InputTypes.ClassText | Android.Text.InputTypes.TextVariationPassword;
                             edtConfirmPassword.TransformationMethod = PasswordTransformationMethod.Instance;
                             imgPasswordUnmask2.SetImageResource(Resource.Drawable.ic_visibility_off);
                         }
                         else
                         {
-                            edtConfirmPassword.InputType = Android.Text.InputTypes.TextVariationVisiblePassword;
+                            edtConfirmPassword.InputType = Android.Text.InputTypes.ClassText | Android.Text.InputTypes.TextVariationVisiblePassword;
                             edtConfirmPassword.TransformationMethod = null;
                             imgPasswordUnmask2.SetImageResource(Resource.Drawable.ic_visibility_on);
                         }
