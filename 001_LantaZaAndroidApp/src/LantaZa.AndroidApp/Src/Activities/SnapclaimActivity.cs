@@ -197,7 +197,7 @@ namespace LantaZa.AndroidApp.Src.Activities
 			if (isUnFinishedClaim && serviceCategories.Any())
 			{
 				var selectedCategoryIndex = serviceCategories.FindIndex(x => x.ServiceCategoryID == unfinishedClaim.ServiceCategoryID);
-				if(selectedCategoryIndex == position)
+				if(selectedCategoryIndex == position && selectedServiceCategoryID == unfinishedClaim.ServiceCategoryID && serviceCodeSpinner.Enabled)
 				{
 					return;
 				}
@@ -305,8 +305,19 @@ namespace LantaZa.AndroidApp.Src.Activities
 			}
 			if (requestCode == 3010 && resultCode == Result.Ok)
 			{
-				SetSnapClaimPageLayout();
+				if (reimbursementMethodSpinner.SelectedItemPosition == 1 && Singleton.Instance.UserBankDetails.Count > 0)
+				{
+					btnSubmit.Clickable = true;
+					lytNoBankAccountNote.Visibility = ViewStates.Gone;
+					selectedReimbursementMethod = 2;
+				}
 			}
+		}
+
+		private void SetOneUpNowLinkClicked(object sender, EventArgs args)
+		{
+			Intent addBankDetailIntent = new Intent(this, typeof(AddBankingActivity));
+			StartActivityForResult(addBankDetailIntent, 3010);
 		}
 
 		private void ShowTermsAndConditions(object sender, EventArgs e)
@@ -345,11 +356,8 @@ namespace LantaZa.AndroidApp.Src.Activities
 					{
 						txtNoBankAccText.Text = this.Resources.GetString(Resource.String.text_noonlinebankaccount);
 						txtsetOneUpNowLink.Visibility = ViewStates.Visible;
-						txtsetOneUpNowLink.Click += (sender1, args)=>
-						{
-							Intent addBankDetailIntent = new Intent(this, typeof(AddBankingActivity));
-							StartActivityForResult(addBankDetailIntent, 3010);
-						};
+						txtsetOneUpNowLink.Click -= SetOneUpNowLinkClicked;
+						txtsetOneUpNowLink.Click += SetOneUpNowLinkClicked;
 					}
 					else
 					{
@@ -625,7 +633,7 @@ namespace LantaZa.AndroidApp.Src.Activities
 
 					startDateTime = unfinishedClaim.ServiceStartDate;
 					endDateTime = unfinishedClaim.ServiceEndDate;
-					edtClaimAmount.Text = unfinishedClaim.Amount.ToString();
+					edtClaimAmount.Text = unfinishedClaim.Amount.ToString(System.Globalization.CultureInfo.InvariantCulture);
 					edtProviderName.Text = unfinishedClaim.ProviderDescription;
 					edtServiceDescription.Text = unfinishedClaim.ServiceDescription;
 					edtNotes.Text = unfinishedClaim.Note;
@@ -670,6 +678,7 @@ namespace LantaZa.AndroidApp.Src.Activities
 				}
 				else
 				{
+					btnSubmit.Enabled = true;
 					serviceCategorySpinner.Enabled = true;
 					serviceCategorySpinner.SetSelection(0);
 				}
@@ -688,6 +697,7 @@ namespace LantaZa.AndroidApp.Src.Activities
 			}
 			else
 			{
+				btnSubmit.Enabled = true;
 				serviceCategorySpinner.Enabled = true;
 				serviceCategorySpinner.SetSelection(0);
 			}
@@ -775,7 +785,7 @@ namespace LantaZa.AndroidApp.Src.Activities
 				{
 					reimburseClaimsVaultClaim = new ReimburseClaimDTO
 					{
-						Amount = Convert.ToDecimal(edtClaimAmount.Text),
+						Amount = Convert.ToDecimal(edtClaimAmount.Text, System.Globalization.CultureInfo.InvariantCulture),
 						ClaimantUserID = claimantList[claimantSpinner.SelectedItemPosition].ClaimantUserID,
 						ClaimReceivedDate = unfinishedClaim.ClaimReceivedDate,
 						DestinationPlanID = selectedPlan.PlanID,
@@ -805,7 +815,7 @@ namespace LantaZa.AndroidApp.Src.Activities
 					snapclaimDetailsToSave.ServiceEndDate = endDateTime;
 					snapclaimDetailsToSave.ServiceCategoryID = (int)selectedServiceCategoryID;
 					snapclaimDetailsToSave.ServiceCodeID = (int)selectedServiceCodeID;
-					snapclaimDetailsToSave.Amount = Convert.ToDecimal(edtClaimAmount.Text);
+					snapclaimDetailsToSave.Amount = Convert.ToDecimal(edtClaimAmount.Text, System.Globalization.CultureInfo.InvariantCulture);
 					snapclaimDetailsToSave.Provider = edtProviderName.Text.Trim();
 					snapclaimDetailsToSave.ServiceDescription = edtServiceDescription.Text.Trim();
 					snapclaimDetailsToSave.Notes = edtNotes.Text.Trim();
@@ -913,6 +923,11 @@ namespace LantaZa.AndroidApp.Src.Activities
 						 ResetSnapClaimPage();
 						 Finish();
 					}
+					else
+					{
+						AndroidUtils.DismissDialog(progressDialog);
+						AndroidUtils.DisplayDialog(this, Resources.GetString(Resource.String.Error), "There was a problem submitting your claim. Please try again later.");
+					}
 				}
 			}
 			catch (Exception ex)
@@ -1018,7 +1033,7 @@ namespace LantaZa.AndroidApp.Src.Activities
 				{
 					unfinishedClaimToSave.ClaimPaymentMethodID = reimbursementMethodSpinner.SelectedItemPosition > 0 ? (int?)selectedReimbursementMethod : null;
 				}
-				unfinishedClaimToSave.Amount = string.IsNullOrEmpty(edtClaimAmount.Text) ? decimal.Zero : Convert.ToDecimal(edtClaimAmount.Text);
+				unfinishedClaimToSave.Amount = string.IsNullOrEmpty(edtClaimAmount.Text) ? decimal.Zero : Convert.ToDecimal(edtClaimAmount.Text, System.Globalization.CultureInfo.InvariantCulture);
 				unfinishedClaimToSave.ProviderDescription = edtProviderName.Text.Trim();
 				unfinishedClaimToSave.ServiceDescription = edtServiceDescription.Text.Trim();
 				unfinishedClaimToSave.Note = edtNotes.Text.Trim();
