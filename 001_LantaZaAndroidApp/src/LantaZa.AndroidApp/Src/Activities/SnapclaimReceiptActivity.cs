@@ -130,6 +130,10 @@ namespace LantaZa.AndroidApp.Src.Activities
                         List<LantaZa.Data.Database.Models.Receipt> dbReceipts = new List<LantaZa.Data.Database.Models.Receipt>();
                         foreach (ReceiptImage receiptImage in receipts)
                         {
+                            if (!receiptImage.ReceiptFileName.EndsWith(".pdf", StringComparison.OrdinalIgnoreCase) && receiptImage.ReceiptFile == null)
+                            {
+                                continue;
+                            }
                             LantaZa.Data.Database.Models.Receipt receipt = new LantaZa.Data.Database.Models.Receipt();
                             receipt.ReceiptFileName = receiptImage.ReceiptFileName;
                             receipt.ReceiptFile = receiptImage.ReceiptFileName.EndsWith(".pdf", StringComparison.OrdinalIgnoreCase) ? receiptImage.pdfFile : ConvertBitmapToByteArray(receiptImage.ReceiptFile, 100);
@@ -255,6 +259,10 @@ namespace LantaZa.AndroidApp.Src.Activities
                 {
                     var alertDialog = AndroidUtils.GetProgressBar(this, "Loading..");
                     ClipData clipData = data.ClipData;
+                    if (clipData == null && data.Data != null)
+                    {
+                        clipData = ClipData.NewRawUri("", data.Data);
+                    }
                     if (clipData != null)
                     {
                         alertDialog.Show();
@@ -313,7 +321,11 @@ namespace LantaZa.AndroidApp.Src.Activities
                 }
                 else if (requestCode == 1002)
                 {
-                    if (cameraImageUri != null && IsFileAvailable(cameraImageUri))
+                    if (resultCode != Result.Ok && cameraImageUri != null && (int)Android.OS.Build.VERSION.SdkInt >= 29)
+                    {
+                        ContentResolver.Delete(cameraImageUri, null, null);
+                    }
+                    if (resultCode == Result.Ok && cameraImageUri != null && IsFileAvailable(cameraImageUri))
                     {
                         receipts.Add(new ReceiptImage { ReceiptFileName = GetFileName(cameraImageUri), ReceiptFile = ConvertImageUriToBitmap(cameraImageUri), pdfFile = null });
                         receiptAdapter.UpdateList(receipts);
@@ -365,6 +377,13 @@ namespace LantaZa.AndroidApp.Src.Activities
                 else
                 {
                     var filePath = GetRealPathFromUri(uri);
+                    if (filePath == null)
+                    {
+                        using (var inputStream = ContentResolver.OpenInputStream(uri))
+                        {
+                            return inputStream != null;
+                        }
+                    }
                     return System.IO.File.Exists(filePath);
                 }
             }
@@ -386,8 +405,11 @@ namespace LantaZa.AndroidApp.Src.Activities
                 {
                     if (cursor != null && cursor.MoveToFirst())
                     {
-                        int columnIndex = cursor.GetColumnIndexOrThrow(MediaStore.Images.Media.InterfaceConsts.Data);
-                        filePath = cursor.GetString(columnIndex);
+                        int columnIndex = cursor.GetColumnIndex(MediaStore.Images.Media.InterfaceConsts.Data);
+                        if (columnIndex >= 0)
+                        {
+                            filePath = cursor.GetString(columnIndex);
+                        }
                     }
                 }
             }
