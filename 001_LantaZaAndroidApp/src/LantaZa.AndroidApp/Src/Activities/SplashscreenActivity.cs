@@ -120,10 +120,11 @@ namespace LantaZa.AndroidApp.Src.Activities
 
                         Dialog dialog = alert.Create();
                         dialog.SetCanceledOnTouchOutside(false);
-                        if (!splashContext.IsFinishing)
+                        if (splashContext.IsFinishing)
                         {
-                            dialog.Show();
+                            return;
                         }
+                        dialog.Show();
                         Button neutralButton = ((AlertDialog)dialog).GetButton((int)DialogButtonType.Neutral);
 
                         neutralButton.Click += (sender, args) =>
@@ -234,10 +235,11 @@ namespace LantaZa.AndroidApp.Src.Activities
 
             Dialog dialog = alert.Create();
             dialog.SetCanceledOnTouchOutside(false);
-            if (!splashContext.IsFinishing)
+            if (splashContext.IsFinishing)
             {
-                dialog.Show();
+                return;
             }
+            dialog.Show();
 
             Button neutralButton = ((AlertDialog)dialog).GetButton((int)DialogButtonType.Neutral);
 
