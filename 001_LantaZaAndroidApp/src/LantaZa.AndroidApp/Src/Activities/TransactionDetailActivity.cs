@@ -159,7 +159,7 @@ namespace LantaZa.AndroidApp.Src.Activities
                             "Some of the images that you've selected were not uploaded.");
                     }
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     Log.Error(Tag, ex.Message);
                     AndroidUtils.LogLocalException(this, ex, 11);
