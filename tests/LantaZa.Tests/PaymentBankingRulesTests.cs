@@ -56,6 +56,9 @@ namespace LantaZa.Tests
             job.Phone.Run("check cbTermsAndConditions");
             Assert.Contains("\"Please enter a valid amount.\"", job.Phone.Run("tap btnSubmit"));
             job.Phone.Run("button neutral");
+            job.Phone.Run("type edtWithdrawalAmount .");
+            Assert.Contains("\"Please enter a valid amount.\"", job.Phone.Run("tap btnSubmit"));
+            job.Phone.Run("button neutral");
             job.Phone.Run("type edtWithdrawalAmount 4250.01");
             Assert.Contains("\"You do not have sufficient balance to make this Withdrawal.\"", job.Phone.Run("tap btnSubmit"));
 

@@ -68,6 +68,8 @@ namespace LantaZa.AndroidApp.Src.Activities
         int selectedDistributionMethod;
         bool isQualifiedWithdrawal;
         private bool isCustodianEnabledPlan;
+        private bool isDisclaimerLinkHooked;
+        private bool isSetOneUpLinkHooked;
         private const string Tag = "***LantaZa.WithdrawalActivity***";
         AlertDialog progressDialog;
 
@@ -260,7 +262,7 @@ namespace LantaZa.AndroidApp.Src.Activities
                 detailsToSubmit.ParticipantID = Singleton.Instance.LoginDetails.ParticipantID;
                 detailsToSubmit.DestinationPlanID = Convert.ToInt32(selectedWithdrawalPlan.ParticipantPlanID);
                 var enteredAmount = this.edtWithdrawalAmount.Text.Trim();
-                detailsToSubmit.Amount = Convert.ToDecimal(enteredAmount);
+                detailsToSubmit.Amount = Convert.ToDecimal(enteredAmount, System.Globalization.CultureInfo.InvariantCulture);
                 detailsToSubmit.DistributionMethodID = selectedDistributionMethod;
                 detailsToSubmit.Note = this.edtNotesText.Text.Trim();
                 detailsToSubmit.LoginName = Singleton.Instance.LoginDetails.LoginName;
@@ -331,6 +333,9 @@ namespace LantaZa.AndroidApp.Src.Activities
                 this.selectedWithdrawalPlan = this.withdrawalPlans[selectedPosition - 1];
                 this.lytQualifiedDisclaimerRow.Visibility = this.selectedWithdrawalPlan.IsDisplayNonQualifiedDisclaimer ? ViewStates.Visible : ViewStates.Gone;
 
+                if (!this.isDisclaimerLinkHooked)
+                {
+                this.isDisclaimerLinkHooked = true;
                 txtNonQualifiedDisclaimerLink.Click += (g, args) =>
                     {
                         var disclaimerText = string.IsNullOrEmpty(this.selectedWithdrawalPlan.NonQualifiedDisclaimerText) ? "" : this.selectedWithdrawalPlan.NonQualifiedDisclaimerText.Trim();
@@ -363,6 +368,7 @@ namespace LantaZa.AndroidApp.Src.Activities
                             };
                         }
                     };
+                }
 
                 this.txtBalanceValue.Text = AppUtils.ConvertToCurrency(selectedWithdrawalPlan.Balance);
 
@@ -431,11 +437,15 @@ namespace LantaZa.AndroidApp.Src.Activities
                     {
                         txtNoBankAccText.Text = Resources.GetString(Resource.String.withdrawal_please_add_bank_det_using_oneup);
                         txtsetOneUpNowLink.Visibility = ViewStates.Visible;
+                        if (!this.isSetOneUpLinkHooked)
+                        {
+                        this.isSetOneUpLinkHooked = true;
                         txtsetOneUpNowLink.Click += (sender1, args) =>
                             {
                                 var bankAddIntent = new Android.Content.Intent(this, typeof(AddBankingActivity));
                                 StartActivityForResult(bankAddIntent, 3010);
                             };
+                        }
                     }
                     else
                     {
@@ -547,14 +557,14 @@ namespace LantaZa.AndroidApp.Src.Activities
                     var enteredAmount = this.edtWithdrawalAmount.Text.Trim();
                     var currentBalance = this.selectedWithdrawalPlan.Balance;
 
-                    if (string.IsNullOrEmpty(enteredAmount) || Convert.ToDecimal(enteredAmount) <= 0)
+                    if (string.IsNullOrEmpty(enteredAmount) || !decimal.TryParse(enteredAmount, System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.InvariantCulture, out var parsedAmount) || parsedAmount <= 0)
                     {
                         AndroidUtils.DisplayDialog(this,
                             this.Resources.GetString(Resource.String.lantaza_error_title),
                             "Please enter a valid amount.");
                         return false;
                     }
-                    else if (Convert.ToDecimal(enteredAmount) > currentBalance)
+                    else if (parsedAmount > currentBalance)
                     {
                         AndroidUtils.DisplayDialog(this,
                             this.Resources.GetString(Resource.String.lantaza_error_title),
@@ -576,7 +586,7 @@ namespace LantaZa.AndroidApp.Src.Activities
         private void GoToConfirmationScreen(long claimDetailID)
         {
             var enteredAmount = this.edtWithdrawalAmount.Text.Trim();
-            decimal enteredAmt = Convert.ToDecimal(enteredAmount);
+            decimal enteredAmt = Convert.ToDecimal(enteredAmount, System.Globalization.CultureInfo.InvariantCulture);
             decimal remBalAmt = selectedWithdrawalPlan.Balance - enteredAmt;
             string reimbMethod = "";
 
