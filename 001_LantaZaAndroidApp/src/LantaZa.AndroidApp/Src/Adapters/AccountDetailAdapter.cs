@@ -17,6 +17,7 @@ namespace LantaZa.AndroidApp.Src.Adapters
         private Context context;
         private IList<AccountDetailsDTO> accList;
         private const string Tag = "***LantaZa.AccountDetailsActivity***";
+        private readonly Dictionary<Android.Views.View, EventHandler> clickHandlers = new Dictionary<Android.Views.View, EventHandler>();
 
         public event EventHandler<AccountDetailsDTO> RecentTransactionsClick;
         public event EventHandler<AccountDetailsDTO> ViewInvestmentsClick;
@@ -41,6 +42,17 @@ namespace LantaZa.AndroidApp.Src.Adapters
         void TaxStatementsOnClick(AccountDetailsDTO account)
         {
             TaxStatementsClick?.Invoke(this, account);
+        }
+
+        private void SetClickHandler(Android.Views.View view, Action action)
+        {
+            if (clickHandlers.TryGetValue(view, out EventHandler previous))
+            {
+                view.Click -= previous;
+            }
+            EventHandler handler = delegate { action(); };
+            clickHandlers[view] = handler;
+            view.Click += handler;
         }
 
         public override int ItemCount => accList.Count;
@@ -112,11 +124,12 @@ namespace LantaZa.AndroidApp.Src.Adapters
                     LinkedDependentsAdapter linkedDepAdapter = new LinkedDependentsAdapter(context, account.LinkedDependents);
                     vh.dependentsGridView.Adapter = linkedDepAdapter;
                 }
-
-                vh.lytRecentTransactions.Click += delegate
+                else
                 {
-                    RecentTransactionsOnClick(account);
-                };
+                    vh.dependentsGridView.Adapter = null;
+                }
+
+                SetClickHandler(vh.lytRecentTransactions, () => RecentTransactionsOnClick(account));
 
                 // Investments render
                 if (isInvestmentsPlan)
@@ -133,10 +146,7 @@ namespace LantaZa.AndroidApp.Src.Adapters
                     if (account.ParticipantPlanStatusID == 1 && account.IsAllowInvestmentEnabled && account.IsInvestmentEnrolled)
                     {
                         vh.lytViewInvestments.Visibility = Android.Views.ViewStates.Visible;
-                        vh.lytViewInvestments.Click += delegate
-                        {
-                            ViewInvestmentsOnClick(account);
-                        };
+                        SetClickHandler(vh.lytViewInvestments, () => ViewInvestmentsOnClick(account));
                     }
                     else
                     {
@@ -147,10 +157,7 @@ namespace LantaZa.AndroidApp.Src.Adapters
                     if (account.IsAccountStatementsEnabled)
                     {
                         vh.lytTaxStatements.Visibility = Android.Views.ViewStates.Visible;
-                        vh.lytTaxStatements.Click += delegate
-                        {
-                            TaxStatementsOnClick(account);
-                        };
+                        SetClickHandler(vh.lytTaxStatements, () => TaxStatementsOnClick(account));
                     }
                     else
                     {
