@@ -42,6 +42,7 @@ namespace LantaZa.AndroidApp.Src.Adapters
         {
             AlertDTO alert = alertsList[position];
             AlertsListAdapterViewHolder view = holder as AlertsListAdapterViewHolder;
+            view.AlertsList = alertsList;
             TextView txtDate = view.ItemViewLayout.FindViewById<TextView>(Resource.Id.txtAlertDate);
             TextView txtStatus = view.ItemViewLayout.FindViewById<TextView>(Resource.Id.txtAlertStatus);
             LinearLayout lytReceiptType = view.ItemViewLayout.FindViewById<LinearLayout>(Resource.Id.lytReceiptType);
@@ -111,10 +112,13 @@ namespace LantaZa.AndroidApp.Src.Adapters
     {
         public LinearLayout ItemViewLayout { get; set; }
 
+        internal IList<AlertDTO> AlertsList { get; set; }
+
         public AlertsListAdapterViewHolder(LinearLayout view, Action<AlertDTO> listener, IList<AlertDTO> alertsList) : base(view)
         {
             ItemViewLayout = view;
-            ItemViewLayout.Click += (sender, e) => listener(alertsList[base.LayoutPosition]);
+            AlertsList = alertsList;
+            ItemViewLayout.Click += (sender, e) => listener(AlertsList[base.LayoutPosition]);
         }
     }
 }
