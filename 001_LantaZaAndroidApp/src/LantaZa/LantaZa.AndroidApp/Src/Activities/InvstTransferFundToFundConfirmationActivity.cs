@@ -48,7 +48,7 @@ namespace LantaZa.AndroidApp.Src.Activities
 
             SetContentView(Resource.Layout.invstActivityTransferFundToFundConfirmation);
 
-            Toolbar mToolbar = FindViewById<Toolbar>(Resource.Id.toolbarInvstTransferFundToFundConfirmation);
+            AndroidX.AppCompat.Widget.Toolbar mToolbar = FindViewById<AndroidX.AppCompat.Widget.Toolbar>(Resource.Id.toolbarInvstTransferFundToFundConfirmation);
             SetSupportActionBar(mToolbar);
 
             if (SupportActionBar != null)
