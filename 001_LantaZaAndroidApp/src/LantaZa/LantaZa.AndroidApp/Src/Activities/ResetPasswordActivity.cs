@@ -84,6 +84,14 @@ namespace LantaZa.AndroidApp.Src.Activities
 
                 if (edtEnterPassword.Text.Trim().Length >= 8 && edtEnterPassword.Text.Trim().Length <= 25)
                 {
+                    if (securityQuestionAnswerDTO?.Answer1 == null)
+                    {
+                        AndroidUtils.DisplayDialog(resetPasswordContext, Resources.GetString(Resource.String.Warning),
+                            "Unable to fetch security question, please try again.");
+                        GetSecurityQuestion();
+                        return;
+                    }
+
                     if (!edtAnswer.Text.Trim().Equals(securityQuestionAnswerDTO.Answer1.Trim()))
                     {
                         AndroidUtils.DisplayDialog(resetPasswordContext, Resources.GetString(Resource.String.Warning),
@@ -115,15 +123,15 @@ namespace LantaZa.AndroidApp.Src.Activities
             {
                 case Resource.Id.imgUnmaskPwd:
                     {
-                        if (edtEnterPassword.InputType == Android.Text.InputTypes.TextVariationVisiblePassword)
+                        if (edtEnterPassword.InputType == (Android.Text.InputTypes.ClassText | Android.Text.InputTypes.TextVariationVisiblePassword))
                         {
-                            edtEnterPassword.InputType = Android.Text.InputTypes.TextVariationPassword;
+                            edtEnterPassword.InputType = Android.Text.InputTypes.ClassText | Android.Text.InputTypes.TextVariationPassword;
                             edtEnterPassword.TransformationMethod = Android.Text.Method.PasswordTransformationMethod.Instance;
                             imgUnmaskPwd.SetImageResource(Resource.Mipmap.ic_eye_disabled);
                         }
                         else
                         {
-                            edtEnterPassword.InputType = Android.Text.InputTypes.TextVariationVisiblePassword;
+                            edtEnterPassword.InputType = Android.Text.InputTypes.ClassText | Android.Text.InputTypes.TextVariationVisiblePassword;
                             edtEnterPassword.TransformationMethod = null;
                             imgUnmaskPwd.SetImageResource(Resource.Mipmap.ic_eye_enabled);
                         }
@@ -131,15 +139,15 @@ namespace LantaZa.AndroidApp.Src.Activities
                     }
                 case Resource.Id.imgUnmaskConfirmPwd:
                     {
-                        if (edtConfirmPassword.InputType == Android.Text.InputTypes.TextVariationVisiblePassword)
+                        if (edtConfirmPassword.InputType == (Android.Text.InputTypes.ClassText | Android.Text.InputTypes.TextVariationVisiblePassword))
                         {
-                            edtConfirmPassword.InputType = Android.Text.InputTypes.TextVariationPassword;
+                            edtConfirmPassword.InputType = Android.Text.InputTypes.ClassText | Android.Text.InputTypes.TextVariationPassword;
                             edtConfirmPassword.TransformationMethod = Android.Text.Method.PasswordTransformationMethod.Instance;
                             imgUnmaskConfirmPwd.SetImageResource(Resource.Mipmap.ic_eye_disabled);
                         }
                         else
                         {
-                            edtConfirmPassword.InputType = Android.Text.InputTypes.TextVariationVisiblePassword;
+                            edtConfirmPassword.InputType = Android.Text.InputTypes.ClassText | Android.Text.InputTypes.TextVariationVisiblePassword;
                             edtConfirmPassword.TransformationMethod = null;
                             imgUnmaskConfirmPwd.SetImageResource(Resource.Mipmap.ic_eye_enabled);
                         }
