@@ -105,7 +105,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             if (txtAnswer1.Text.Trim().Equals(string.Empty) || txtAnswer2.Text.Trim().Equals(string.Empty))
             { AndroidUtils.DisplayDialog(securityQuestionContext, Resources.GetString(Resource.String.Warning), "Answer field cannot be empty."); return; }
 
-            if (txtAnswer1.Text.Trim().Equals(securityQuestionAnswerDTO.Answer1.Trim()) && txtAnswer2.Text.Trim().Equals(securityQuestionAnswerDTO.Answer2.Trim()))
+            if (securityQuestionAnswerDTO != null && txtAnswer1.Text.Trim().Equals(securityQuestionAnswerDTO.Answer1.Trim()) && txtAnswer2.Text.Trim().Equals(securityQuestionAnswerDTO.Answer2.Trim()))
             {
                 AndroidUtils.DismissDialog(progressDialog);
                 Intent newActivity = new Intent(this, typeof(ResetPasswordActivity));
