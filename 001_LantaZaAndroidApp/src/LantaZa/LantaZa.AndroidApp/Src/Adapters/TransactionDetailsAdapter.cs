@@ -28,7 +28,7 @@ namespace LantaZa.AndroidApp.Src.Adapters
         public TransactionDetailAdapter(Context context, IList<TransactionDetailDTO> txnList)
         {
             this.context = context;
-            this.txnList = txnList;
+            this.txnList = new List<TransactionDetailDTO>(txnList);
         }
 
         private void PbPaymentBreakdownOnClick(TransactionDetailDTO transactionDetail)
@@ -53,7 +53,12 @@ namespace LantaZa.AndroidApp.Src.Adapters
         /// <param name="txnList">Transactions list</param>
         public void UpdateList(IList<TransactionDetailDTO> txnList)
         {
-            this.txnList = txnList;
+            var items = new List<TransactionDetailDTO>(txnList);
+            this.txnList.Clear();
+            foreach (var item in items)
+            {
+                this.txnList.Add(item);
+            }
         }
 
         /// <summary>
