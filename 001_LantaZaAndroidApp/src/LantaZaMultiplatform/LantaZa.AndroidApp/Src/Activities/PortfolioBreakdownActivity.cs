@@ -98,8 +98,8 @@ namespace LantaZa.AndroidApp.Src.Activities
                     portfolioDetails.RemoveAt(savingsIndex);
                 }
 
-                var savingsPercentageInvstDetails = (savingShares / (savingShares + shares.Sum()) * 100);
-                var savingsMarketValInvstPercentage = (savingsMarketValue / (savingsMarketValue + marketValues.Sum()) * 100);
+                var savingsPercentageInvstDetails = (savingShares + shares.Sum()) != decimal.Zero ? (savingShares / (savingShares + shares.Sum()) * 100) : decimal.Zero;
+                var savingsMarketValInvstPercentage = (savingsMarketValue + marketValues.Sum()) != decimal.Zero ? (savingsMarketValue / (savingsMarketValue + marketValues.Sum()) * 100) : decimal.Zero;
 
                 fundNames = portfolioDetails.Select(x => x.Fund).ToList();
 
