@@ -82,6 +82,10 @@ namespace LantaZa.AndroidApp.Src.Activities
         protected override void OnDestroy()
         {
             base.OnDestroy();
+            if (AndroidConstants.TimerInstance != null)
+            {
+                AndroidConstants.TimerInstance.Elapsed -= OnTimedEvent;
+            }
             if (screenreceiver != null)
             {
                 UnregisterReceiver(screenreceiver);
@@ -170,6 +174,7 @@ namespace LantaZa.AndroidApp.Src.Activities
                 timer1.Enabled = false;
                 timer1.Stop();
                 timer1.Interval = timeInterval;
+                timer1.Elapsed -= OnTimedEvent;
                 timer1.Elapsed += OnTimedEvent;
                 timer1.Enabled = true;
                 timer1.Start();
@@ -182,7 +187,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             var ret = base.DispatchTouchEvent(ev);
             if (view is EditText)
             {
-                var w = CurrentFocus;
+                var w = CurrentFocus ?? view;
                 var scrcoords = new int[2];
                 w.GetLocationOnScreen(scrcoords);
                 float x = ev.RawX + w.Left - scrcoords[0];
@@ -192,7 +197,7 @@ namespace LantaZa.AndroidApp.Src.Activities
                     if (x < w.Left || x >= w.Right || y < w.Top || y > w.Bottom)
                     {
                         var imm = (Android.Views.InputMethods.InputMethodManager)GetSystemService(Context.InputMethodService);
-                        imm.HideSoftInputFromWindow(Window.CurrentFocus.WindowToken, 0);
+                        imm.HideSoftInputFromWindow(w.WindowToken, 0);
                     }
 
                 }
