@@ -419,6 +419,8 @@ namespace LantaZa.AndroidApp.Src.Activities
         protected override void OnDestroy()
         {
             base.OnDestroy();
+            if (AndroidConstants.TimerInstance != null)
+                AndroidConstants.TimerInstance.Elapsed -= new ElapsedEventHandler(OnTimedEvent);
             if (screenreceiver != null)
                 UnregisterReceiver(screenreceiver);
         }
@@ -495,6 +497,7 @@ namespace LantaZa.AndroidApp.Src.Activities
                 timer1.Enabled = false;
                 timer1.Stop();
                 timer1.Interval = timeInterval;
+                timer1.Elapsed -= new ElapsedEventHandler(OnTimedEvent);
                 timer1.Elapsed += new ElapsedEventHandler(OnTimedEvent);
                 timer1.Enabled = true;
                 timer1.Start();
@@ -507,7 +510,7 @@ namespace LantaZa.AndroidApp.Src.Activities
 
             if (view is EditText)
             {
-                var w = CurrentFocus;
+                var w = CurrentFocus ?? view;
                 var scrcoords = new int[2];
                 w.GetLocationOnScreen(scrcoords);
                 float x = ev.RawX + w.Left - scrcoords[0];
@@ -521,7 +524,7 @@ namespace LantaZa.AndroidApp.Src.Activities
                         //hide soft keyboard
 
                         Android.Views.InputMethods.InputMethodManager imm = (Android.Views.InputMethods.InputMethodManager)GetSystemService(InputMethodService);
-                        imm.HideSoftInputFromWindow(Window.CurrentFocus.WindowToken, 0);
+                        imm.HideSoftInputFromWindow(w.WindowToken, 0);
                     }
                 }
             }
