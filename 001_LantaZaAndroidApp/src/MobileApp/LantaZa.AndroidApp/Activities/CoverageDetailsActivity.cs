@@ -103,7 +103,7 @@ namespace LantaZa.AndroidApp.Src.Activities
                     };
                 }
             }
-            catch (Exception ex)
+            catch (System.Exception ex)
             {
                 Log.Error(Tag, ex.Message);
                 AndroidUtils.LogLocalException(this, ex, 8);
