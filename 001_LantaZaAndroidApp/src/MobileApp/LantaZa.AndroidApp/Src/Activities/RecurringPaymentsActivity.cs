@@ -214,7 +214,10 @@ namespace LantaZa.AndroidApp.Src.Activities
             {
                 if (resultCode == Result.Ok)
                 {
-                    SetRecurringPaymentScreenLayout();
+                    if (recurringPaymentDetails is null)
+                        GetPBRecurringPaymentDetails(Singleton.Instance.LoginDetails.ParticipantID, Singleton.Instance.PBRecurringPaymentScheduleID);
+                    else
+                        SetRecurringPaymentScreenLayout();
                 }
             }
         }
