@@ -57,7 +57,7 @@ namespace LantaZa.AndroidApp.Src.Adapters
 
             txt_planname.Text = item.BenefitName;
 
-            var rate = string.IsNullOrEmpty(item.CurrentTierName.Trim())? AppUtils.ConvertToCurrency(item.CurrentCost) : "Current: " + item.CurrentTierName.Trim() + ", " + AppUtils.ConvertToCurrency(item.CurrentCost);
+            var rate = string.IsNullOrWhiteSpace(item.CurrentTierName)? AppUtils.ConvertToCurrency(item.CurrentCost) : "Current: " + item.CurrentTierName.Trim() + ", " + AppUtils.ConvertToCurrency(item.CurrentCost);
 
             txt_plandetails.Text = rate;
         }
