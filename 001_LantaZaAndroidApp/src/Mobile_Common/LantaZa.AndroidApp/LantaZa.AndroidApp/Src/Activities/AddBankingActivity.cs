@@ -114,6 +114,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             else
             {
                 cbAllowAutoDraft.Visibility = ViewStates.Gone;
+                cbAllowAutoDraft.Checked = false;
             }
 
         }
@@ -398,7 +399,7 @@ namespace LantaZa.AndroidApp.Src.Activities
                 }
             }
 
-            if (spinnerRoutingNumber.SelectedItemPosition == 0)
+            if (spinnerRoutingNumber.SelectedItemPosition <= 0)
             {
                 AndroidUtils.DisplayDialog(this, this.Resources.GetString(Resource.String.pda_enrolledsummit_mbl_warninghdr_txt), "Please select a Routing Number");
                 return false;
