@@ -140,7 +140,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             saveFundToFundDetails.UserID = Singleton.Instance.LoginDetails.UserID;
             saveFundToFundDetails.ParticipantPlanID = planID;
             saveFundToFundDetails.TpaID = Singleton.Instance.TpaID;
-            saveFundToFundDetails.TransferredValue = Convert.ToDecimal(transferValue);
+            saveFundToFundDetails.TransferredValue = Convert.ToDecimal(transferValue, System.Globalization.CultureInfo.InvariantCulture);
             saveFundToFundDetails.TransferredFund = selectedFund.FundName;
             saveFundToFundDetails.TransferType = transferType;
             saveFundToFundDetails.TransferFundID = selectedFund.FundID;
@@ -186,7 +186,7 @@ namespace LantaZa.AndroidApp.Src.Activities
                     progressDialog.Show();
                     var task = InvestmentRepository.GetFullPortfolioAsync(planID, tpaID, fundsinPlanID);
                     fullPortFolioList = await task;
-                    if (fullPortFolioList == null)
+                    if (fullPortFolioList == null || !fullPortFolioList.Any())
                     {
                         AndroidUtils.DismissDialog(progressDialog);
                         AndroidUtils.DisplayDialog(this, Resources.GetString(Resource.String.app_name), "Fund details not available!");
