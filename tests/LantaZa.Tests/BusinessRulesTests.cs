@@ -26,7 +26,7 @@ namespace LantaZa.Tests
         public void ConversionsFallBackOnBadInput()
         {
             Assert.Equal(12, AppUtils.ConvertToInt("12", 5));
-            Assert.Equal(0, AppUtils.ConvertToInt("x", 5));
+            Assert.Equal(5, AppUtils.ConvertToInt("x", 5));
             Assert.Equal(5, AppUtils.ConvertToInt(null, 5));
             Assert.Equal(7L, AppUtils.ConvertToLong(null, 7));
             Assert.Equal("$1,234.50", AppUtils.ConvertToCurrency("1234.5"));

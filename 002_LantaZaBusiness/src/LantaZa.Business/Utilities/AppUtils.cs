@@ -15,8 +15,7 @@ namespace LantaZa.Business.Utilities
                 return defaultValue;
             }
 
-            long.TryParse(valueToConvert.ToString(), out defaultValue);
-            return defaultValue;
+            return long.TryParse(valueToConvert.ToString(), out long result) ? result : defaultValue;
         }
 
         public static string ConvertToCurrency(this object valueToConvert)
@@ -146,8 +145,7 @@ namespace LantaZa.Business.Utilities
                 return defaultValue;
             }
 
-            int.TryParse(valueToConvert.ToString(), out defaultValue);
-            return defaultValue;
+            return int.TryParse(valueToConvert.ToString(), out int result) ? result : defaultValue;
         }
 
         public static string DecodeSaltValue(string encodedData)
