@@ -90,7 +90,7 @@ namespace LantaZa.Data.Implementations
                 {
                     foreach (var value in properties)
                     {
-                        dictionary.Add(value.Name, value.GetValue(values).ToString());
+                        dictionary.Add(value.Name, value.GetValue(values)?.ToString() ?? string.Empty);
                     }
                 }
             }
