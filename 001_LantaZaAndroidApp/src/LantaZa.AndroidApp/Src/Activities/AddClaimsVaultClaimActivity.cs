@@ -275,7 +275,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             {
                 SaveClaimsVaultClaimDTO saveClaimsVaultClaim = new SaveClaimsVaultClaimDTO()
                 {
-                    Amount = Convert.ToDecimal(edtClaimAmount.Text),
+                    Amount = Convert.ToDecimal(edtClaimAmount.Text, System.Globalization.CultureInfo.InvariantCulture),
                     ClaimantUserID = claimants[claimantSpinner.SelectedItemPosition].ClaimantUserID,
                     Note = edtNotes.Text.Trim(),
                     OrganizationID = Singleton.Instance.LoginDetails.OrganizationID,

@@ -472,7 +472,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             // Set the TotalPayment amount again based on the edit text amount change, 
 			// just before moving on to Submit. This will take care of any case 
 			// where the KeyPress stuff isn't properly handling the amount change.
-			decimal payAmount = Convert.ToDecimal(paymentAmountString);
+			decimal payAmount = Convert.ToDecimal(paymentAmountString, System.Globalization.CultureInfo.InvariantCulture);
 			if (this.feePayerID == 1)
 				this.txtTotalPaymentAmount.Text = AppUtils.ConvertToCurrency(payAmount + this.feeAmount);
 			else
@@ -548,7 +548,7 @@ namespace LantaZa.AndroidApp.Src.Activities
 			        paymentAmountString = "0";
 			    this.edtPaymentAmountValue.Text = paymentAmountString;
 
-			    decimal payAmount = Convert.ToDecimal(paymentAmountString);
+			    decimal payAmount = Convert.ToDecimal(paymentAmountString, System.Globalization.CultureInfo.InvariantCulture);
 			    if (this.feePayerID == 1)
 			        payAmount = payAmount > 0 ? payAmount + this.feeAmount : 0;
 			    else

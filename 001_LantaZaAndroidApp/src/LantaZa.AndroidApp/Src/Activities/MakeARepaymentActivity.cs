@@ -434,7 +434,7 @@ namespace LantaZa.AndroidApp.Src.Activities
 			}
 			edtRepaymentAmount.Text = res;
 
-			paymentAmount = Convert.ToDecimal(res);
+			paymentAmount = Convert.ToDecimal(res, System.Globalization.CultureInfo.InvariantCulture);
 
 			// Checks Payment Amount is greater than 0 and <= balance due
 			if (paymentAmount <= 0 || paymentAmount > balanceDue)

@@ -107,7 +107,7 @@ namespace LantaZa.AndroidApp.Src.Activities
                 }
                 else
                 {
-                    decimal dollarToTransfer = decimal.Parse(edtDollarOrPercent.Text);
+                    decimal dollarToTransfer = decimal.Parse(edtDollarOrPercent.Text, System.Globalization.CultureInfo.InvariantCulture);
 
                     if (dollarToTransfer > selectedFund.MarketValue)
                     {
