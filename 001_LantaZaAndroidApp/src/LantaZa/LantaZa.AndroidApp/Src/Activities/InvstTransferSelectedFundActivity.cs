@@ -45,7 +45,7 @@ namespace LantaZa.AndroidApp.Src.Activities
 
             SetContentView(Resource.Layout.invstActivityTransferSelectedFund);
 
-            Toolbar mToolbar = FindViewById<Toolbar>(Resource.Id.toolbarInvstTransferSelectedFund);
+            AndroidX.AppCompat.Widget.Toolbar mToolbar = FindViewById<AndroidX.AppCompat.Widget.Toolbar>(Resource.Id.toolbarInvstTransferSelectedFund);
             SetSupportActionBar(mToolbar);
 
             if (SupportActionBar != null)
