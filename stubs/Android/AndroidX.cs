@@ -459,7 +459,9 @@ namespace AndroidX.RecyclerView.Widget
 
         public abstract class LayoutManager : Java.Lang.Object
         {
+            internal RecyclerView recyclerView;
             public virtual void ScrollToPosition(int position) { }
+            public Android.Views.View FindViewByPosition(int position) => recyclerView?.GetChildAt(position);
         }
 
         public abstract class ItemDecoration : Java.Lang.Object { }
@@ -477,7 +479,7 @@ namespace AndroidX.RecyclerView.Widget
         public ItemAnimator ItemAnimator2 { get; set; }
         public LayoutManager GetLayoutManager() => layoutManager;
         LayoutManager layoutManager;
-        public void SetLayoutManager(LayoutManager manager) => layoutManager = manager;
+        public void SetLayoutManager(LayoutManager manager) { layoutManager = manager; if (manager != null) manager.recyclerView = this; }
         public void SetHasFixedSize(bool fixedSize) => HasFixedSize = fixedSize;
         public void SetItemAnimator(ItemAnimator animator) { }
         public void AddItemDecoration(ItemDecoration decoration) { }

@@ -78,6 +78,7 @@ namespace Android.Content
         public Item GetItemAt(int index) => Items[index];
         public string Text;
         public static ClipData NewPlainText(string label, string text) => new ClipData { Text = text };
+        public static ClipData NewRawUri(string label, Android.Net.Uri uri) { var clip = new ClipData(); clip.Items.Add(new Item { Uri = uri }); return clip; }
     }
 
     public class ActivityNotFoundException : Java.Lang.Exception
@@ -233,6 +234,7 @@ namespace Android.Content
         }
 
         public System.IO.Stream OpenInputStream(Android.Net.Uri uri) => System.IO.File.OpenRead(uri.Path);
+        public int Delete(Android.Net.Uri uri, string where, string[] selectionArgs) { if (!System.IO.File.Exists(uri.Path)) return 0; System.IO.File.Delete(uri.Path); return 1; }
         public System.IO.Stream OpenOutputStream(Android.Net.Uri uri) => System.IO.File.Create(uri.Path);
         public string GetType(Android.Net.Uri uri) => Android.Webkit.MimeTypeMap.Singleton.GetMimeTypeFromExtension(System.IO.Path.GetExtension(uri.Path).TrimStart('.').ToLower());
         public Android.Database.ICursor Query(Android.Net.Uri uri, string[] projection, string selection, string[] selectionArgs, string sortOrder) => new Android.Database.FileCursor(uri);
