@@ -356,7 +356,7 @@ namespace LantaZa.AndroidApp.Src.Activities
                 intent.PutExtra("InvstIsPercentageChangedKey", isPercentageChanged);
                 intent.PutExtra("InvstCurrentModelNameKey", currentModelName);
                 intent.PutExtra("InvstNewModelNameKey", newModelName);
-                StartActivityForResult(intent, 2006);
+                StartActivityForResult(intent, AndroidConstants.INVESTMENT_EDIT_REQUEST_CODE_01);
             }
         }
         
@@ -364,7 +364,7 @@ namespace LantaZa.AndroidApp.Src.Activities
         {
             base.OnActivityResult(requestCode, resultCode, data);
 
-            if (requestCode == 2006 && resultCode == Result.Ok)
+            if (requestCode == AndroidConstants.INVESTMENT_EDIT_REQUEST_CODE_01 && resultCode == Result.Ok)
             {
                 SetResult((Result)(Result.Ok));
                 this.Finish();

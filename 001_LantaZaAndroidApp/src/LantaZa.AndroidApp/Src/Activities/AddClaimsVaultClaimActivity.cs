@@ -210,7 +210,7 @@ namespace LantaZa.AndroidApp.Src.Activities
         {
             base.OnActivityResult(requestCode, resultCode, data);
 
-            if (requestCode == 6005 && resultCode == Result.Ok)
+            if (requestCode == AndroidConstants.TO_SNAPCLAIM_RECEIPT_SELECTOR_REQUEST_CODE && resultCode == Result.Ok)
             {
                 List<Receipt> receipts = SQLiteDBHelper.GetInstance.GetAllReceipts(isSnapClaim: false);
                 txtAddedImageCount.Text = "You have added " + receipts.Count.ToString() + " file(s).";
@@ -266,7 +266,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             //Take the user to the Camera Screen
             Intent addReceiptIntent = new Intent(this, typeof(SnapclaimReceiptActivity));
             addReceiptIntent.PutExtra("IsFromSnapClaimKey", false);
-            StartActivityForResult(addReceiptIntent, 6005);
+            StartActivityForResult(addReceiptIntent, AndroidConstants.TO_SNAPCLAIM_RECEIPT_SELECTOR_REQUEST_CODE);
         }
 
         private void SubmitButtonClicked(object sender, EventArgs e)

@@ -159,7 +159,7 @@ namespace LantaZa.AndroidApp.Src.Activities
         protected override void OnActivityResult(int requestCode, Result resultCode, Intent data)
         {
             base.OnActivityResult(requestCode, resultCode, data);
-            if (requestCode == 5005 && resultCode == Result.Ok) //coming back from reportcard
+            if (requestCode == AndroidConstants.REPORT_CARD_REQUEST_CODE && resultCode == Result.Ok) //coming back from reportcard
             {
                 GetCardDetails(Singleton.Instance.LoginDetails.UserID, Singleton.Instance.LoginDetails.ParticipantID);
             }
@@ -183,7 +183,7 @@ namespace LantaZa.AndroidApp.Src.Activities
                     intent.PutExtra("ParticipantDependentCardDetailID", cardDetails.CardDetailID);
                     intent.PutExtra("CardUserIDKey", Singleton.Instance.LoginDetails.UserID);
                     intent.PutExtra("cardShippingAddressOptionID", cardDetails.CardShippingAddressOptionID);
-                    StartActivityForResult(intent, 5005);
+                    StartActivityForResult(intent, AndroidConstants.REPORT_CARD_REQUEST_CODE);
                 }
                 else
                 {

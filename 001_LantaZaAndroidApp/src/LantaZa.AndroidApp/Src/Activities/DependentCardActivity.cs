@@ -129,7 +129,7 @@ namespace LantaZa.AndroidApp.Src.Activities
                     reportCardIntent.PutExtra("CardUserIDKey", selectedDependent.UserID);
                     reportCardIntent.PutExtra("cardShippingAddressOptionID", dependentCardDetails.CardShippingAddressOptionID);
 
-                    StartActivityForResult(reportCardIntent, 5005);
+                    StartActivityForResult(reportCardIntent, Utilities.AndroidConstants.REPORT_CARD_REQUEST_CODE);
                 }
                 else
                 {
@@ -159,7 +159,7 @@ namespace LantaZa.AndroidApp.Src.Activities
         {
             base.OnActivityResult(requestCode, resultCode, data);
 
-            if (requestCode.Equals(5005))
+            if (requestCode.Equals(Utilities.AndroidConstants.REPORT_CARD_REQUEST_CODE))
             {
                 if ((int)resultCode == (int)Result.Ok)
                 {

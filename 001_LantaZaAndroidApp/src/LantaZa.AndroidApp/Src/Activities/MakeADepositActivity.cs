@@ -485,7 +485,7 @@ namespace LantaZa.AndroidApp.Src.Activities
         private void SetOneUpNowLinkOnClick(object sender, EventArgs args)
         {
             var intent = new Intent(this, typeof(AddBankingActivity));
-            StartActivityForResult(intent, 3010);
+            StartActivityForResult(intent, AndroidConstants.ADD_BANKING_REQUEST_CODE);
         }
 
         private void EditBankIconOnClick(object sender, EventArgs args)
@@ -493,7 +493,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             var isPrimaryBank = spinnerBankAccount.SelectedItemPosition == 0;
             var intent = new Intent(this, typeof(EditBankingActivity));
             intent.PutExtra("IsPrimaryBankKey", isPrimaryBank);
-            StartActivityForResult(intent, 3005);
+            StartActivityForResult(intent, AndroidConstants.EDIT_BANKING_REQUEST_CODE);
         }
 
         //Plan Code Selection Change

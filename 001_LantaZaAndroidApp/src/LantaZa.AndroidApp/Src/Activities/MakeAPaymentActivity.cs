@@ -193,12 +193,12 @@ namespace LantaZa.AndroidApp.Src.Activities
 			var isBankPrimary = bankAccountSpinner.SelectedItemPosition == 0 ? true : false;
 			var intent = new Intent(this, typeof(EditBankingActivity));
 			intent.PutExtra("IsPrimaryBankKey", isBankPrimary);
-			StartActivityForResult(intent, 3005);
+			StartActivityForResult(intent, AndroidConstants.EDIT_BANKING_REQUEST_CODE);
 		}
 
 		protected override void OnActivityResult(int requestCode, [GeneratedEnum] Result resultCode, Intent data)
 		{
-			if (requestCode.Equals(3005) || requestCode.Equals(3010))
+			if (requestCode.Equals(AndroidConstants.EDIT_BANKING_REQUEST_CODE) || requestCode.Equals(AndroidConstants.ADD_BANKING_REQUEST_CODE))
 			{
 				if (resultCode == Result.Ok)
 				{
@@ -426,7 +426,7 @@ namespace LantaZa.AndroidApp.Src.Activities
         private void GoToAddBankingPage()
 		{
 			var intent = new Intent(this, typeof(AddBankingActivity));
-			StartActivityForResult(intent, 3010);
+			StartActivityForResult(intent, AndroidConstants.ADD_BANKING_REQUEST_CODE);
 		}
 
 		private void CancelButtonOnClick(object sender, EventArgs e)

@@ -390,7 +390,7 @@ namespace LantaZa.AndroidApp.Src.Activities
 		private void SetOneUpNowLinkClicked(object sender, EventArgs args)
 		{
 			Intent addBankIntent = new Intent(this, typeof(AddBankingActivity));
-			StartActivityForResult(addBankIntent, 3010);
+			StartActivityForResult(addBankIntent, AndroidConstants.ADD_BANKING_REQUEST_CODE);
 		}
 
 		private void EditBankingClicked(object sender, EventArgs args)
@@ -398,7 +398,7 @@ namespace LantaZa.AndroidApp.Src.Activities
 			bool isPrimaryBank = spinnerBankAccount.SelectedItemPosition == 0 ? true : false;
 			Intent editBankIntent = new Intent(this, typeof(EditBankingActivity));
 			editBankIntent.PutExtra("IsPrimaryBankKey", isPrimaryBank);
-			StartActivityForResult(editBankIntent, 3005);
+			StartActivityForResult(editBankIntent, AndroidConstants.EDIT_BANKING_REQUEST_CODE);
 		}
 
 		private class MyClickableSpan : ClickableSpan

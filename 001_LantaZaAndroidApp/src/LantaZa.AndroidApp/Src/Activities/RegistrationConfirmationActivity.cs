@@ -387,7 +387,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             }
             else
             {
-                RequestPermissions(permissionsRequired.ToArray(), 1003);
+                RequestPermissions(permissionsRequired.ToArray(), AndroidConstants.STORAGE_CAMERA_PERMISSION_REQUEST_CODE);
             }
         }
 
@@ -395,7 +395,7 @@ namespace LantaZa.AndroidApp.Src.Activities
         {
             switch (requestCode)
             {
-                case 1003:
+                case AndroidConstants.STORAGE_CAMERA_PERMISSION_REQUEST_CODE:
                     {
                         if ((grantResults.Length > 0) && grantResults.ToList().TrueForAll(x => x == Android.Content.PM.Permission.Granted))
                         {

@@ -298,12 +298,12 @@ namespace LantaZa.AndroidApp.Src.Activities
 		protected override void OnActivityResult(int requestCode, [GeneratedEnum] Result resultCode, Intent data)
 		{
 			base.OnActivityResult(requestCode, resultCode, data);
-			if (requestCode == 6005 && resultCode == Result.Ok)
+			if (requestCode == AndroidConstants.TO_SNAPCLAIM_RECEIPT_SELECTOR_REQUEST_CODE && resultCode == Result.Ok)
 			{
 				receiptsToUpload = SQLiteDBHelper.GetInstance.GetAllReceiptsForUpload(isSnapClaim);
 				txtAddedImageCount.Text = $"You have added {receiptsToUpload.Count} file(s).";
 			}
-			if (requestCode == 3010 && resultCode == Result.Ok)
+			if (requestCode == AndroidConstants.ADD_BANKING_REQUEST_CODE && resultCode == Result.Ok)
 			{
 				if (reimbursementMethodSpinner.SelectedItemPosition == 1 && Singleton.Instance.UserBankDetails.Count > 0)
 				{
@@ -317,7 +317,7 @@ namespace LantaZa.AndroidApp.Src.Activities
 		private void SetOneUpNowLinkClicked(object sender, EventArgs args)
 		{
 			Intent addBankDetailIntent = new Intent(this, typeof(AddBankingActivity));
-			StartActivityForResult(addBankDetailIntent, 3010);
+			StartActivityForResult(addBankDetailIntent, AndroidConstants.ADD_BANKING_REQUEST_CODE);
 		}
 
 		private void ShowTermsAndConditions(object sender, EventArgs e)
@@ -766,7 +766,7 @@ namespace LantaZa.AndroidApp.Src.Activities
 		{
 			Intent intentClaimReceipt = new Intent(this, typeof(SnapclaimReceiptActivity));
 			intentClaimReceipt.PutExtra("IsFromSnapClaimKey", true);
-			StartActivityForResult(intentClaimReceipt, 6005);
+			StartActivityForResult(intentClaimReceipt, AndroidConstants.TO_SNAPCLAIM_RECEIPT_SELECTOR_REQUEST_CODE);
 		}
 
 		private void CancelButtonClicked(object sender, EventArgs e)

@@ -192,7 +192,7 @@ namespace LantaZa.AndroidApp.Src.Activities
                     intent = new Intent(Intent.ActionPick);
                     intent.SetType("image/*");
                 }
-                StartActivityForResult(intent, 1001);
+                StartActivityForResult(intent, AndroidConstants.GALLERY_REQUEST_CODE);
             }
             catch (Exception ex)
             {
@@ -211,7 +211,7 @@ namespace LantaZa.AndroidApp.Src.Activities
                     Intent intent = new Intent(MediaStore.ActionImageCapture);
                     intent.PutExtra(MediaStore.ExtraOutput, cameraImageUri);
                     intent.AddFlags(ActivityFlags.GrantReadUriPermission | ActivityFlags.GrantWriteUriPermission);
-                    StartActivityForResult(intent, 1002);
+                    StartActivityForResult(intent, AndroidConstants.CAMERA_REQUEST_CODE);
                 }
             }
             catch (Exception ex)
@@ -255,7 +255,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             {
                 base.OnActivityResult(requestCode, resultCode, data);
 
-                if (requestCode == 1001 && data != null)
+                if (requestCode == AndroidConstants.GALLERY_REQUEST_CODE && data != null)
                 {
                     var alertDialog = AndroidUtils.GetProgressBar(this, "Loading..");
                     ClipData clipData = data.ClipData;
@@ -319,7 +319,7 @@ namespace LantaZa.AndroidApp.Src.Activities
                         AndroidUtils.DisplayDialog(this, Resources.GetString(Resource.String.alert_title_on_response_failure), "Image not selected");
                     }
                 }
-                else if (requestCode == 1002)
+                else if (requestCode == AndroidConstants.CAMERA_REQUEST_CODE)
                 {
                     if (resultCode != Result.Ok && cameraImageUri != null && (int)Android.OS.Build.VERSION.SdkInt >= 29)
                     {
@@ -336,7 +336,7 @@ namespace LantaZa.AndroidApp.Src.Activities
                     }
                 }
 
-                else if (requestCode == 6010 && data != null)
+                else if (requestCode == AndroidConstants.VIEW_OR_DELETE_RECEIPT_IMAGE_REQUEST_CODE && data != null)
                 {
                     string deletedFileName = data.GetStringExtra("DeletedReceiptImageKey");
                     var receiptToRemove = receipts.SingleOrDefault(r => r.ReceiptFileName == deletedFileName);
@@ -431,7 +431,7 @@ namespace LantaZa.AndroidApp.Src.Activities
                 {
                     viewImageIntent.PutExtra("SelectedImageBitmapForViewKey", ConvertBitmapToByteArray(e.ReceiptFile, 60));
                 }
-                StartActivityForResult(viewImageIntent, 6010);
+                StartActivityForResult(viewImageIntent, AndroidConstants.VIEW_OR_DELETE_RECEIPT_IMAGE_REQUEST_CODE);
             }
             catch (Exception ex)
             {

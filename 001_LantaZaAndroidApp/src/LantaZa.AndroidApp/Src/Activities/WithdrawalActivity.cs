@@ -443,7 +443,7 @@ namespace LantaZa.AndroidApp.Src.Activities
                         txtsetOneUpNowLink.Click += (sender1, args) =>
                             {
                                 var bankAddIntent = new Android.Content.Intent(this, typeof(AddBankingActivity));
-                                StartActivityForResult(bankAddIntent, 3010);
+                                StartActivityForResult(bankAddIntent, AndroidConstants.ADD_BANKING_REQUEST_CODE);
                             };
                         }
                     }

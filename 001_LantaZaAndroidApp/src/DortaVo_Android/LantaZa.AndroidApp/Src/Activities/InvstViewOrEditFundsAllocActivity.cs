@@ -263,14 +263,14 @@ namespace LantaZa.AndroidApp.Src.Activities
             intent.PutExtra("InvstConfIsPercentageChangedKey", isPercentageChanged);
             intent.PutExtra("InvstConfNewModelNameKey", newModelName);
             intent.PutExtra("InvstConfCurrentModelNameKey", currentModelName);
-            StartActivityForResult(intent, 2007);
+            StartActivityForResult(intent, AndroidConstants.INVESTMENT_EDIT_REQUEST_CODE_02);
         }
 
         // Handle the returned result from activity
         protected override void OnActivityResult(int requestCode, [GeneratedEnum] Result resultCode, Intent data)
         {
             base.OnActivityResult(requestCode, resultCode, data);
-            if (requestCode == 2007 && resultCode == Result.Ok)
+            if (requestCode == AndroidConstants.INVESTMENT_EDIT_REQUEST_CODE_02 && resultCode == Result.Ok)
             {
                 SetResult(Result.Ok);
                 Finish();

@@ -110,13 +110,13 @@ namespace LantaZa.AndroidApp.Src.Activities
             lytAddBank.Click += delegate
             {
                 var intent = new Intent(this, typeof(AddBankingActivity));
-                StartActivityForResult(intent, 3010);
+                StartActivityForResult(intent, AndroidConstants.ADD_BANKING_REQUEST_CODE);
             };
 
             txtSetOneUpNowLink.Click += delegate
             {
                 var intent = new Intent(this, typeof(AddBankingActivity));
-                StartActivityForResult(intent, 3010);
+                StartActivityForResult(intent, AndroidConstants.ADD_BANKING_REQUEST_CODE);
             };
         }
 
@@ -150,7 +150,7 @@ namespace LantaZa.AndroidApp.Src.Activities
                     break;
             }
 
-            StartActivityForResult(intent, 3005);
+            StartActivityForResult(intent, AndroidConstants.EDIT_BANKING_REQUEST_CODE);
         }
 
         public override bool OnOptionsItemSelected(IMenuItem item)

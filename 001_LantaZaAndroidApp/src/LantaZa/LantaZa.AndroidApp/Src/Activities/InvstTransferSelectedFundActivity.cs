@@ -135,7 +135,7 @@ namespace LantaZa.AndroidApp.Src.Activities
                 transferFundAllocationIntent.PutExtra("EnteredAmountOrPercentToTransfer", edtDollarOrPercent.Text);
                 transferFundAllocationIntent.PutExtra("SelectedCustomFundToTransfer", JsonConvert.SerializeObject(selectedFund));
 
-                StartActivityForResult(transferFundAllocationIntent, 8006);
+                StartActivityForResult(transferFundAllocationIntent, AndroidConstants.TRANSFER_FUND_TO_FUND_ALLOCATE_FUND_CANCEL_CODE);
             }
         }
 
@@ -143,7 +143,7 @@ namespace LantaZa.AndroidApp.Src.Activities
         {
             base.OnActivityResult(requestCode, resultCode, data);
 
-            if (requestCode == 8006 && resultCode == Result.Ok)
+            if (requestCode == AndroidConstants.TRANSFER_FUND_TO_FUND_ALLOCATE_FUND_CANCEL_CODE && resultCode == Result.Ok)
             {
                 // 8006 = will let us know to close this activity and return back to the fund list activity, we just need to let the corresponding activity know that they 
                 // should close as well

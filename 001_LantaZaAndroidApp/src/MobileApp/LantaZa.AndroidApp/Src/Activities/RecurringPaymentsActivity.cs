@@ -210,7 +210,7 @@ namespace LantaZa.AndroidApp.Src.Activities
 
         protected override void OnActivityResult(int requestCode, Result resultCode, Intent data)
         {
-            if (requestCode.Equals(3005) || requestCode.Equals(3010))
+            if (requestCode.Equals(AndroidConstants.EDIT_BANKING_REQUEST_CODE) || requestCode.Equals(AndroidConstants.ADD_BANKING_REQUEST_CODE))
             {
                 if (resultCode == Result.Ok)
                 {
@@ -424,7 +424,7 @@ namespace LantaZa.AndroidApp.Src.Activities
         void GoToAddBankingPage()
         {
             Intent addBankingActivityIntent = new Intent(this, typeof(AddBankingActivity));
-            this.StartActivityForResult(addBankingActivityIntent, 3010);
+            this.StartActivityForResult(addBankingActivityIntent, AndroidConstants.ADD_BANKING_REQUEST_CODE);
         }
 
         void SaveButtonOnClick(object sender, EventArgs eventArgs)
@@ -599,7 +599,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             Intent editBankActivityIntent = new Intent(this, typeof(EditBankingActivity));
             editBankActivityIntent.PutExtra("IsPrimaryBankKey", isPrimaryBank);
 
-            this.StartActivityForResult(editBankActivityIntent, 3005);
+            this.StartActivityForResult(editBankActivityIntent, AndroidConstants.EDIT_BANKING_REQUEST_CODE);
         }
 
         void ShowDatePicker(object sender, EventArgs eventArgs)

@@ -128,7 +128,7 @@ namespace LantaZa.AndroidApp.Src.Activities
         {
             base.OnActivityResult(requestCode, resultCode, data);
 
-            if (requestCode == 1005)
+            if (requestCode == AndroidConstants.PROFILE_EDIT_REQUEST_CODE)
             {
                 if (resultCode == Result.Ok)
                 {
@@ -143,7 +143,7 @@ namespace LantaZa.AndroidApp.Src.Activities
             {
                 Intent intentEditPage = new Intent(this, typeof(ProfileEditActivity));
                 intentEditPage.PutExtra("ParticipantInfoDTOKey", JsonConvert.SerializeObject(profileDetails));
-                StartActivityForResult(intentEditPage, 1005);
+                StartActivityForResult(intentEditPage, AndroidConstants.PROFILE_EDIT_REQUEST_CODE);
             }
         }
 
