@@ -842,8 +842,11 @@ namespace LantaZa.AndroidApp.Src.Activities
             alert.SetNegativeButton("Cancel", (EventHandler<DialogClickEventArgs>)null);
             var dialog = alert.Create();
             dialog.SetCanceledOnTouchOutside(false);
-            if (!((Activity)context).IsFinishing)
-                dialog.Show();
+            if (((Activity)context).IsFinishing)
+            {
+                return;
+            }
+            dialog.Show();
 
             Button positiveButton = dialog.GetButton((int)DialogButtonType.Positive);
             positiveButton.Click += (object sender, EventArgs args) =>
@@ -887,8 +890,11 @@ namespace LantaZa.AndroidApp.Src.Activities
                 alert.SetNegativeButton("Cancel", (EventHandler<DialogClickEventArgs>)null);
                 AlertDialog dialog = alert.Create();
                 dialog.SetCanceledOnTouchOutside(false);
-                if (!this.IsFinishing)
-                    dialog.Show();
+                if (this.IsFinishing)
+                {
+                    return;
+                }
+                dialog.Show();
 
                 Button positiveButton = dialog.GetButton((int)DialogButtonType.Positive);
                 positiveButton.Click += (object sender, EventArgs args) => {

@@ -185,10 +185,11 @@ namespace LantaZa.AndroidApp.Src.Activities
             var dialog = builder.Create();
             dialog.SetCanceledOnTouchOutside(false);
 
-            if (!this.IsFinishing)
+            if (this.IsFinishing)
             {
-                dialog.Show();
+                return;
             }
+            dialog.Show();
 
             //Overriding Button (-1 positive button) click to avoid dialog dismiss action
             var positiveButton = dialog.GetButton((int)Android.Content.DialogButtonType.Positive);

@@ -481,10 +481,11 @@ namespace LantaZa.AndroidApp.Src.Activities
             AlertDialog dialog = builder.Create();
             dialog.SetCanceledOnTouchOutside(false);
 
-            if (!((Activity)context).IsFinishing)
+            if (((Activity)context).IsFinishing)
             {
-                dialog.Show();
+                return;
             }
+            dialog.Show();
 
             //OK Button
             var dialogBtnOK = dialog.GetButton((int)DialogButtonType.Positive);
@@ -528,10 +529,11 @@ namespace LantaZa.AndroidApp.Src.Activities
                 dialog = builder.Create();
                 dialog.SetCanceledOnTouchOutside(false);
 
-                if (!IsFinishing)
+                if (IsFinishing)
                 {
-                    dialog.Show();
+                    return;
                 }
+                dialog.Show();
 
                 //OK Button
                 var dialogBtnOK = dialog.GetButton((int)DialogButtonType.Positive);

@@ -411,10 +411,11 @@ namespace LantaZa.AndroidApp.Src.Activities
 
             AlertDialog dialog = builder.Create();
             dialog.SetCanceledOnTouchOutside(false);
-            if (!((Activity)context).IsFinishing)
+            if (((Activity)context).IsFinishing)
             {
-                dialog.Show();
+                return;
             }
+            dialog.Show();
             Button neutralButton = dialog.GetButton(-3);
 
             neutralButton.Click += (sender, args) =>

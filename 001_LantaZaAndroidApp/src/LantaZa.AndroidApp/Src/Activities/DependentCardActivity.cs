@@ -380,10 +380,11 @@ namespace LantaZa.AndroidApp.Src.Activities
             var dialog = builder.Create();
             dialog.SetCanceledOnTouchOutside(false);
 
-            if (!((Activity)context).IsFinishing)
+            if (((Activity)context).IsFinishing)
             {
-                dialog.Show();
+                return;
             }
+            dialog.Show();
 
             Android.Widget.Button alertOkButton = dialog.GetButton((int)DialogButtonType.Neutral);
             alertOkButton.Click += (object sender, EventArgs args) =>

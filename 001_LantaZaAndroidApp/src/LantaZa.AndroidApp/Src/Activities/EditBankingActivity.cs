@@ -538,10 +538,11 @@ namespace LantaZa.AndroidApp.Src.Activities
             var dialog = builder.Create();
             dialog.SetCanceledOnTouchOutside(false);
 
-            if (!((Activity) context).IsFinishing)
+            if (((Activity) context).IsFinishing)
             {
-                dialog.Show();
+                return;
             }
+            dialog.Show();
 
             var imageButton = dialog.GetButton((int) DialogButtonType.Neutral);
             var layout = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent,

@@ -129,8 +129,11 @@ namespace LantaZa.AndroidApp.Src.Activities
             dialog.SetCanceledOnTouchOutside(false);
             dialog.SetCancelable(false);
 
-            if (!((Activity)context).IsFinishing)
-                dialog.Show();
+            if (((Activity)context).IsFinishing)
+            {
+                return;
+            }
+            dialog.Show();
 
             Button okButton = dialog.GetButton((int)DialogButtonType.Positive);
             okButton.Click += (object sender, System.EventArgs args) =>

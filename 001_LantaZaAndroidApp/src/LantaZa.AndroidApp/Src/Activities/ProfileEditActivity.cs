@@ -540,10 +540,11 @@ namespace LantaZa.AndroidApp.Src.Activities
             AlertDialog dialog = confirmDialog.Create();
             dialog.SetCanceledOnTouchOutside(false);
 
-            if (!IsFinishing)
+            if (IsFinishing)
             {
-                dialog.Show();
+                return;
             }
+            dialog.Show();
 
             Button positiveButton = dialog.GetButton((int)DialogButtonType.Neutral);
             LinearLayout.LayoutParams positiveButtonLL = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent);

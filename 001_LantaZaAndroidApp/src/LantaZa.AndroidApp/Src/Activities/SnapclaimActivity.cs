@@ -1412,10 +1412,11 @@ namespace LantaZa.AndroidApp.Src.Activities
 
 				var dialog = builder.Create();
 				dialog.SetCanceledOnTouchOutside(false);   //prevent dismissing dialog by tapping outside it
-				if (!IsFinishing)
+				if (IsFinishing)
 				{
-					dialog.Show();
+				    return;
 				}
+				dialog.Show();
 
 				var isExitDialogButton = dialog.GetButton((int)DialogButtonType.Positive);
 				isExitDialogButton.Click += (sender, args) =>
@@ -1464,10 +1465,11 @@ namespace LantaZa.AndroidApp.Src.Activities
 
 				var dialog = builder.Create();
 				dialog.SetCanceledOnTouchOutside(false);   //prevent dismissing dialog by tapping outside it
-				if (!IsFinishing)
+				if (IsFinishing)
 				{
-					dialog.Show();
+				    return;
 				}
+				dialog.Show();
 
 				var isExitDialogButton = dialog.GetButton((int)DialogButtonType.Positive);
 				isExitDialogButton.Click += (sender, args) =>

@@ -220,10 +220,11 @@ namespace LantaZa.AndroidApp.Src.Activities
             var dialog = builder.Create();
             dialog.SetCanceledOnTouchOutside(false);
 
-            if (!((Activity)context).IsFinishing)
+            if (((Activity)context).IsFinishing)
             {
-                dialog.Show();
+                return;
             }
+            dialog.Show();
 
             var dialogYesButton = dialog.GetButton((int)DialogButtonType.Positive);
             dialogYesButton.Click += (sender, args) =>
@@ -265,10 +266,11 @@ namespace LantaZa.AndroidApp.Src.Activities
 
             var dialog = builder.Create();
             dialog.SetCanceledOnTouchOutside(false);
-            if (!((Activity)context).IsFinishing)
+            if (((Activity)context).IsFinishing)
             {
-                dialog.Show();
+                return;
             }
+            dialog.Show();
 
             var dialogOkButton = dialog.GetButton((int)DialogButtonType.Negative);
             dialogOkButton.Click += (sender, args) =>

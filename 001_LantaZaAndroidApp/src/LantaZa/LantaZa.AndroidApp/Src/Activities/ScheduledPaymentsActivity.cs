@@ -182,10 +182,11 @@ namespace LantaZa.AndroidApp.Src.Activities
 
             var dialog = alertDialogBuilder.Create();
             dialog.SetCanceledOnTouchOutside(false);
-            if (!((Activity)context).IsFinishing)
+            if (((Activity)context).IsFinishing)
             {
-                dialog.Show();
+                return;
             }
+            dialog.Show();
 
             //Get the buttons
             var okBtn = dialog.GetButton((int)DialogButtonType.Positive);

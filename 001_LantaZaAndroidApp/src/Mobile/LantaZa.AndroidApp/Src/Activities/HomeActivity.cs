@@ -767,10 +767,11 @@ namespace LantaZa.AndroidApp.Src.Activities
             builder.SetNegativeButton("Cancel", (EventHandler<DialogClickEventArgs>)null);
             var dialog = builder.Create();
             dialog.SetCanceledOnTouchOutside(false);
-            if (!this.IsFinishing)
+            if (this.IsFinishing)
             {
-                dialog.Show();
+                return;
             }
+            dialog.Show();
             var positiveButton = dialog.GetButton((int)DialogButtonType.Positive);
             positiveButton.Click += ((object sender, EventArgs args) =>
             {

@@ -509,10 +509,11 @@ namespace LantaZa.AndroidApp.Src.Activities
             Android.App.AlertDialog dialog = builder.Create();
             dialog.SetCanceledOnTouchOutside(false);
 
-            if (!((Activity)context).IsFinishing)
+            if (((Activity)context).IsFinishing)
             {
-                dialog.Show();
+                return;
             }
+            dialog.Show();
 
             // Get the buttons
             Button buttonPositive = dialog.GetButton((int)DialogButtonType.Positive);

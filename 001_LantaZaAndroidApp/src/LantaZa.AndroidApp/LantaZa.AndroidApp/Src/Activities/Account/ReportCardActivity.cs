@@ -299,10 +299,11 @@ namespace LantaZa.AndroidApp.Src.Activities
             Android.App.AlertDialog dialog = builder.Create();
             dialog.SetCanceledOnTouchOutside(false);
 
-            if (!((Activity)context).IsFinishing)
+            if (((Activity)context).IsFinishing)
             {
-                dialog.Show();
+                return;
             }
+            dialog.Show();
 
             Button neutralButton = dialog.GetButton((int)(DialogButtonType.Neutral));
             var layoutParams = new LinearLayout.LayoutParams(LinearLayout.LayoutParams.MatchParent, LinearLayout.LayoutParams.WrapContent);

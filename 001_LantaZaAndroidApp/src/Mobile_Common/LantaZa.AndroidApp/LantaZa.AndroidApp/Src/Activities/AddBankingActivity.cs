@@ -449,10 +449,11 @@ namespace LantaZa.AndroidApp.Src.Activities
             builder.SetNeutralButton(Resource.String.mobile_app_finish_enrollment_positive_button_text, (IDialogInterfaceOnClickListener)null);
             var dialog = builder.Create();
             dialog.SetCanceledOnTouchOutside(false);
-            if (!((Activity)context).IsFinishing)
+            if (((Activity)context).IsFinishing)
             {
-                dialog.Show();
+                return;
             }
+            dialog.Show();
             var btn = dialog.GetButton((int)DialogButtonType.Neutral);
             LinearLayout.LayoutParams neutralBtnLp = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent);
             neutralBtnLp.Weight = 1;
